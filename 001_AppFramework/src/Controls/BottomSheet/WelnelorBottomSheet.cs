@@ -1,0 +1,8 @@
+namespace AppFramework.Controls.BottomSheet;
+
+public class WelnelorBottomSheet : ContentView
+{
+    public WelnelorBottomSheet()
+    {
+    }
+}

@@ -1,0 +1,30 @@
+using AppFramework.Core.Helpers;
+using AppFramework.Pages.Base;
+using ParentApp.Core.Helpers;
+using ParentApp.Core.PageModels.Tabs.Modules.WraparoundCare;
+using ParentApp.Pages.Tabs.Forms.FamilyEmergencyInformation;
+using ParentApp.Pages.Tabs.MyAccount;
+
+namespace ParentApp.Pages.Tabs.Modules.WraparoundCare;
+
+public partial class WraparoundCareDetailsPage : ContentPageBase
+{
+    protected override void OnAppearingCore()
+    {
+        base.OnAppearingCore();
+
+        // Sends the club's navigation title as the "Club Type" property, so analytics can split
+        // page views by club; the null-forgiving operator assumes the title is set before the page
+        // appears.
+        AppServices.Analytics.TrackEvent(AnalyticEvents.WraparoundCarePage, new Microsoft.AppCenter.Analytics.EventProperties { { "Club Type", ViewModel.NavigationTitle! } });
+    }
+
+    protected override void OnDisappearingCore()
+    {
+        // Clears the refresh flag on leaving so the shared action data store stops refreshing for
+        // this page.
+        AppServices.ActionDataStore.RefreshData = false;
+
+        base.OnDisappearingCore();
+    }
+}

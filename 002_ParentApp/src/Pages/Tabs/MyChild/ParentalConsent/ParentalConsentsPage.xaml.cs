@@ -1,0 +1,20 @@
+using AppFramework.Pages.Base;
+using ParentApp.Core.PageModels.Tabs.MyChild.ParentalConsent;
+using ParentApp.Core.Resources.Fonts;
+using Syncfusion.Maui.ListView;
+
+namespace ParentApp.Pages.Tabs.MyChild.ParentalConsent
+{
+	public partial class ParentalConsentsPage : ContentPageBase
+    {
+		/// <summary>
+		/// The page model arrives through the constructor, so this page can only be built through a
+		/// resolver or caller that supplies one.
+		/// </summary>
+		public ParentalConsentsPage(ParentalConsentsPageModel pageModel)
+		{
+			InitializeComponent();
+			BindingContext = pageModel;
+		}
+	}
+}

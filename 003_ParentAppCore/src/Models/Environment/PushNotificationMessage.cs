@@ -1,0 +1,9 @@
+namespace ParentApp.Core.Models.Environment;
+
+/// <summary>
+/// This class has no members yet, so the only thing it can be given is a default instance.
+/// </summary>
+public class PushNotificationMessage
+{
+
+}

@@ -1,0 +1,15 @@
+namespace ParentApp.Core.Models.Store
+{
+    /// <summary>
+    /// NotSelected comes last, so it is not the default value.
+    /// </summary>
+    public enum PaymentMethodType
+    {
+        Card,
+        ClubTransfer,
+        DinnerMoney,
+        PayPoint,
+        Offline,
+        NotSelected
+    }
+}

@@ -1,0 +1,13 @@
+namespace ParentApp.Core.PageModels.Tabs.MyChild.Behaviour;
+using ParentApp.Core.Enums;
+using Serilog;
+
+/// <summary>
+/// One row of the titled list, with a configured display name and the event's text for that field.
+/// </summary>
+public class BehaviourDetail
+{
+    public string Title { get; set; }
+    public string Description { get; set; }
+    
+}
