@@ -1,0 +1,318 @@
+using System.Text;
+using System.Text.RegularExpressions;
+
+namespace PhoneHost;
+
+/// <summary>
+/// The screen and the finger: each command reads the screen as it is now and does what a person
+/// would do on it, then returns the text it prints. It only shows and taps: what happens next is
+/// the app's own doing. Safe to call from any thread (the work runs on the phone's main thread).
+/// </summary>
+public sealed class PhoneScreen
+{
+    public const string Commands = "commands: show | tap <text or AutomationId> | type [<field>] <text> | pick [<field>] <item> | back | tab <title> | wait | quit";
+
+    readonly PhoneDispatcher _dispatcher;
+    readonly Window _window;
+    readonly ScreenReader _reader;
+    InputView? _focused;
+
+    public PhoneScreen(PhoneDispatcher dispatcher, Window window, PhoneDialogs dialogs)
+    {
+        _dispatcher = dispatcher;
+        _window = window;
+        _reader = new ScreenReader(window, dialogs);
+    }
+
+    /// <summary>How long <see cref="Wait"/> waits for the app at most.</summary>
+    public TimeSpan WaitTimeout { get; set; } = TimeSpan.FromSeconds(30);
+
+    /// <summary>Runs one command line as typed (see <see cref="Commands"/>) and returns what it prints.</summary>
+    public string Run(string line)
+    {
+        var match = Regex.Match(line.Trim(), @"^(\S*)\s*(.*)$");
+        var command = match.Groups[1].Value.ToLowerInvariant();
+        var rest = match.Groups[2].Value.Trim();
+        try
+        {
+            return command switch
+            {
+                "" => string.Empty,
+                "show" => Show(),
+                "tap" => Tap(Unquote(rest)),
+                "type" => OnMain(() => TypeLine(rest)),
+                "pick" => OnMain(() => PickLine(rest)),
+                "back" => Back(),
+                "tab" => Tab(Unquote(rest)),
+                "wait" => Wait(),
+                _ => $"unknown command {command}; {Commands}",
+            };
+        }
+        catch (Exception exception)
+        {
+            return $"! the app threw {exception}";
+        }
+    }
+
+    /// <summary>What the screen shows: the page, then any alert, popup or sheet open over it.</summary>
+    public string Show() => OnMain(() =>
+    {
+        var text = new StringBuilder();
+        _reader.Read().Render(text, 0);
+        return text.ToString().TrimEnd();
+    });
+
+    /// <summary>Taps what shows <paramref name="target"/> (its text or AutomationId).</summary>
+    public string Tap(string target) => OnMain(() =>
+    {
+        var screen = _reader.Read();
+        var node = Find(screen, target);
+        if (node is null)
+        {
+            return $"nothing on the screen shows {ScreenNode.Quote(target)}";
+        }
+        var tappable = node.Tap is not null ? node : node.Ancestors().FirstOrDefault(ancestor => ancestor.Tap is not null);
+        // A label that takes no taps names the switch, check box or radio button after it.
+        tappable ??= Layers(screen).SelectMany(layer => layer.DescendantsAndSelf()).FirstOrDefault(toggle => toggle.IsToggle && Same(toggle.Label, target));
+        if (tappable is null)
+        {
+            return $"nothing happens on a tap on {node.Line}";
+        }
+        var description = tappable.Describe();
+        var result = tappable.Tap!();
+        return result == "tapped" ? $"tapped {description}" : $"{description}: {result}";
+    });
+
+    /// <summary>
+    /// Types <paramref name="text"/> into the entry or editor found by <paramref name="field"/>
+    /// (its placeholder, the label before it, or its AutomationId); with no field, into the focused
+    /// one or the only one on the screen. Replaces what it held, a character at a time, then
+    /// presses the keyboard's return key.
+    /// </summary>
+    public string Type(string? field, string text) => OnMain(() =>
+    {
+        var input = FindField(_reader.Read(), field, node => node.IsInput);
+        return input is null ? NoField(field, "entry or editor") : TypeInto((InputView)input.Element!, text);
+    });
+
+    /// <summary>Picks <paramref name="item"/> in the picker found by <paramref name="field"/> (as for <see cref="Type"/>).</summary>
+    public string Pick(string? field, string item) => OnMain(() =>
+    {
+        var picker = FindField(_reader.Read(), field, node => node.IsPicker);
+        return picker is null ? NoField(field, "picker") : PickIn(picker.Element!, item);
+    });
+
+    /// <summary>The phone's back button.</summary>
+    public string Back() => OnMain(() =>
+        ((IWindow)_window).BackButtonClicked() ? "went back" : "nothing to go back to (the phone would leave the app)");
+
+    /// <summary>Taps the tab titled <paramref name="title"/> in the tab bar.</summary>
+    public string Tab(string title) => OnMain(() =>
+    {
+        if (_window.Page is not Shell { CurrentItem: { } shellItem } || _window.Navigation.ModalStack.Count > 0
+            || !Shell.GetTabBarIsVisible(_reader.CurrentPage))
+        {
+            return "no tab bar on the screen";
+        }
+        var tabs = shellItem.Items.Where(section => section.IsVisible && section.Items.Any(content => content.IsVisible)).ToList();
+        var tab = tabs.FirstOrDefault(section => Same(section.Title, title));
+        if (tabs.Count < 2 || tab is null)
+        {
+            return $"no tab {ScreenNode.Quote(title)}; tabs: {string.Join(" | ", tabs.Select(section => section.Title))}";
+        }
+        ((IShellItemController)shellItem).ProposeSection(tab, true);
+        return $"tab {tab.Title}";
+    });
+
+    /// <summary>Waits until the app has done what it had to do (or waits on the user).</summary>
+    public string Wait() =>
+        _dispatcher.WaitUntilIdle(WaitTimeout, () => _reader.Read().Children.Skip(1).Any(overlay => overlay.WaitsForUser))
+            ? "ready"
+            : $"still busy after {WaitTimeout.TotalSeconds:0} s";
+
+    T OnMain<T>(Func<T> function) => _dispatcher.Invoke(function);
+
+    string TypeLine(string rest)
+    {
+        var (field, text) = SplitField(rest, node => node.IsInput);
+        var input = FindField(_reader.Read(), field, node => node.IsInput);
+        return input is null ? NoField(field, "entry or editor") : TypeInto((InputView)input.Element!, text);
+    }
+
+    string PickLine(string rest)
+    {
+        var (field, item) = SplitField(rest, node => node.IsPicker);
+        var picker = FindField(_reader.Read(), field, node => node.IsPicker);
+        return picker is null ? NoField(field, "picker") : PickIn(picker.Element!, item);
+    }
+
+    /// <summary>
+    /// Splits "&lt;field&gt; &lt;text&gt;": a quoted field, else the longest leading words that name a
+    /// field on the screen; with none, the whole line is the text (for the focused or only field).
+    /// </summary>
+    (string? Field, string Text) SplitField(string rest, Func<ScreenNode, bool> kind)
+    {
+        var quoted = Regex.Match(rest, "^\"([^\"]*)\"\\s*(.*)$");
+        if (quoted.Success)
+        {
+            return (quoted.Groups[1].Value, Unquote(quoted.Groups[2].Value));
+        }
+        var screen = _reader.Read();
+        var words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        for (var count = words.Length; count >= 1; count--)
+        {
+            var field = string.Join(' ', words.Take(count));
+            if (FieldsOn(screen, kind).Any(entry => entry.Names.Any(name => Same(name, field))))
+            {
+                return (field, Unquote(string.Join(' ', words.Skip(count))));
+            }
+        }
+        return (null, Unquote(rest));
+    }
+
+    /// <summary>The fields of a kind, each with the label shown before it and its x:Name added to its names.</summary>
+    static List<(ScreenNode Node, List<string> Names)> FieldsOn(ScreenNode screen, Func<ScreenNode, bool> kind)
+    {
+        var fields = new List<(ScreenNode, List<string>)>();
+        foreach (var node in Layers(screen).SelectMany(layer => layer.DescendantsAndSelf()).Where(kind))
+        {
+            var names = new List<string>(node.Names);
+            if (node.Label is not null)
+            {
+                names.Add(node.Label);
+            }
+            if (node.Element?.StyleId is { Length: > 0 } styleId)
+            {
+                names.Add(styleId);
+            }
+            fields.Add((node, names));
+        }
+        return fields;
+    }
+
+    ScreenNode? FindField(ScreenNode screen, string? field, Func<ScreenNode, bool> kind)
+    {
+        var fields = FieldsOn(screen, kind);
+        if (field is null)
+        {
+            return fields.FirstOrDefault(entry => entry.Node.Element == _focused).Node
+                ?? (fields.Count == 1 ? fields[0].Node : null);
+        }
+        return fields.FirstOrDefault(entry => entry.Names.Any(name => Same(name, field))).Node
+            ?? fields.FirstOrDefault(entry => entry.Names.Any(name => Contains(name, field))).Node;
+    }
+
+    static string NoField(string? field, string kind) => field is null
+        ? $"say which {kind}: there is no focused one and not just one on the screen"
+        : $"no {kind} on the screen for {ScreenNode.Quote(field)}";
+
+    /// <summary>What a keyboard does: focus the field, replace its text a character at a time, press return.</summary>
+    string TypeInto(InputView input, string text)
+    {
+        if (!input.IsEnabled || input.IsReadOnly)
+        {
+            return "the field does not take text (disabled or read only)";
+        }
+        if (_focused != input)
+        {
+            if (_focused is not null)
+            {
+                ((IView)_focused).IsFocused = false;
+            }
+            ((IView)input).IsFocused = true;
+            _focused = input;
+        }
+        if (!string.IsNullOrEmpty(input.Text))
+        {
+            input.Text = string.Empty;
+        }
+        foreach (var character in text)
+        {
+            if ((input.Text?.Length ?? 0) >= input.MaxLength)
+            {
+                break;
+            }
+            input.Text += character;
+        }
+        switch (input)
+        {
+            case Entry entry:
+                ((IEntry)entry).Completed();
+                break;
+            case Editor editor:
+                ((IEditor)editor).Completed();
+                break;
+            case SearchBar searchBar:
+                ((ISearchBar)searchBar).SearchButtonPressed();
+                break;
+        }
+        return $"typed {ScreenNode.Quote(input is Entry { IsPassword: true } ? new string('•', text.Length) : text)}";
+    }
+
+    static string PickIn(Element element, string item)
+    {
+        switch (element)
+        {
+            case VisualElement { IsEnabled: false }:
+                return "the picker is not enabled";
+            case Picker picker:
+                var index = picker.Items.ToList().FindIndex(shown => Same(shown, item));
+                if (index < 0)
+                {
+                    index = picker.Items.ToList().FindIndex(shown => Contains(shown, item));
+                }
+                if (index < 0)
+                {
+                    return $"no item {ScreenNode.Quote(item)}; items: {string.Join(" | ", picker.Items)}";
+                }
+                picker.SelectedIndex = index;
+                return $"picked {ScreenNode.Quote(picker.Items[index])}";
+            case DatePicker datePicker when DateTime.TryParse(item, out var date):
+                datePicker.Date = date;
+                return $"picked {date:yyyy-MM-dd}";
+            case TimePicker timePicker when TimeSpan.TryParse(item, out var time):
+                timePicker.Time = time;
+                return $"picked {time:hh\\:mm}";
+        }
+        return $"cannot pick {ScreenNode.Quote(item)} there";
+    }
+
+    /// <summary>The layers a finger meets first: the last opened alert, popup or sheet, down to the page.</summary>
+    static IEnumerable<ScreenNode> Layers(ScreenNode screen) => screen.Children.AsEnumerable().Reverse();
+
+    /// <summary>
+    /// What shows <paramref name="target"/>: its text or AutomationId the same, else its text
+    /// containing it; the last opened layer first.
+    /// </summary>
+    static ScreenNode? Find(ScreenNode screen, string target)
+    {
+        var matchers = new Func<ScreenNode, bool>[]
+        {
+            node => node.Names.Any(name => Same(name, target)),
+            node => node.Names.Any(name => Contains(name, target)),
+        };
+        foreach (var matches in matchers)
+        {
+            foreach (var layer in Layers(screen))
+            {
+                var node = layer.DescendantsAndSelf().FirstOrDefault(matches);
+                if (node is not null)
+                {
+                    return node;
+                }
+            }
+        }
+        return null;
+    }
+
+    static string Normal(string text) => Regex.Replace(text, @"\s+", " ").Trim();
+
+    static bool Same(string? shown, string wanted) =>
+        shown is not null && string.Equals(Normal(shown), Normal(wanted), StringComparison.OrdinalIgnoreCase);
+
+    static bool Contains(string? shown, string wanted) =>
+        shown is not null && Normal(wanted).Length > 0 && Normal(shown).Contains(Normal(wanted), StringComparison.OrdinalIgnoreCase);
+
+    static string Unquote(string text) =>
+        text.Length >= 2 && text[0] == '"' && text[^1] == '"' ? text[1..^1] : text;
+}
