@@ -111,7 +111,7 @@ public partial class LoginPageModel : PageModelBase
                 // Called only after a user has been set on the context.
                 await _appEnvironment.CompleteSignInAsync(signInContext);
 
-                if (_pinService.HasPin(UserType.Staff))
+                if (_pinService.HasPin(UserType.Parent))
                 {
                     await _pageService.NavigateToAsync($"//{BRANELORNavigationRoute.MyChild}");
                 }

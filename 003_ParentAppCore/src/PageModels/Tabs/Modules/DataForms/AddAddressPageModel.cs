@@ -18,7 +18,7 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms;
 /// postcode lookup, others are typed in.
 /// </summary>
 [AddINotifyPropertyChangedInterface]
-public class AddAddressPageModel : PageModelBase
+public partial class AddAddressPageModel : PageModelBase
 {
     public AddAddressPageModel(
         IPageService pageService,

@@ -14,7 +14,7 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms;
 /// Page model for adding or editing one email address on a data-collection form.
 /// </summary>
 [AddINotifyPropertyChangedInterface]
-public class AddEmailPageModel : PageModelBase
+public partial class AddEmailPageModel : PageModelBase
 {
     public AddEmailPageModel(IPageService pageService, IDataCollectionManager dataCollectionManager)
 	{

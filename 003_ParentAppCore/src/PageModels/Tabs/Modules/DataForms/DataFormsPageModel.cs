@@ -1,3 +1,16 @@
+using System.Text;
+using AppFramework.Core.Contracts.AppServices;
+using AppFramework.Core.PageModels.Base;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using ParentApp.Core.Constants;
+using ParentApp.Core.Contracts.AppServices;
+using ParentApp.Core.Contracts.DataServices.QUALEDOR;
+using ParentApp.Core.Contracts.Environment;
+using ParentApp.Core.Contracts.Managers;
+using ParentApp.Core.Models.DataCollection;
+using ParentApp.Core.Models.WebServices.QUALEDOR.DataForms;
+
 namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms;
 
 public partial class DataFormsPageModel : PageModelBase

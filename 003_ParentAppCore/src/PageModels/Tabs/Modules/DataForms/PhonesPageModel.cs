@@ -17,7 +17,7 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms;
 /// <summary>
 /// Page model for the phone number list of a data form, shared by pupil and contact forms.
 /// </summary>
-public class PhonesPageModel : PageModelBase
+public partial class PhonesPageModel : PageModelBase
 {
     private readonly IPageService _pageService;
     private readonly IDataCollectionManager _dataCollectionManager;

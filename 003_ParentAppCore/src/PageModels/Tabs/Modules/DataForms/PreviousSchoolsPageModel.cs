@@ -18,7 +18,7 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms;
 /// Page model for the pupil's previous schools section of a data form, with next and previous
 /// navigation between sections.
 /// </summary>
-public class PreviousSchoolsPageModel : PageModelBase
+public partial class PreviousSchoolsPageModel : PageModelBase
 {
     private readonly IPageService _pageService;
     private readonly IDataCollectionManager _dataCollectionManager;

@@ -7,7 +7,7 @@ using ParentApp.Core.Contracts.Environment;
 using ParentApp.Core.Models.DataCollection;
 using ParentApp.Core.Models.WebServices.QUALEDOR;
 
-namespace ParentApp.Core.PageModels.Tabs.Modules.MedicalDetails;
+namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms;
 
 /// <summary>
 /// Read-only page model showing the pupil's first special-needs provision and first need.

@@ -7,14 +7,12 @@ using ParentApp.Core.Contracts.AppServices;
 using ParentApp.Core.Contracts.DataServices.QUALEDOR;
 using ParentApp.Core.Models.WebServices.Administration.Students;
 using ParentApp.Core.Models.WebServices.QUALEDOR;
-using ParentApp.Core.Models.WebServices.QUALEDOR.Users;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
-using static ParentApp.Core.Models.WebServices.QUALEDOR.User;
 
 namespace ParentApp.Core.PageModels.Tabs.MyChild.OnReport;
 
@@ -22,7 +20,7 @@ namespace ParentApp.Core.PageModels.Tabs.MyChild.OnReport;
 /// Marks every day that has a report on the calendar and lists only the reports for the selected
 /// day.
 /// </summary>
-public class OnReportDetailsPageModel : PageModelBase
+public partial class OnReportDetailsPageModel : PageModelBase
 {
 	private IEnumerable<OnReportDTO> _reports;
 

@@ -5,13 +5,10 @@ using ParentApp.Core.Contracts.AppServices;
 using ParentApp.Core.Contracts.DataServices.QUALEDOR;
 using ParentApp.Core.Contracts.Environment;
 using ParentApp.Core.Models.WebServices.QUALEDOR;
-using ParentApp.Core.Models.WebServices.QUALEDOR.Users;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using static ParentApp.Core.Models.UserDialogs.UserDialogsModel;
-using static ParentApp.Core.Models.WebServices.QUALEDOR.User;
 
 namespace ParentApp.Core.PageModels.Tabs.MyChild.Options;
 /// <summary>
@@ -40,7 +37,7 @@ public class OptionsFormPageModel : PageModelBase
 	}
 }
 
-public class OptionsPageModel(IPageService pageService, IConfigurationDataServices configurationDataServices)
+public partial class OptionsPageModel(IPageService pageService, IConfigurationDataServices configurationDataServices)
 	: PageModelBase
 {
 	private readonly IPageService _pageService = pageService;

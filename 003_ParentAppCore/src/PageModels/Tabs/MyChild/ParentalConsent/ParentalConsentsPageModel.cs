@@ -7,14 +7,12 @@ using ParentApp.Core.Contracts.AppServices;
 using ParentApp.Core.Contracts.DataServices.QUALEDOR;
 using ParentApp.Core.Contracts.Environment;
 using ParentApp.Core.Models.WebServices.QUALEDOR;
-using ParentApp.Core.Models.WebServices.QUALEDOR.Users;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using static ParentApp.Core.Models.UserDialogs.UserDialogsModel;
-using static ParentApp.Core.Models.WebServices.QUALEDOR.User;
+using ParentApp.Core.Models.WebServices.QUALEDOR.User;
 
 namespace ParentApp.Core.PageModels.Tabs.MyChild.ParentalConsent;
 
@@ -22,7 +20,7 @@ namespace ParentApp.Core.PageModels.Tabs.MyChild.ParentalConsent;
 /// Lists the child's consent items and lets the parent grant or revoke them one at a time or all at
 /// once, within what the school configuration allows.
 /// </summary>
-public class ParentalConsentsPageModel(IPageService pageService, IAppEnvironment appEnvironment,
+public partial class ParentalConsentsPageModel(IPageService pageService, IAppEnvironment appEnvironment,
 	IParentalConsentsDataServices parentalConsentsDataServices, IUserDataServices userDataServices)
 	: PageModelBase
 {

@@ -1,0 +1,76 @@
+using AppFramework.Core.PageModels.Base;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using ParentApp.Core.Constants;
+using ParentApp.Core.Contracts.AppServices;
+using ParentApp.Core.Contracts.DataServices.Environment;
+using ParentApp.Core.Contracts.Environment;
+using ParentApp.Core.Models.Environment;
+
+namespace ParentApp.Core.PageModels.Settings;
+
+/// <summary>
+/// Lists the signed-in accounts with their contacts per school; tapping a contact switches to it.
+/// </summary>
+public partial class AccountsPageModel : PageModelBase
+{
+    private readonly IPageService _pageService;
+    private readonly IAppEnvironment _appEnvironment;
+    private readonly IUserDataService _userDataService;
+
+    [ObservableProperty] private SwitchAccountContext switchAccountContext;
+
+    public AccountsPageModel(IPageService pageService, IAppEnvironment appEnvironment, IUserDataService userDataService)
+    {
+        _pageService = pageService;
+        _appEnvironment = appEnvironment;
+        _userDataService = userDataService;
+    }
+
+    public override async Task InitializeAsync()
+    {
+        try
+        {
+            await IsBusyFor(async () =>
+            {
+                SwitchAccountContext = await _userDataService.GetSwitchAccountContextAsync();
+            });
+        }
+        catch (Exception ex)
+        {
+            LogException(ex);
+        }
+    }
+
+    [RelayCommand]
+    private async Task SwitchAccountAsync(SelectAccountContactModel contact)
+    {
+        try
+        {
+            await IsBusyFor(async () =>
+            {
+                await _appEnvironment.SwitchAccountAsync(contact.Account, Convert.ToInt32(contact.SchoolId), contact.UserDTO.UserID, contact.FirstStudentId);
+            });
+
+            // The double-slash route replaces the stack, so the child's home is shown again for
+            // the switched account.
+            await _pageService.NavigateToAsync($"//{BRANELORNavigationRoute.MyChild}");
+        }
+        catch (Exception ex)
+        {
+            LogException(ex);
+        }
+    }
+
+    [RelayCommand]
+    private async Task NavigateAddAccountAsync()
+    {
+        // The flag tells the login page it is adding an account, not starting a first sign-in.
+        var parameters = new Dictionary<string, object>
+        {
+            { "IsAddAnotherAccountKey", true }
+        };
+
+        await _pageService.NavigateToAsync($"/{BRANELORNavigationRoute.Login}", parameters);
+    }
+}
