@@ -8,6 +8,10 @@ namespace AppFramework.Core.Models.Controls;
 /// </summary>
 public class CalendarSpecialDay
 {
+    public CalendarSpecialDay()
+    {
+    }
+
     public DateTime EventDate { get; set; }
 
     public string? Remark { get; set; }
@@ -15,6 +19,18 @@ public class CalendarSpecialDay
     public Color? DotColor { get; set; }
 
     public Color? BackgroundColor { get; set; }
+
+    /// <summary>
+    /// Shown in place of the day number when set.
+    /// </summary>
+    public string? Text { get; set; }
+
+    public Color? TextColor { get; set; }
+
+    /// <summary>
+    /// One chip under the day for each colour.
+    /// </summary>
+    public IEnumerable<Color>? ChipColors { get; set; }
 
     public CalendarSpecialDay(DateTime eventDate, string? remark, Color? dotColor, Color? backgroundColor)
     {

@@ -1,0 +1,8 @@
+namespace AppFramework.Core.Models.WebServices.Authentication;
+
+public enum UserType
+{
+    Parent,
+    Staff,
+    Admin
+}
