@@ -11,7 +11,6 @@ using ParentApp.Core.Models.Environment;
 using ParentApp.Core.Models.Store;
 using ParentApp.Core.Models.WebServices.QUALEDOR.ClubsTrips;
 using ParentApp.Core.Models.WebServices.QUALEDOR.Orders;
-using ParentApp.Core.WebServices.QUALEDOR.Orders;
 
 namespace ParentApp.Core.PageModels.Settings
 {

@@ -6,7 +6,6 @@ using ParentApp.Core.Constants;
 using ParentApp.Core.Contracts.AppServices;
 using ParentApp.Core.Contracts.DataServices.QUALEDOR;
 using ParentApp.Core.Models.WebServices.QUALEDOR.Orders;
-using ParentApp.Core.WebServices.QUALEDOR.Orders;
 
 namespace ParentApp.Core.PageModels.Settings
 {

@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.Input;
 using ParentApp.Core.Constants;
 using ParentApp.Core.Contracts.AppServices;
 using ParentApp.Core.Contracts.Environment;
-using ParentApp.Core.WebServices.QUALEDOR.Orders;
 
 namespace ParentApp.Core.PageModels.Settings
 {

@@ -7,7 +7,6 @@ using ParentApp.Core.Contracts.Environment;
 using Microsoft.Extensions.DependencyInjection;
 using ParentApp.Core.Constants;
 using ParentApp.Core.Models.Environment;
-using ParentApp.Core.Models.Startup;
 using ParentApp.Core.Models.WebServices.QUALEDOR;
 using AppFramework.Core.Contracts.AppServices;
 using AppFramework.Core.PageModels.Base;

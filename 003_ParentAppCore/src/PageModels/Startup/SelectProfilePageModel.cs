@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using AppFramework.Core.Contracts.AppServices;
-using AppFramework.Core.Helpers;
 using AppFramework.Core.Models.WebServices.Authentication;
 using AppFramework.Core.PageModels.Base;
 using CommunityToolkit.Mvvm.ComponentModel;

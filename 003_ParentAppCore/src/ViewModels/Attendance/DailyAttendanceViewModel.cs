@@ -7,7 +7,6 @@ using ParentApp.Core.Contracts.AppServices;
 using ParentApp.Core.Contracts.DataServices.Attendance;
 using ParentApp.Core.Contracts.DataServices.Curriculum;
 using ParentApp.Core.Contracts.Environment;
-using ParentApp.Core.Contracts.Localization;
 using ParentApp.Core.Models.WebServices.Attendance;
 using ParentApp.Core.Models.WebServices.Curriculum;
 using System.Collections.ObjectModel;

@@ -1,5 +1,4 @@
 using AppFramework.Core.Contracts.AppServices;
-using AppFramework.Core.Contracts.ViewModels.AdSearch;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 

@@ -6,16 +6,10 @@ using ParentApp.Core.Contracts.AppServices;
 using ParentApp.Core.Contracts.Store;
 using ParentApp.Core.Models.Store;
 using AppFramework.Core.Extensions;
-using AppFramework.Core.Helpers;
 using AppFramework.Core.Models.Controls;
 using AppFramework.Core.PageModels.Base;
-using AppFramework.Core.Utilities;
-using AppFramework.Core.ViewModels.Base;
 using CommunityToolkit.Mvvm.Input;
-using AppFramework.Core.Validations;
-using AppFramework.Core.Settings;
 using System.Collections.ObjectModel;
-using ParentApp.Core.Settings;
 
 namespace ParentApp.Core.ViewModels.Store;
 

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using ParentApp.Core.Contracts.AppServices;
 using ParentApp.Core.Contracts.DataServices.Administration.School;
-using ParentApp.Core.Models.Controls;
 using CommunityToolkit.Mvvm.Input;
 using AppFramework.Core.PageModels.Base;
 using ParentApp.Core.Contracts.DataServices.QUALEDOR;

@@ -14,12 +14,9 @@ using ParentApp.Core.Contracts.DataServices.Administration.Students;
 using ParentApp.Core.Contracts.DataServices.Framework;
 using ParentApp.Core.Contracts.DataServices.QUALEDOR;
 using ParentApp.Core.Contracts.Environment;
-using ParentApp.Core.Resx;
 
-using ParentApp.Core.Contracts.DataServices.OS;
 using ParentApp.Core.Models.WebServices.Administration.Students;
 using ParentApp.Core.Models.WebServices.Framework.Person;
-using ParentApp.Core.Services.Shared;
 
 using System.Collections.ObjectModel;
 

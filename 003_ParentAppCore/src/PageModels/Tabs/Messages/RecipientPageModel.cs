@@ -12,7 +12,6 @@ using ParentApp.Core.Contracts.DataServices.Framework;
 using ParentApp.Core.Contracts.DataServices.QUALEDOR;
 using ParentApp.Core.Contracts.Environment;
 using ParentApp.Core.Models.WebServices.Framework.Person;
-using ParentApp.Core.Resx;
 
 using System.Collections.ObjectModel;
 using System.IO;

@@ -1,11 +1,5 @@
 using System;
 using ParentApp.Core.PageModels;
-using ParentApp.Core.PageModels.PopupModels;
-using AppFramework.Common.DependencyInjection;
-using ParentApp.Core.Services;
-using AppFramework.Core.Classes.Utilities;
-using ParentApp.Core.Plugins.Navigation;
-using ParentApp.Core.Config;
 using System.ComponentModel;
 using Microsoft.Maui.Controls;
 using Newtonsoft.Json;

@@ -12,9 +12,6 @@ using ParentApp.Core.Contracts.DataServices.Framework;
 using ParentApp.Core.Contracts.Environment;
 using ParentApp.Core.Models.Environment;
 using ParentApp.Core.Models.WebServices.QUALEDOR.ClubsTrips;
-using ParentApp.Core.PageModels.Tabs.Behaviour;
-using ParentApp.Core.PageModels.Tabs.Homeworks;
-using ParentApp.Core.PageModels.Tabs.Tasks;
 using ParentApp.Core.ViewModels.Attendance;
 
 namespace ParentApp.Core.PageModels.Tabs.MyChild;

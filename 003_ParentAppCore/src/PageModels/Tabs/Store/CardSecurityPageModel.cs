@@ -1,7 +1,4 @@
 using AppFramework.Core.PageModels.Base;
-using AppFramework.Extensions;
-using AppFramework.Extensions.Models;
-using AppFramework.Utilities.Enums;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui;
 using Microsoft.Maui.Accessibility;
@@ -20,7 +17,6 @@ using Microsoft.Maui.Media;
 using Microsoft.Maui.Storage;
 using Newtonsoft.Json;
 using ParentApp.Core.Contracts.AppServices;
-using ParentApp.Core.Contracts.Services;
 using ParentApp.Core.Contracts.Store;
 using ParentApp.Core.Models.Store;
 using System.Runtime.CompilerServices;

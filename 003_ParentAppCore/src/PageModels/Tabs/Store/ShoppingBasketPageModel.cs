@@ -1,8 +1,6 @@
 using AppFramework.Core.Contracts.Persistence;
 using AppFramework.Core.Models.Controls;
-using AppFramework.Core.Models.Filters.DateTimes;
 using AppFramework.Core.PageModels.Base;
-using AppFramework.Core.Services.CachedObjectStore;
 using AsyncAwaitBestPractices;
 using CommunityToolkit.Mvvm.Input;
 using ParentApp.Core.Constants;

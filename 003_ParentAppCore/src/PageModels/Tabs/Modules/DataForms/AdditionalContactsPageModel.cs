@@ -1,5 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using AppFramework.Core.Models.Services;
 using ParentApp.Core.Constants;
 using ParentApp.Core.Contracts.AppServices;
 using ParentApp.Core.Contracts.Managers;

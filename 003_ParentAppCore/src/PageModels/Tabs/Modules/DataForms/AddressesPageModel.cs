@@ -6,7 +6,6 @@ using ParentApp.Core.Contracts.AppServices;
 using ParentApp.Core.Contracts.Managers;
 using ParentApp.Core.Models.DataCollection;
 using ParentApp.Core.Models.WebServices.QUALEDOR.DataForms;
-using ParentApp.Core.Services.DataStoreService.QUALEDOR.Setup;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

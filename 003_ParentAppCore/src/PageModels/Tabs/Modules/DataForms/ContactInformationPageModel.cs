@@ -4,7 +4,6 @@ using ParentApp.Core.Constants;
 using ParentApp.Core.Contracts.AppServices;
 using ParentApp.Core.Contracts.Managers;
 using ParentApp.Core.Models.DataCollection;
-using ParentApp.Core.Services;
 using AppFramework.Core.Models.Controls;
 using AppFramework.Core.PageModels.Base;
 

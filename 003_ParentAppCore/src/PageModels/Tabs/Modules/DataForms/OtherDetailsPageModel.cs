@@ -4,12 +4,10 @@ using Microsoft.Maui.Controls;
 using ParentApp.Core.Constants;
 using ParentApp.Core.Contracts.AppServices;
 using ParentApp.Core.Contracts.Managers;
-using ParentApp.Core.Models.DCG;
 using ParentApp.Core.Models.DataCollection;
 using ParentApp.Core.Models.WebServices.QUALEDOR;
 using ParentApp.Core.Models.WebServices.QUALEDOR.DataForms;
 using ParentApp.Core.Models.WebServices.QUALEDOR.DataForms.DCG;
-using ParentApp.Core.Utilities;
 
 namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms
 {

@@ -8,7 +8,6 @@ using AppFramework.Core.Models.Controls;
 using ParentApp.Core.Constants;
 using ParentApp.Core.Contracts.AppServices;
 using ParentApp.Core.Contracts.Managers;
-using ParentApp.Core.Contracts.Repositories;
 using ParentApp.Core.Models.DataCollection;
 using ParentApp.Core.Models.WebServices.QUALEDOR.DataForms;
 

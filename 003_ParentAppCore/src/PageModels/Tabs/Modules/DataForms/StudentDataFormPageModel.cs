@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using MvvmTranslateExtension.Core;
 using AppFramework.Core.Models.Controls;
 using AppFramework.Core.PageModels.Base;
 using AppFramework.Core.Extensions;

@@ -19,7 +19,6 @@ using ParentApp.Core.Contracts.DataServices.Environment;
 using ParentApp.Core.Contracts.Environment;
 using ParentApp.Core.Models.Dinner;
 using ParentApp.Core.Models.WebServices.Dinner;
-using ParentApp.Core.Navigation;
 using ParentApp.Core.ViewModels.Dinner;
 
 namespace ParentApp.Core.PageModels.Tabs.Modules.Dinner;

@@ -13,7 +13,6 @@ using ParentApp.Core.Contracts.AppServices;
 using ParentApp.Core.Contracts.DataServices.QUALEDOR;
 using ParentApp.Core.Contracts.Environment;
 using ParentApp.Core.Models;
-using ParentApp.Core.Models.Constants;
 using ParentApp.Core.Models.Environment;
 using ParentApp.Core.Models.OutstandingPayments;
 using ParentApp.Core.Models.Store;

@@ -11,7 +11,6 @@ using AppFramework.Core.PageModels.Base;
 using ParentApp.Core.Models.Store;
 using ParentApp.Core.Models.WebServices.QUALEDOR.Payments;
 using ParentApp.Core.Models.WebServices.QUALEDOR.User;
-using ParentApp.Core.Services.DataServices.QUALEDOR;
 using System.Collections.ObjectModel;
 
 namespace ParentApp.Core.PageModels.Tabs.Modules.OutstandingPayments

@@ -1,5 +1,4 @@
 namespace ParentApp.Core.PageModels.Tabs.MyChild.Behaviour;
-using ParentApp.Core.Enums;
 using Serilog;
 
 /// <summary>

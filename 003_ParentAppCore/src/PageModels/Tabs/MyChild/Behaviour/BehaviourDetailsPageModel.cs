@@ -2,7 +2,6 @@ using AppFramework.Core.PageModels.Base;
 using CommunityToolkit.Mvvm.Input;
 using ParentApp.Core.Contracts.AppServices;
 using ParentApp.Core.Contracts.DataServices.Behaviour;
-using ParentApp.Core.Enums;
 using ParentApp.Core.Models.WebServices.Behaviour;
 using System;
 using System.Collections.Generic;

@@ -13,7 +13,6 @@ using ParentApp.Core.Contracts.Environment;
 using ParentApp.Core.Models.WebServices.Behaviour;
 using ParentApp.Core.Models.WebServices.Curriculum;
 using ParentApp.Core.Models.WebServices.QUALEDOR.User;
-using ParentApp.Core.ViewModels.Tabs.MyChild.Behaviour;
 using System.Collections.ObjectModel;
 
 namespace ParentApp.Core.PageModels.Tabs.MyChild.Behaviour;

@@ -1,9 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using AppFramework.Core.PageModels.Base;
-using AppFramework.Core.Resources.Languages;
 using ParentApp.Core.Contracts.DataServices;
 using ParentApp.Core.Contracts.Environment;
-using ParentApp.Core.Messages;
 using ParentApp.Core.Models.WebServices.Exams;
 
 namespace ParentApp.Core.PageModels.Tabs.MyChild.Exams

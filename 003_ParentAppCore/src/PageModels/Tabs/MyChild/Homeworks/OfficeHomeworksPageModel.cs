@@ -1,11 +1,9 @@
-using AppFramework.Core.Messages.Base;
 using AppFramework.Core.PageModels.Base;
 using CommunityToolkit.Mvvm.Input;
 using ParentApp.Core.Constants;
 using ParentApp.Core.Contracts.AppServices;
 using ParentApp.Core.Contracts.DataServices.Administration.Students;
 using ParentApp.Core.Contracts.Environment;
-using ParentApp.Core.Messages;
 using ParentApp.Core.Models.Homework;
 
 namespace ParentApp.Core.PageModels.Tabs.MyChild.Homeworks
