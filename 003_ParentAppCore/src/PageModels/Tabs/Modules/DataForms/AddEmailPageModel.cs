@@ -3,6 +3,7 @@ using ParentApp.Core.Contracts.AppServices;
 using ParentApp.Core.Contracts.Managers;
 using ParentApp.Core.Models.DataCollection;
 using ParentApp.Core.Models.WebServices.QUALEDOR.DataForms;
+using ParentApp.Core.Models.WebServices.Framework.Lookup;
 using AppFramework.Core.Models.Controls;
 using AppFramework.Core.PageModels.Base;
 using AppFramework.Core.PageModels.Decorators;
