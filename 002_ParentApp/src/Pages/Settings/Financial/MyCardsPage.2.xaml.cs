@@ -1,4 +1,3 @@
-using AppFramework.Controls;
 using AppFramework.Controls.Chip;
 using AppFramework.Pages.Base;
 using CommunityToolkit.Maui.Converters;

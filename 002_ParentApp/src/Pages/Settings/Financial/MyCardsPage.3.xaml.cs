@@ -133,6 +133,72 @@ public partial class MyCardsPage : ContentPageBase
 		return loadDataTemplate;
 	}
 
+	/// <summary>
+	/// Content for one saved card row, from the card template above.
+	/// </summary>
+	private object CreateSavedCardTemplate() => CreateCardTemplate().CreateContent();
+
+	/// <summary>
+	/// One recent order row; a tap opens the order's details.
+	/// </summary>
+	private object CreateRecentOrderTemplate()
+	{
+		var dayLabel = new Label { FontSize = 14, FontFamily = FindResource("FontMedium") as string, HorizontalOptions = LayoutOptions.Center };
+		dayLabel.SetBinding(Label.TextProperty, new Binding("OrderDate", stringFormat: "{0:dd}"));
+		dayLabel.SetDynamicResource(Label.TextColorProperty, "BlueGray600");
+
+		var monthLabel = new Label { FontSize = 14, FontFamily = FindResource("FontMedium") as string, HorizontalOptions = LayoutOptions.Center };
+		monthLabel.SetBinding(Label.TextProperty, new Binding("OrderDate", stringFormat: "{0:MMM}"));
+		monthLabel.SetDynamicResource(Label.TextColorProperty, "BlueGray600");
+
+		var orderNumberLabel = new Label { FontSize = 14, FontFamily = FindResource("FontMedium") as string };
+		orderNumberLabel.SetBinding(Label.TextProperty, new Binding("OrderNumber"));
+		orderNumberLabel.SetDynamicResource(Label.TextColorProperty, "BlueGray700");
+
+		var paymentMethodLabel = new Label { FontSize = 12, FontFamily = FindResource("FontMedium") as string };
+		paymentMethodLabel.SetBinding(Label.TextProperty, new Binding("PaymentMethod"));
+		paymentMethodLabel.SetDynamicResource(Label.TextColorProperty, "BlueGray600");
+
+		var totalLabel = new Label { FontSize = 14, FontFamily = FindResource("FontMedium") as string, VerticalOptions = LayoutOptions.Center };
+		totalLabel.SetBinding(Label.TextProperty, new Binding("OrderTotalAmount", stringFormat: "£{0:F2}"));
+		totalLabel.SetDynamicResource(Label.TextColorProperty, "BlueGray600");
+
+		var date = new StackLayout { Margin = new Thickness(4, 0, 4, 0), Children = { dayLabel, monthLabel } };
+
+		var separator = new BoxView();
+		Grid.SetColumn(separator, 1);
+		separator.SetDynamicResource(VisualElement.BackgroundColorProperty, "BlueGray600");
+
+		var details = new StackLayout { Children = { orderNumberLabel, paymentMethodLabel } };
+		Grid.SetColumn(details, 2);
+
+		Grid.SetColumn(totalLabel, 3);
+
+		var grid = new Grid
+		{
+			Margin = new Thickness(8),
+			ColumnDefinitions =
+			{
+				new ColumnDefinition { Width = GridLength.Auto },
+				new ColumnDefinition { Width = 1 },
+				new ColumnDefinition { Width = GridLength.Star },
+				new ColumnDefinition { Width = GridLength.Auto },
+			},
+			Children = { date, separator, details, totalLabel }
+		};
+
+		var tap = new TapGestureRecognizer();
+		tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding(
+			path: nameof(MyCardsPageModel.NavigateOrderDetailsCommand),
+			source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(MyCardsPageModel))));
+		tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+		grid.GestureRecognizers.Add(tap);
+
+		var root = new Border { Content = grid };
+		root.SetDynamicResource(VisualElement.BackgroundColorProperty, "BlueGray50");
+		return root;
+	}
+
 	private object FindResource(string key)
 	{
 		if (Resources.TryGetValue(key, out var value))

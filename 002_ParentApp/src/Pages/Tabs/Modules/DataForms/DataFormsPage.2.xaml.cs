@@ -1,12 +1,5 @@
-using AppFramework.Core.PageModels;
 using AppFramework.Pages.Base;
-using ParentApp.Core.Enums;
 using ParentApp.Core.PageModels.Tabs.Modules.DataForms;
-using ParentApp.Pages.Modals.Message;
-using ParentApp.Pages.Modals.ToDo.MyAlerts;
-using ParentApp.Pages.Tabs.Modules.DataForms.DataFormFull;
-using ParentApp.Pages.Tabs.Modules.DataForms.SchoolFees;
-using ParentApp.Pages.Tabs.Modules.DataForms.StudentFastener;
 using Microsoft.Maui.Controls;
 
 namespace ParentApp.Pages.Tabs.Modules.DataForms;

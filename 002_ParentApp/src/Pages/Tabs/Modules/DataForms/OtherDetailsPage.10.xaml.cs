@@ -1,38 +1,23 @@
-using AppFramework.Constants;
 using AppFramework.Controls.WelnelorInput;
-using AppFramework.ViewModels;
-using AppLib.Common.Tools;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.DependencyInjection;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Localization;
 using Microsoft.Maui.Controls;
-using ParentApp.Constants;
 using ParentApp.Core.Models.WebServices.QUALEDOR;
-using ParentApp.Services;
-using ParentApp.ViewModels.Tabs.Modules.DataForms;
 
 namespace ParentApp.Pages.Tabs.Modules.DataForms;
 
 public partial class OtherDetailsPage : AppFramework.Pages.Base.ContentPageBase
 {
-    #region Constructors ...
-
-    public OtherDetailsPage()
-	{
-		InitializeComponent();
-	}
-
-	#endregion
-
     #region Templates ...
 
     /// <summary>
     /// Builds the row template for the school-defined extra fields; each row's binding context is
     /// expected to be a UserDefinedFieldDTO.
     /// </summary>
-    private static DataTemplate CreateUserDefinedFieldTemplate()
+    private static DataTemplate CreateSingleSelectFieldTemplate()
     {
         return new DataTemplate(() =>
         {

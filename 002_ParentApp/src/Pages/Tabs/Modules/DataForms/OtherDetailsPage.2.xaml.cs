@@ -1,4 +1,6 @@
 using AppFramework.Controls;
+using AppFramework.Controls.WelnelorInput;
+using ParentApp.Core.Models.WebServices.QUALEDOR;
 using AppFramework.Pages.Base;
 using CommunityToolkit.Maui.Converters;
 
@@ -134,5 +136,48 @@ public partial class OtherDetailsPage : ContentPageBase
         if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out var shared))
             return shared as Style;
         return null;
+    }
+
+    // Row builders for each user defined field type, used by the templates above. Currency and
+    // multi-line fields use the number and text rows.
+    private object LoadBoolTemplate() => LoadDataTemplate();
+    private object LoadDateTemplate() => new fr(this).LoadDataTemplate();
+    private object LoadTextTemplate() => CreateUserDefinedFieldTemplate().CreateContent();
+    private object LoadNumberTemplate() => CreateNumericFieldTemplate().CreateContent();
+    private object LoadCurrencyTemplate() => CreateNumericFieldTemplate().CreateContent();
+    private object LoadMultiLineTemplate() => CreateUserDefinedFieldTemplate().CreateContent();
+    private object LoadSingleSelectTemplate() => CreateSingleSelectFieldTemplate().CreateContent();
+    private object LoadMultiSelectTemplate() => CreateListMultipleFieldCell();
+
+    // Builds one row of the user defined fields list: a switch bound to the field.
+    private object LoadDataTemplate()
+    {
+        var welnelorInput = new WelnelorSwitchInput();
+        welnelorInput.SetBinding(WelnelorInputBase.TitleProperty, nameof(UserDefinedFieldDTO.Title));
+        welnelorInput.SetBinding(WelnelorSwitchInput.TextProperty, nameof(UserDefinedFieldDTO.Title));
+        welnelorInput.SetBinding(WelnelorSwitchInput.IsSelectedProperty, nameof(UserDefinedFieldDTO.Value));
+        // HasError is turned into the input's visual state by the converter, so a failed field
+        // shows in an error state.
+        welnelorInput.SetBinding(WelnelorInputBase.StateProperty, new Binding(
+            nameof(UserDefinedFieldDTO.HasError),
+            converter: (IValueConverter)FindStaticResource("UDFErrorStateConverter")));
+
+        var templateRoot = new ViewCell
+        {
+            View = welnelorInput
+        };
+        return templateRoot;
+    }
+
+    private object FindStaticResource(string key)
+    {
+        // Resources defined on this page take precedence over application-wide ones with the same
+        // key.
+        if (Resources.TryGetValue(key, out var value))
+            return value;
+
+        // If neither dictionary has the key, the application dictionary indexer throws; this
+        // returns null only when there is no current application.
+        return Application.Current?.Resources[key];
     }
 }

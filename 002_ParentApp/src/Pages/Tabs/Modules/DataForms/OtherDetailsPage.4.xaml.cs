@@ -28,36 +28,4 @@ public partial class OtherDetailsPage : ContentPageBase
             WelnelorInputHelper.SearchAndAddError(view);
         }
     }
-
-    // Builds one row of the user defined fields list: a switch bound to the field.
-    private object LoadDataTemplate()
-    {
-        var welnelorInput = new WelnelorSwitchInput();
-        welnelorInput.SetBinding(WelnelorInputBase.TitleProperty, nameof(UserDefinedFieldDTO.Title));
-        welnelorInput.SetBinding(WelnelorSwitchInput.TextProperty, nameof(UserDefinedFieldDTO.Title));
-        welnelorInput.SetBinding(WelnelorSwitchInput.IsSelectedProperty, nameof(UserDefinedFieldDTO.Value));
-        // HasError is turned into the input's visual state by the converter, so a failed field
-        // shows in an error state.
-        welnelorInput.SetBinding(WelnelorInputBase.StateProperty, new Binding(
-            nameof(UserDefinedFieldDTO.HasError),
-            converter: (IValueConverter)FindStaticResource("UDFErrorStateConverter")));
-
-        var templateRoot = new ViewCell
-        {
-            View = welnelorInput
-        };
-        return templateRoot;
-    }
-
-    private object FindStaticResource(string key)
-    {
-        // Resources defined on this page take precedence over application-wide ones with the same
-        // key.
-        if (Resources.TryGetValue(key, out var value))
-            return value;
-
-        // If neither dictionary has the key, the application dictionary indexer throws; this
-        // returns null only when there is no current application.
-        return Application.Current?.Resources[key];
-    }
 }

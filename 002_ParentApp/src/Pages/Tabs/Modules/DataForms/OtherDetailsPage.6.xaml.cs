@@ -18,6 +18,7 @@ namespace ParentApp.Pages.Tabs.Modules.DataForms
                 };
 
                 input.SetBinding(WelnelorInputBase.TitleProperty, nameof(UserDefinedFieldDTO.Title));
+                input.SetValue(WelnelorTextInput.KeyboardTypeProperty, Keyboard.Text);
                 input.SetBinding(WelnelorTextInput.TextProperty, nameof(UserDefinedFieldDTO.Value));
                 // Non-editable fields are shown disabled, which makes them read-only.
                 input.SetBinding(VisualElement.IsEnabledProperty, nameof(UserDefinedFieldDTO.Editable));

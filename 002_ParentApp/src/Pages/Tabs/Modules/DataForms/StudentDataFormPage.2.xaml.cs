@@ -1,4 +1,3 @@
-using ParentApp.Core.Contracts.Services;
 using ParentApp.Core.PageModels.Tabs.Modules.DataForms;
 using AppFramework.Pages.Base;
 

@@ -1,15 +1,12 @@
 namespace ParentApp.Pages.Tabs.Modules.DataForms;
 
 using System.Web;
-using AndroidX.Activity.Result.Contract;
 using AppFramework.Pages.Base;
-using CommunityToolkit.Maui.Alerts;
 using Core.PageModels.Tabs.Modules.DataForms;
 using Microsoft.Extensions.Localization;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using Serilog;
-using Syncfusion.Maui.Barcode;
 
 
 [XamlFilePath("Pages\\Tabs\\Modules\\DataForms\\StudentDataFormPage.xaml")]

@@ -28,13 +28,6 @@ public partial class DinnerPage : ContentPageBase
     }
 
 
-    private void SfListViewDinnerMenu_OnItemTapped(Object sender, Syncfusion.Maui.ListView.ItemTappedEventArgs e)
-    {
-        // Clears selection after each tap so the multiple-selection list never shows items as
-        // selected.
-        this.SfListViewDinnerMenu.SelectedItem = null;
-    }
-
     private void InitializeComponent()
     {
         var invertedBoolConverter = new InvertedBoolConverter();
@@ -342,5 +335,64 @@ public partial class DinnerPage : ContentPageBase
         rootGrid.Children.Add(addDinnerMoneyGrid);
 
         this.Content = rootGrid;
+    }
+
+    private Syncfusion.Maui.ListView.SfListView SfListViewDinnerMenu;
+
+    // Row templates for the week's days (DinnerSelectionDay items, picked by DinnerMenuTemplateSelector)
+    // and for the ordered dinners and payments lists.
+
+    private object LoadSelectMenuTemplate() => this.CreateDinnerDayRow(false);
+
+    private object LoadSelectedMenuTemplate() => this.CreateDinnerDayRow(true);
+
+    private object LoadSelectedLockedMenuTemplate() => this.CreateDinnerDayRow(true);
+
+    private object LoadDisabledDateTemplate()
+    {
+        var row = (View)this.CreateDinnerDayRow(false);
+        row.Opacity = 0.5;
+        return row;
+    }
+
+    private object CreateDinnerDayRow(bool showSelectedMenu)
+    {
+        var dateLabel = new Label { FontFamily = (string)Application.Current.Resources["FontMedium"], FontSize = 14 };
+        dateLabel.SetBinding(Label.TextProperty, new Binding("SelectionDateTime", stringFormat: "{0:dddd dd/MM}"));
+        dateLabel.SetDynamicResource(Label.TextColorProperty, "BlueGray700");
+
+        var row = new VerticalStackLayout { Padding = new Thickness(8) };
+        row.Children.Add(dateLabel);
+
+        if (showSelectedMenu)
+        {
+            var menuLabel = new Label { FontSize = 12 };
+            menuLabel.SetBinding(Label.TextProperty, "SelectedDinnerMenu.Name");
+            menuLabel.SetDynamicResource(Label.TextColorProperty, "BlueGray600");
+            row.Children.Add(menuLabel);
+        }
+
+        var selectionLabel = new Label { FontSize = 12 };
+        selectionLabel.SetBinding(Label.TextProperty, "SelectionText");
+        selectionLabel.SetDynamicResource(Label.TextColorProperty, "BlueGray600");
+        row.Children.Add(selectionLabel);
+
+        return row;
+    }
+
+    private object LoadDinnerDetailsTemplate()
+    {
+        var dateLabel = new Label { Margin = new Thickness(8) };
+        dateLabel.SetBinding(Label.TextProperty, new Binding("DinnerDate", stringFormat: "{0:dd/MM/yyyy}"));
+        dateLabel.SetDynamicResource(Label.TextColorProperty, "BlueGray600");
+        return new ViewCell { View = dateLabel };
+    }
+
+    private object LoadDinnerPaymentTemplate()
+    {
+        var dateLabel = new Label { Margin = new Thickness(8) };
+        dateLabel.SetBinding(Label.TextProperty, new Binding("PaymentDate", stringFormat: "{0:dd/MM/yyyy}"));
+        dateLabel.SetDynamicResource(Label.TextColorProperty, "BlueGray600");
+        return new ViewCell { View = dateLabel };
     }
 }

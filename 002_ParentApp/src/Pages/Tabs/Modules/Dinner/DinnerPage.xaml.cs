@@ -5,9 +5,11 @@ namespace ParentApp.Pages.Tabs.Modules.Dinner;
 
 public partial class DinnerPage : ContentPageBase
 {
-    public DinnerPage(DinnerPageModel pageModel)
+    /// <summary>
+    /// The page is built in code by the parameterless constructor (DinnerPage.2).
+    /// </summary>
+    public DinnerPage(DinnerPageModel pageModel) : this()
     {
-        InitializeComponent();
         BindingContext = pageModel;
     }
 
@@ -16,6 +18,10 @@ public partial class DinnerPage : ContentPageBase
     /// </summary>
     private async void SfListViewDinnerMenu_OnItemTapped(object? sender, Syncfusion.Maui.ListView.ItemTappedEventArgs e)
     {
+        // Clears selection after each tap so the multiple-selection list never shows items as
+        // selected.
+        this.SfListViewDinnerMenu.SelectedItem = null;
+
         if (BindingContext is not DinnerPageModel pageModel) return;
 
         // Only DinnerSelectionDay items reach the command; taps on any other item are ignored.

@@ -7,4 +7,45 @@ namespace ParentApp.Pages.Tabs.Modules.ParentsEvening;
 
 public partial class ParentsEveningBookingsPage : ContentPageBase
 {
+    public ParentsEveningBookingsPage(ParentsEveningBookingsPageModel pageModel)
+    {
+        InitializeComponent();
+        BindingContext = pageModel;
+    }
+
+    /// <summary>
+    /// A tap on a quick-book row toggles that slot's selection through the page model.
+    /// </summary>
+    private async void ListViewQuickBookAppointments_OnItemTapped(object sender, ItemTappedEventArgs e)
+    {
+        if (BindingContext is not ParentsEveningBookingsPageModel pageModel)
+        {
+            return;
+        }
+
+        if (e.Item is PEQuickBookAppointmentDTO appointment)
+        {
+            await pageModel.QuickBookSessionTappedCommand.ExecuteAsync(appointment);
+        }
+    }
+}
+
+/// <summary>
+/// Picks the row template by the type of the appointment shown.
+/// </summary>
+public class AppointmentDataTemplateSelector : DataTemplateSelector
+{
+    public DataTemplate BookedAppointmentTemplate { get; set; }
+    public DataTemplate ViewOnlyAppointmentTemplate { get; set; }
+    public DataTemplate AvailableAppointmentTemplate { get; set; }
+
+    protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
+    {
+        return item switch
+        {
+            PEBookedAppointmentDTO => BookedAppointmentTemplate,
+            PEViewAppointmentDTO => ViewOnlyAppointmentTemplate,
+            _ => AvailableAppointmentTemplate
+        };
+    }
 }

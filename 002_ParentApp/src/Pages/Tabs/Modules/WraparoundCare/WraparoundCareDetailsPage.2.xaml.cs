@@ -1,14 +1,13 @@
-using AppFramework.Core.Helpers;
 using AppFramework.Pages.Base;
 using ParentApp.Core.Helpers;
 using ParentApp.Core.PageModels.Tabs.Modules.WraparoundCare;
-using ParentApp.Pages.Tabs.Forms.FamilyEmergencyInformation;
-using ParentApp.Pages.Tabs.MyAccount;
 
 namespace ParentApp.Pages.Tabs.Modules.WraparoundCare;
 
 public partial class WraparoundCareDetailsPage : ContentPageBase
 {
+    private WraparoundCareDetailsPageModel ViewModel => (WraparoundCareDetailsPageModel)BindingContext;
+
     protected override void OnAppearingCore()
     {
         base.OnAppearingCore();

@@ -1,6 +1,5 @@
 using Syncfusion.Maui.ListView;
 
-using AppFramework.Core.Classes.QuickList;
 using AppFramework.Pages.Base;
 using ParentApp.Core.PageModels.Tabs.Modules.WraparoundCare;
 

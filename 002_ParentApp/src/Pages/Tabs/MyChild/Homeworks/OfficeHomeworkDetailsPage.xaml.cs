@@ -11,10 +11,10 @@ public partial class OfficeHomeworkDetailsPage : ContentPageBase
     /// <summary>
     /// Initializes a new instance of the <see cref="OfficeHomeworkDetailsPage"/> class.
     /// </summary>
-    public OfficeHomeworkDetailsPage()
+    public OfficeHomeworkDetailsPage(OfficeHomeworkDetailsPageModel pageModel)
     {
-        // Builds the controls declared in the page's XAML; this constructor assigns no binding
-        // context.
+        // Builds the controls declared in the page's XAML, then binds them to the page model.
         InitializeComponent();
+        BindingContext = pageModel;
     }
 }

@@ -1,6 +1,5 @@
 using AppFramework.Pages.Base;
 using ParentApp.Core.PageModels.Tabs.MyChild.ParentalConsent;
-using ParentApp.Core.Resources.Fonts;
 using Syncfusion.Maui.ListView;
 
 namespace ParentApp.Pages.Tabs.MyChild.ParentalConsent
