@@ -3,6 +3,7 @@ using ParentApp.Core.Contracts.AppServices;
 using ParentApp.Core.Contracts.Managers;
 using ParentApp.Core.Models.DataCollection;
 using ParentApp.Core.Models.WebServices.QUALEDOR.DataForms;
+using ParentApp.Core.Models.WebServices.Framework.Lookup;
 using AppFramework.Core.Models.Controls;
 using AppFramework.Core.PageModels.Base;
 using AppFramework.Core.PageModels.Decorators;
@@ -14,7 +15,7 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms;
 /// Page model for adding or editing one email address on a data-collection form.
 /// </summary>
 [AddINotifyPropertyChangedInterface]
-public class AddEmailPageModel : PageModelBase
+public partial class AddEmailPageModel : PageModelBase
 {
     public AddEmailPageModel(IPageService pageService, IDataCollectionManager dataCollectionManager)
 	{

@@ -8,7 +8,6 @@ using AppFramework.Core.Models.Controls;
 using ParentApp.Core.Constants;
 using ParentApp.Core.Contracts.AppServices;
 using ParentApp.Core.Contracts.Managers;
-using ParentApp.Core.Contracts.Repositories;
 using ParentApp.Core.Models.DataCollection;
 using ParentApp.Core.Models.WebServices.QUALEDOR.DataForms;
 
@@ -18,7 +17,7 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms;
 /// Page model for the pupil's previous schools section of a data form, with next and previous
 /// navigation between sections.
 /// </summary>
-public class PreviousSchoolsPageModel : PageModelBase
+public partial class PreviousSchoolsPageModel : PageModelBase
 {
     private readonly IPageService _pageService;
     private readonly IDataCollectionManager _dataCollectionManager;
