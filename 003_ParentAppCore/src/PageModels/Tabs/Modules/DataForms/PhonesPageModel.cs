@@ -8,7 +8,6 @@ using AppFramework.Core.PageModels.Base;
 using ParentApp.Core.Constants;
 using ParentApp.Core.Contracts.AppServices;
 using ParentApp.Core.Contracts.Managers;
-using ParentApp.Core.Contracts.Repositories;
 using ParentApp.Core.Models.DataCollection;
 using ParentApp.Core.Models.WebServices.QUALEDOR.DataForms;
 
@@ -17,7 +16,7 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms;
 /// <summary>
 /// Page model for the phone number list of a data form, shared by pupil and contact forms.
 /// </summary>
-public class PhonesPageModel : PageModelBase
+public partial class PhonesPageModel : PageModelBase
 {
     private readonly IPageService _pageService;
     private readonly IDataCollectionManager _dataCollectionManager;
