@@ -65,7 +65,10 @@ public sealed class ScreenReader
         foreach (var popup in SyncfusionViews.OpenPopups())
         {
             var kind = popup.GetType().Name.Contains("BottomSheet", StringComparison.Ordinal) ? "sheet" : "popup";
-            Walk(popup, screen.Add(new ScreenNode(kind, popup) { WaitsForUser = true }));
+            var overlay = screen.Add(new ScreenNode(kind, popup));
+            Walk(popup, overlay);
+            // One with something to tap or fill in waits on the user (a progress HUD does not).
+            overlay.WaitsForUser = overlay.DescendantsAndSelf().Any(node => node.Tap is not null || node.IsInput);
         }
         _dialogs.Read(screen, this);
 
@@ -91,16 +94,24 @@ public sealed class ScreenReader
 
     ScreenNode ReadPage(Page page)
     {
-        var shows = Shell.GetNavBarIsVisible(page) && !string.IsNullOrEmpty(page.Title);
+        // The nav bar shows the title view when the page has one, else the title.
+        var navBar = Shell.GetNavBarIsVisible(page);
+        var titleView = navBar ? Shell.GetTitleView(page) ?? NavigationPage.GetTitleView(page) : null;
+        var shows = navBar && titleView is null && !string.IsNullOrEmpty(page.Title);
         var node = new ScreenNode($"page {page.GetType().Name}" + (shows ? " " + ScreenNode.Quote(page.Title) : string.Empty), page);
         if (shows)
         {
             node.Names.Add(page.Title);
         }
 
-        var titleView = Shell.GetTitleView(page) ?? NavigationPage.GetTitleView(page);
+        // The page's toolbar view (ContentPageBase.ToolbarView) prints once, in the title view
+        // when that holds it.
         var toolbarView = page.GetType().GetProperty("ToolbarView", Instance)?.GetValue(page) as View;
-        foreach (var view in new[] { titleView, toolbarView }.Distinct())
+        if (toolbarView is not null && titleView is not null && IsWithin(toolbarView, titleView))
+        {
+            toolbarView = null;
+        }
+        foreach (var view in new[] { titleView, toolbarView })
         {
             if (view is not null)
             {
@@ -269,7 +280,7 @@ public sealed class ScreenReader
             case Stepper stepper:
                 return Named($"stepper {stepper.Value}");
             case Image image when ImageName(image.Source) is { } name:
-                return Named($"image {name}");
+                return Named($"image {name}", name);
             case WebView webView:
                 return Named(webView.Source switch
                 {
@@ -281,13 +292,27 @@ public sealed class ScreenReader
         return null;
     }
 
+    static bool IsWithin(Element element, Element container)
+    {
+        for (var parent = element.Parent; parent is not null; parent = parent.Parent)
+        {
+            if (parent == container)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
     static string Placeholder(InputView input) =>
         string.IsNullOrEmpty(input.Placeholder) ? string.Empty : $" placeholder {ScreenNode.Quote(input.Placeholder)}";
 
+    // An icon font glyph in the private use area prints nothing; a plain character (say "‹") prints.
     static string? ImageName(ImageSource? source) => source switch
     {
         FileImageSource file when !string.IsNullOrEmpty(file.File) => file.File,
         UriImageSource uri when uri.Uri is not null => uri.Uri.ToString(),
+        FontImageSource font when !string.IsNullOrWhiteSpace(font.Glyph) && !font.Glyph.Any(c => c is >= '\ue000' and <= '\uf8ff') => font.Glyph,
         _ => null,
     };
 
