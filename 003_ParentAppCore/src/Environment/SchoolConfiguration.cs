@@ -1,6 +1,5 @@
 using AppFramework.Core.Extensions;
 using AppFramework.Core.Models.Environment;
-using AppFramework.Core.Utilities;
 using ParentApp.Core.Contracts.DataServices.QUALEDOR;
 using ParentApp.Core.Contracts.Environment;
 using ParentApp.Core.Models.Environment;

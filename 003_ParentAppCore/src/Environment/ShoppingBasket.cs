@@ -8,7 +8,6 @@ using ParentApp.Core.Environment;
 using ParentApp.Core.Models.Environment;
 using ParentApp.Core.Models.WebServices.QUALEDOR;
 using ParentApp.Core.Models.Store;
-using ParentApp.Core.Models.Store.BasketItems;
 using ParentApp.Core.Models.WebServices.QUALEDOR.Payments;
 using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.ApplicationModel;

@@ -1,6 +1,5 @@
 using System;
 using AppFramework.Core.Constants;
-using AppFramework.Core.Contracts;
 using AppFramework.Core.Extensions;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.ApplicationModel;

@@ -1,16 +1,8 @@
-using AppFramework.Core.Classes;
 using ParentApp.Core.Contracts.Environment;
 using ParentApp.Core.Contracts.Managers;
-using ParentApp.Core.Contracts.Managers.DataCollection;
 using ParentApp.Core.DataServices.Base;
-using ParentApp.Core.DataServices.DataCollection;
 using ParentApp.Core.Extensions;
-using ParentApp.Core.Globalization;
-using ParentApp.Core.Models.Common.Student;
-using ParentApp.Core.Models.Common.Student.DataCollection;
 using ParentApp.Core.Models.Environment;
-using ParentApp.Core.Models.ParentCare.DataCollection;
-using ParentApp.Core.Models.ParentCare.DataCollection.Requests;
 
 namespace ParentApp.Core.Managers
 {

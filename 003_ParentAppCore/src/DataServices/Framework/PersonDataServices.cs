@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 
 using AppFramework.Core.Contracts.Persistence;
 using AppFramework.Core.Contracts.WebServices.ServiceExecutor;
-using AppFramework.Core.Models.WebServices.Exceptions;
 using ParentApp.Core.Contracts.DataServices.Framework;
 using ParentApp.Core.Contracts.Environment;
 using ParentApp.Core.Models.Environment;

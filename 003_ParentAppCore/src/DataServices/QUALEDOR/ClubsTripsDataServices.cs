@@ -130,7 +130,7 @@ namespace ParentApp.Core.DataServices.QUALEDOR
         /// Each charge is given a letter label in server order: the first charge gets "A", the
         /// second "B".
         /// </summary>
-        public async Task<ClubTripDTO> GetClubDetailsAsync(int clubId, bool downloadAttachmentData, int studentId = -1, Models.Environment.QUALEDORAccount account = null)
+        public async Task<ClubTripDTO> GetClubDetailsAsync(int clubId, bool downloadAttachmentData = false, int studentId = -1, Models.Environment.QUALEDORAccount account = null)
         {
             var context = await _contextProvider.GetContextAsync(account, null, studentId);
             var response = await _serviceExecutor.GetAsync<ClubTripDTO>(

@@ -4,7 +4,6 @@ using ParentApp.Core.Contracts.DataServices.QUALEDOR;
 using ParentApp.Core.Contracts.Environment;
 using ParentApp.Core.Models.WebServices.QUALEDOR;
 using ParentApp.Core.Models.WebServices.QUALEDOR.Configuration;
-using ParentApp.Core.Models.WebServices.QUALEDOR.OrderAuthorisation;
 
 namespace ParentApp.Core.DataServices.QUALEDOR
 {

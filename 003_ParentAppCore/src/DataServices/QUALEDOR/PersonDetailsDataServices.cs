@@ -36,9 +36,9 @@ namespace ParentApp.Core.DataServices.QUALEDOR
         }
         #endregion
 
-        public async Task<QUALEDORPersonDetails> GetContactDetailsAsync(int studentId = -1, QUALEDORAccount? account = null)
+        public async Task<QUALEDORPersonDetails> GetContactDetailsAsync(int studentContactId = -1, QUALEDORAccount? account = null)
         {
-            QUALEDORDataServiceContext context = await _contextProvider.GetContextAsync(account, studentId: studentId);
+            QUALEDORDataServiceContext context = await _contextProvider.GetContextAsync(account, studentId: studentContactId);
             context.ServiceToken.EnableEnhancedLogging = true;
 
             var personDetails =

@@ -95,6 +95,32 @@ namespace ParentApp.Core.DataServices.QUALEDOR
         }
 
         /// <inheritdoc />
+        public async Task<ChangePasswordResult> UpdateUserPasswordAsync(string oldPassword, string newPassword, QUALEDORAccount account = null)
+        {
+            var context = await _contextProvider.GetContextAsync(account);
+            // The account settings route also changes the language and email; empty strings leave
+            // them as they are.
+            var response = await _serviceExecutor.PostAsync<SaveUserAccountDTO>("api/v1/qualedor/user/saveUserAccountSettings", new SaveUserAccountDTO
+            {
+                languagePreference = "",
+                emailAddress = "",
+                newPassword = newPassword,
+                currentPassword = oldPassword
+            }, context.ServiceToken);
+
+            // "0" means changed and "1" a wrong current password; any other answer is an error.
+            switch (response)
+            {
+                case "0":
+                    return ChangePasswordResult.Success;
+                case "1":
+                    return ChangePasswordResult.CurrentPasswordInvalid;
+                default:
+                    return ChangePasswordResult.Error;
+            }
+        }
+
+        /// <inheritdoc />
         public async Task SaveUserActivityAsync(QUALEDORUserActivityType activityType, int studentId = -1, QUALEDORAccount account = null)
         {
             // A studentId of -1 is the default and is passed on to the context provider, which

@@ -1,7 +1,5 @@
-using AppFramework.Core.Classes;
-using AppFramework.Core.Classes.SafeExecution;
 using AppFramework.Core.Contracts.WebServices.ServiceExecutor;
-using AppFramework.Core.Helpers;
+using AppFramework.Core.Models.WebServices.Shared;
 using ParentApp.Core.Constants;
 using System;
 using System.Collections;
@@ -9,18 +7,13 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using ParentApp.Core.Contracts.Environment;
-using ParentApp.Core.Contracts.Managers.DataCollection;
 using ParentApp.Core.Contracts.Managers.MyChild;
 using ParentApp.Core.DataServices.Base;
-using ParentApp.Core.DataServices.DataCollection;
 using ParentApp.Core.Extensions;
 using ParentApp.Core.Helpers;
-using ParentApp.Core.Localization;
 using ParentApp.Core.Models.Environment;
 using ParentApp.Core.Models.MyChild.ParentsEvening;
-using ParentApp.Core.Models.ParentCare;
-using ParentApp.Core.Models.ParentCare.DataCollection;
-using ParentApp.Core.Services.Navigation;
+using ParentApp.Core.Models.WebServices.Diary;
 
 namespace ParentApp.Core.Managers.MyChild
 {
@@ -68,6 +61,92 @@ namespace ParentApp.Core.Managers.MyChild
 				context.ServiceToken);
 
 			return null;
+		}
+
+		public async Task UpdateAvailableTimeSlotsForAppointmentAsync(Models.MyChild.ParentsEvening.ParentsEvening parentsEvening, PEAppointment appointment)
+		{
+			var context = await _contextProvider.GetContextAsync();
+			var timeSlots = await _serviceExecutor.GetAsync<TableContainer<PETimeSlotDTO>>(
+				$"api/v1/ParentsEvening/qualedor/findTimeSlots/{parentsEvening.ParentsEveningId}/{appointment.EmployeeId}/{context.ContactId}",
+				context.ServiceToken);
+
+			// Only the slots still free can be booked.
+			appointment.AvailableTimeSlots = timeSlots.Table
+				.Where(t => t.IsAvailable)
+				.Select(t => new PETimeSlot { AppointmentDate = t.AppointmentDate })
+				.ToList();
+		}
+
+		/// <summary>
+		/// Kept on the appointment until SaveChangesAsync sends it.
+		/// </summary>
+		public Task BookAppointmentAsync(Models.MyChild.ParentsEvening.ParentsEvening parentsEvening, PEAppointment appointment, PETimeSlot timeSlot)
+		{
+			appointment.BookedTimeSlot = timeSlot;
+			return Task.CompletedTask;
+		}
+
+		/// <summary>
+		/// Kept on the appointment until SaveChangesAsync sends it.
+		/// </summary>
+		public Task CancelAppointmentAsync(Models.MyChild.ParentsEvening.ParentsEvening parentsEvening, PEAppointment appointment)
+		{
+			appointment.BookedTimeSlot = null;
+			return Task.CompletedTask;
+		}
+
+		/// <summary>
+		/// Asks the school for a slot with each teacher from the arrival time on, and books each
+		/// suggestion into the matching appointment; SaveChangesAsync sends them.
+		/// </summary>
+		public async Task UpdateSuggestedAppointmentsAsync(Models.MyChild.ParentsEvening.ParentsEvening parentsEvening, PETimeSlot arrivalTime)
+		{
+			var context = await _contextProvider.GetContextAsync();
+			var suggestions = await _serviceExecutor.GetAsync<ICollection<PEQuickBookAppointmentDTO>>(
+				$"api/v1/ParentsEvening/qualedor/autoBookFindSlots/{parentsEvening.ParentsEveningId}/{context.StudentId}/{context.ContactId}/{arrivalTime.AppointmentDate.Hour}_{arrivalTime.AppointmentDate.Minute}",
+				context.ServiceToken);
+
+			foreach (var suggestion in suggestions)
+			{
+				var appointment = parentsEvening.Appointments.FirstOrDefault(a => a.EmployeeId == suggestion.EmployeeID && a.SubjectId == suggestion.SubjectID);
+				if (appointment != null && appointment.AppointmentId == 0)
+				{
+					appointment.BookedTimeSlot = new PETimeSlot { AppointmentDate = suggestion.AppointmentDate };
+				}
+			}
+		}
+
+		/// <summary>
+		/// Sends the changes: a saved booking with no slot left is cancelled, and a chosen slot not
+		/// saved yet is booked.
+		/// </summary>
+		public async Task SaveChangesAsync(Models.MyChild.ParentsEvening.ParentsEvening parentsEvening)
+		{
+			var context = await _contextProvider.GetContextAsync();
+			foreach (var appointment in parentsEvening.Appointments)
+			{
+				if (appointment.AppointmentId > 0 && appointment.BookedTimeSlot == null)
+				{
+					await _serviceExecutor.PostAsync("api/v1/ParentsEvening/qualedor/deleteTimeSlot",
+						new PEDeleteTimeSlotRequestDTO { parentsEveningAppointmentID = appointment.AppointmentId.ToString() },
+						context.ServiceToken);
+				}
+				else if (appointment.AppointmentId == 0 && appointment.BookedTimeSlot != null)
+				{
+					await _serviceExecutor.PostAsync("api/v1/ParentsEvening/qualedor/bookTimeSlot",
+						new PEBookRequestDTO
+						{
+							parentsEveningID = parentsEvening.ParentsEveningId,
+							contactID = context.ContactId,
+							studentID = context.StudentId,
+							employeeID = appointment.EmployeeId,
+							subjectID = appointment.SubjectId,
+							appointmentDate = appointment.BookedTimeSlot.AppointmentDate,
+							description = appointment.Description
+						},
+						context.ServiceToken);
+				}
+			}
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using ParentApp.Core.Models.WebServices.Framework.Lookup;
 using ParentApp.Core.Models.WebServices.QUALEDOR;
-using ParentApp.Core.Models.WebServices.QUALEDOR.Curriculum;
 using ParentApp.Core.Models.WebServices.QUALEDOR.DataForms;
 using System.Collections.ObjectModel;
 

@@ -10,6 +10,10 @@ namespace ParentApp.Core.Models.Store
         DinnerMoney,
         PayPoint,
         Offline,
-        NotSelected
+        DinnerMoneyAndCreditCard,
+        NotSelected,
+        // Other names of Card and PayPoint.
+        CreditCard = Card,
+        Paypoint = PayPoint
     }
 }

@@ -30,7 +30,7 @@ namespace ParentApp.Core.Contracts.DataServices.QUALEDOR
         /// </summary>
         Task<bool> AddToClubWaitingListAsync(int clubId, int studentId = -1, QUALEDORAccount account = null);
         Task RemoveFromClubWaitingListAsync(int clubId, int studentId = -1, QUALEDORAccount account = null);
-        Task<ClubTripDTO> GetClubDetailsAsync(int clubId, bool downloadAttachmentData, int studentId = -1, QUALEDORAccount account = null);
+        Task<ClubTripDTO> GetClubDetailsAsync(int clubId, bool downloadAttachmentData = false, int studentId = -1, QUALEDORAccount account = null);
         /// <summary>
         /// Checks first and places a reservation only if the check passes; the result says whether
         /// it was placed.

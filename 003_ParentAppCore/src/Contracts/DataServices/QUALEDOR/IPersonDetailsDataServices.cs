@@ -8,7 +8,7 @@ namespace ParentApp.Core.Contracts.DataServices.QUALEDOR
 {
     public interface IPersonDetailsDataServices
     {
-		Task<QUALEDORPersonDetails> GetContactDetailsAsync(int studentId = -1, QUALEDORAccount account = null);
+		Task<QUALEDORPersonDetails> GetContactDetailsAsync(int studentContactId = -1, QUALEDORAccount account = null);
 
 		Task<QUALEDORPersonDetails> GetStudentDetailsAsync(int studentId = -1, QUALEDORAccount account = null);
 

@@ -1,11 +1,13 @@
 namespace ParentApp.Core.Models.MyChild.ParentsEvening;
 
 /// <summary>
-/// This class has no members yet, so the only thing it can be given is a default instance.
+/// A time a meeting can start at.
 /// </summary>
 public class PETimeSlot
 {
     public PETimeSlot()
     {
     }
+
+    public DateTime AppointmentDate { get; set; }
 }

@@ -1,8 +1,6 @@
 using Newtonsoft.Json;
 using System.Net.Http;
-using ParentApp.Core.Classes.Types.Enums;
 using ParentApp.Core.Contracts.Environment;
-using ParentApp.Core.Contracts.Extensions;
 using Microsoft.Extensions.DependencyInjection;
 using ParentApp.Core.Extensions;
 

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using ParentApp.Core.Contracts.Environment;
 using System;
 using System.Net.Http;
-using ColorExtensions = ParentApp.Core.Extensions.ColorExtensions;
 using AppFramework.Core.Extensions;
 
 namespace ParentApp.Core.Models.WebServices.Attendance

@@ -2,7 +2,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;
 using System.Net.Http;
 using ParentApp.Core.Contracts.Environment;
-using ParentApp.Core.Contracts.Extensions;
 using ParentApp.Core.Extensions;
 
 namespace ParentApp.Core.Models.WebServices.Behaviour

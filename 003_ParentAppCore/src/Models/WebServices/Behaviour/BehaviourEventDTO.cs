@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using System;
 using System.Net.Http;
 using ParentApp.Core.Contracts.Environment;
-using ParentApp.Core.Contracts.Extensions;
 using Microsoft.Extensions.DependencyInjection;
 using ParentApp.Core.Extensions;
 

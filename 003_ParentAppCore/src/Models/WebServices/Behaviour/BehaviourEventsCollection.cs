@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using ParentApp.Core.Contracts.Environment;
-using ParentApp.Core.Contracts.Extensions;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace ParentApp.Core.Models.WebServices.Behaviour

@@ -1,7 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;
 using ParentApp.Core.Contracts.Environment;
-using ParentApp.Core.Contracts.Extensions;
 using ParentApp.Core.Extensions;
 using System.Collections.Generic;
 using System.Net.Http;

@@ -1,10 +1,6 @@
 using System;
 using ParentApp.Core.Extensions;
 using AppFramework.Core.Extensions;
-using ParentApp.Core.Models.Common.UI;
-using AppFramework.Core.Contracts.Providers.Media;
-using AppFramework.Core.Classes.ChildControls.Candelendar;
-using ParentApp.Core.Classes.WebServices.Modules.Curriculum;
 
 namespace ParentApp.Core.Models.WebServices.Curriculum
 {

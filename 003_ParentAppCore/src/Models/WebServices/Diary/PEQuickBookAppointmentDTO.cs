@@ -71,6 +71,12 @@ public class PEQuickBookAppointmentDTO : INotifyPropertyChanged
         }
     }
 
+    /// <summary>
+    /// Gets the name of the teacher the slot is with: the employee's name.
+    /// </summary>
+    /// <value>The name of the teacher.</value>
+    public string TeacherName => EmployeeName;
+
     private int _subjectID;
     /// <summary>
     /// Gets or sets the subject ID.

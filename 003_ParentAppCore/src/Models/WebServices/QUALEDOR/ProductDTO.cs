@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using AppFramework.Core.Models.Base;
 using Newtonsoft.Json;
 
 namespace ParentApp.Core.Models.WebServices.QUALEDOR

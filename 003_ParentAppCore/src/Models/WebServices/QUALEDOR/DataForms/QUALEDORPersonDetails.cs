@@ -1,4 +1,3 @@
-using AppFramework.Core.Models;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 namespace ParentApp.Core.Models.WebServices.QUALEDOR.DataForms;

@@ -1,4 +1,3 @@
-using AppFramework.Core.Helpers;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;

@@ -1,4 +1,3 @@
-using AppFramework.Core.Models;
 using System;
 using System.ComponentModel;
 namespace ParentApp.Core.Models.WebServices.QUALEDOR.Payments;

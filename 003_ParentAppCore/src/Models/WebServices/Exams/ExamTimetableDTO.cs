@@ -1,0 +1,14 @@
+using System;
+
+namespace ParentApp.Core.Models.WebServices.Exams
+{
+    /// <summary>
+    /// An exam in the student's timetable. ExamTime is the start time as "HH:mm", so it sorts in
+    /// time order.
+    /// </summary>
+    public class ExamTimetableDTO
+    {
+        public DateTime ExamDate { get; set; }
+        public string ExamTime { get; set; }
+    }
+}
