@@ -7,7 +7,6 @@ using ParentApp.Core.Contracts.Environment;
 using Microsoft.Extensions.DependencyInjection;
 using ParentApp.Core.Constants;
 using ParentApp.Core.Models.Environment;
-using ParentApp.Core.Models.Startup;
 using ParentApp.Core.Models.WebServices.QUALEDOR;
 using AppFramework.Core.Contracts.AppServices;
 using AppFramework.Core.PageModels.Base;
@@ -111,7 +110,7 @@ public partial class LoginPageModel : PageModelBase
                 // Called only after a user has been set on the context.
                 await _appEnvironment.CompleteSignInAsync(signInContext);
 
-                if (_pinService.HasPin(UserType.Staff))
+                if (_pinService.HasPin(UserType.Parent))
                 {
                     await _pageService.NavigateToAsync($"//{BRANELORNavigationRoute.MyChild}");
                 }
