@@ -69,9 +69,9 @@ namespace ParentApp.Core.Managers
                 form.Person.Addresses = new ObservableCollection<StudentAddressDTO>();
 
             if (form.IsContact)
-                form.UDFs = await _personDetailsDataServices.GetContactUserDefinedFieldsAsync(isAdmissionForm: form.IsAdmission);
+                form.UDFs = await _personDetailsDataServices.GetContactUserDefinedFieldsAsync(isAdmission: form.IsAdmission);
             else
-                form.UDFs = await _personDetailsDataServices.GetStudentUserDefinedFieldsAsync(isAdmissionForm: form.IsAdmission, studentId: -1);
+                form.UDFs = await _personDetailsDataServices.GetStudentUserDefinedFieldsAsync(isAdmission: form.IsAdmission, studentId: -1);
 
             // Turns each stored UDF Value string back into the selection objects the pickers bind
             // to. UDFs with an empty Value keep their defaults.
@@ -652,7 +652,7 @@ namespace ParentApp.Core.Managers
                 }
             }
 
-            await _personDetailsDataServices.SaveUserDefinedFieldsAsync(form.UDFs, !form.IsContact, isAdmissionForm: form.IsAdmission, studentId: -1);
+            await _personDetailsDataServices.SaveUserDefinedFieldsAsync(form.UDFs, !form.IsContact, isAdmission: form.IsAdmission, studentId: -1);
         }
 
         /// <summary>

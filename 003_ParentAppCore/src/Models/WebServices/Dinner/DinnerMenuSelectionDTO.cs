@@ -48,11 +48,12 @@ namespace ParentApp.Core.Models.WebServices.Dinner
     }
 
     /// <summary>
-    /// When meals can no longer be chosen: a number of days ahead, or a day of the week (Monday is
-    /// 1).
+    /// Whether the school lets parents choose meals, and when meals can no longer be chosen: a
+    /// number of days ahead, or a day of the week (Monday is 1).
     /// </summary>
     public class DinnerMenuConfigSettingsDTO
     {
+        public bool SelectMenuEnabled { get; set; }
         public bool CutOffEnabled { get; set; }
         public bool CutOffDaysCountEnabled { get; set; }
         public int CutOffDaysCount { get; set; }

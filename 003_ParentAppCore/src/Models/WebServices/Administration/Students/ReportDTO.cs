@@ -1,4 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
+using Newtonsoft.Json;
 using ParentApp.Core.Models.WebServices.Framework.Person;
 
 namespace ParentApp.Core.Models.WebServices.Administration.Students;
@@ -18,6 +19,7 @@ public class ReportDTO : ObservableObject
     public string FormatType { get; set; }
     public bool IsEncrypted { get; set; }
 
+    [JsonIgnore]
     public ImageSource FormatImage => "file_lines_blue.png";
 
     private ConversationDTO? _reportConversation;

@@ -1,3 +1,5 @@
+using Newtonsoft.Json;
+
 namespace ParentApp.Core.Models.WebServices.QUALEDOR.ImportantDocument
 {
     /// <summary>
@@ -11,6 +13,7 @@ namespace ParentApp.Core.Models.WebServices.QUALEDOR.ImportantDocument
         public string StartDate { get; set; }
         public List<ImportantDocumentAttachmentDTO> Attchements { get; set; }
 
+        [JsonIgnore]
         public ImageSource FormatImage => "file_lines_blue.png";
     }
 
