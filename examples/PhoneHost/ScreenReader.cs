@@ -220,6 +220,10 @@ public sealed class ScreenReader
         {
             case Label label:
                 var text = label.FormattedText?.ToString() ?? label.Text;
+                if (label.TextType == TextType.Html && text is not null)
+                {
+                    text = Regex.Replace(System.Net.WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]*>", " ")), @"\s+", " ").Trim();
+                }
                 return string.IsNullOrWhiteSpace(text) ? null : Named($"label {ScreenNode.Quote(text)}", text);
             case Button button:
                 var buttonNode = Named($"button {ScreenNode.Quote(button.Text)}{Disabled(button)}", button.Text);
