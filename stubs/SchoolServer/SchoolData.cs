@@ -1,0 +1,117 @@
+// Part of the stand-in school server (see Program.cs): the data of school.json, held in memory.
+
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace SchoolServer;
+
+/// <summary>
+/// The school's data as read from school.json. Every table is a JSON array of rows named with the
+/// property names the app's DTOs read. Writes change these rows for the run; the file is never written.
+/// </summary>
+public sealed class SchoolData
+{
+    public static readonly JsonNodeOptions NodeOptions = new() { PropertyNameCaseInsensitive = true };
+
+    private readonly Dictionary<string, Session> _sessions = new();
+
+    private SchoolData(string filePath, JsonObject root)
+    {
+        FilePath = filePath;
+        Root = root;
+    }
+
+    public string FilePath { get; }
+
+    public JsonObject Root { get; }
+
+    /// <summary>One request at a time reads or changes the data.</summary>
+    public SemaphoreSlim Gate { get; } = new(1, 1);
+
+    public static SchoolData Load(string filePath)
+    {
+        var root = JsonNode.Parse(File.ReadAllText(filePath), NodeOptions, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip })!.AsObject();
+        return new SchoolData(Path.GetFullPath(filePath), root);
+    }
+
+    public JsonArray Table(string name)
+    {
+        if (Root[name] is not JsonArray table)
+        {
+            table = new JsonArray(NodeOptions);
+            Root[name] = table;
+        }
+        return table;
+    }
+
+    public IEnumerable<JsonObject> Rows(string table) => Table(table).OfType<JsonObject>();
+
+    public JsonObject? Find(string table, string key, int id) => Rows(table).FirstOrDefault(r => r.Int(key) == id);
+
+    public JsonObject Get(string table, string key, int id) => Find(table, key, id) ?? throw new HttpError(404, $"No {table} row with {key} {id}");
+
+    public int NextId(string table, string key) => Rows(table).Select(r => r.Int(key)).DefaultIfEmpty(0).Max() + 1;
+
+    public JsonObject Add(string table, JsonObject row)
+    {
+        Table(table).Add(row);
+        return row;
+    }
+
+    // ---- schools, accounts, contacts and students -------------------------------------------
+
+    public JsonObject? School(int schoolId) => Find("Schools", "SchoolID", schoolId);
+
+    public JsonObject? Account(string email) => Rows("Accounts").FirstOrDefault(a => string.Equals(a.Str("Email"), email, StringComparison.OrdinalIgnoreCase));
+
+    public JsonObject Contact(int userId) => Get("Contacts", "UserID", userId);
+
+    public JsonObject Student(int studentId) => Get("Students", "ID", studentId);
+
+    public IEnumerable<JsonObject> ContactsOf(JsonObject account) => account.Ints("UserIDs").Select(Contact);
+
+    /// <summary>The hash the servers store and compare: SHA-256 of the UTF-8 password, as Base64.</summary>
+    public static string HashPassword(string password) => Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(password ?? "")));
+
+    // ---- sign-in sessions --------------------------------------------------------------------
+
+    public Session StartSession(JsonObject account, int schoolId)
+    {
+        var session = new Session(Convert.ToHexString(RandomNumberGenerator.GetBytes(24)), account.Str("Email"), schoolId, DateTimeOffset.UtcNow.AddHours(8));
+        _sessions[session.Token] = session;
+        return session;
+    }
+
+    public Session? FindSession(string token) => _sessions.TryGetValue(token, out var s) && s.ExpiresAt > DateTimeOffset.UtcNow ? s : null;
+
+    // ---- for tests only ----------------------------------------------------------------------
+
+    /// <summary>
+    /// Marks a card payment as taken, as the bank would. The server itself never does this (it can't
+    /// take card payments); only a test calls it, in-process.
+    /// </summary>
+    public void MarkCardPaymentTaken(string orderNumber)
+    {
+        Gate.Wait();
+        try
+        {
+            var order = Rows("Orders").FirstOrDefault(o => o.Str("OrderNumber") == orderNumber) ?? throw new ArgumentException("No order " + orderNumber);
+            Routes.OrderRoutes.CompletePayment(this, order);
+        }
+        finally
+        {
+            Gate.Release();
+        }
+    }
+}
+
+/// <summary>A signed-in account at one school, found by its bearer token.</summary>
+public sealed record Session(string Token, string Email, int SchoolId, DateTimeOffset ExpiresAt);
+
+/// <summary>Thrown by a route to answer with a status code and a short text.</summary>
+public sealed class HttpError(int statusCode, string message) : Exception(message)
+{
+    public int StatusCode { get; } = statusCode;
+}
