@@ -5,7 +5,7 @@
 // and every write changes the data in memory for the run (the file stays as shipped).
 // Card payments are a billing service: the stand-in never takes one (see Routes/OrderRoutes.cs).
 //
-// Start: dotnet run --project stubs/SchoolServer -- --port 5080 [--data path/to/school.json]
+// Start: dotnet run --project stubs/SchoolServer -- --port 5080 [--data path/to/school.json] [--today 2026-12-14]
 
 using System.Net;
 using Microsoft.AspNetCore.Hosting.Server;
@@ -23,6 +23,8 @@ public static class Program
         var configuration = new ConfigurationBuilder().AddCommandLine(args).Build();
         var port = int.TryParse(configuration["port"], out var p) ? p : DefaultPort;
         var app = Create(port, configuration["data"]);
+        if (DateTime.TryParse(configuration["today"], out var today))
+            app.Services.GetRequiredService<SchoolData>().FixedToday = today;
         await app.StartAsync();
         Console.WriteLine($"School server (stand-in) listening on {GetAddress(app)}, data from {app.Services.GetRequiredService<SchoolData>().FilePath}");
         await app.WaitForShutdownAsync();

@@ -25,6 +25,16 @@ public sealed class SchoolData
 
     public string FilePath { get; }
 
+    /// <summary>
+    /// Fixes the server's day (school.json's data is of one school year); the time of day stays the
+    /// clock's. Null: today. Set by the --today setting or by a test.
+    /// </summary>
+    public DateTime? FixedToday { get; set; }
+
+    public DateTime Now => FixedToday is { } day ? day.Date + DateTime.Now.TimeOfDay : DateTime.Now;
+
+    public DateTime Today => Now.Date;
+
     public JsonObject Root { get; }
 
     /// <summary>One request at a time reads or changes the data.</summary>
@@ -83,6 +93,9 @@ public sealed class SchoolData
         _sessions[session.Token] = session;
         return session;
     }
+
+    /// <summary>The six codes the bank page sends back (success, failure, cancel, expiry, error, pending), by token.</summary>
+    public Dictionary<string, List<int>> CardPaymentReturns { get; } = new();
 
     public Session? FindSession(string token) => _sessions.TryGetValue(token, out var s) && s.ExpiresAt > DateTimeOffset.UtcNow ? s : null;
 

@@ -41,7 +41,7 @@ public static class ClubsTripsRoutes
                     var member = Member(data, c, studentId)!;
                     var order = member.Int("OrderID") > 0 ? data.Find("Orders", "OrderID", member.Int("OrderID")) : null;
                     var line = order?.Array("Items").OfType<JsonObject>().FirstOrDefault(i => i.Int("ProductID") == c.Int("ClubID"));
-                    var next = Sessions(data, c).Select(s => s.Date).Where(d => d >= DateTime.Today).Cast<DateTime?>().FirstOrDefault();
+                    var next = Sessions(data, c).Select(s => s.Date).Where(d => d >= data.Today).Cast<DateTime?>().FirstOrDefault();
                     return (JsonNode)Json.Obj(("ClubID", c.Int("ClubID")), ("ClubName", c.Str("ClubName")), ("Teacher", Staff(data, c).Str("Name")),
                         ("NextSession", next == null ? null : Json.Format(next.Value.Add(Time(c)))), ("StartTime", Json.Format(c.Date("StartDate").Add(Time(c)))),
                         ("SessionLength", c.Int("SessionLength")), ("Room", c.Str("Room")), ("Cost", c.Dec("Cost")), ("ContactTeacher", c.Int("StaffID")),
@@ -60,7 +60,7 @@ public static class ClubsTripsRoutes
             var data = Api.Data(context);
             var club = data.Get("Clubs", "ClubID", clubId);
             if (!club.Bool("IsWaitingListEnabled") || Status(data, club, studentId) != null) return Json.Answer(false);
-            data.Add("ClubMembers", Json.Obj(("ClubID", clubId), ("StudentID", studentId), ("Status", "Waiting"), ("Date", Json.Format(DateTime.Now)), ("ContactID", contactId)));
+            data.Add("ClubMembers", Json.Obj(("ClubID", clubId), ("StudentID", studentId), ("Status", "Waiting"), ("Date", Json.Format(data.Now)), ("ContactID", contactId)));
             return Json.Answer(true);
         });
 
@@ -108,7 +108,7 @@ public static class ClubsTripsRoutes
             var minutes = int.Parse(Api.School(context)["Configuration"]!.Str(club.Int("GroupType") == 2 ? "QUALEDORTripsBasketReservationDuration" : "QUALEDORClubBasketReservationDuration"));
             own ??= data.Add("ClubReservations", Json.Obj(("BasketClubReservationID", data.NextId("ClubReservations", "BasketClubReservationID")),
                 ("ClubID", clubId), ("StudentID", studentId), ("ContactID", contactId)));
-            own["ReservationExpires"] = Json.Format(DateTime.Now.AddMinutes(minutes));
+            own["ReservationExpires"] = Json.Format(data.Now.AddMinutes(minutes));
             return Json.AnswerRaw("true");
         });
 
@@ -122,7 +122,7 @@ public static class ClubsTripsRoutes
                 var student = data.Student(r.Int("StudentID"));
                 return (JsonNode)Json.Obj(("BasketClubReservationID", r.Int("BasketClubReservationID")), ("ClubID", club.Int("ClubID")), ("ClubName", club.Str("ClubName")),
                     ("StudentID", student.Int("ID")), ("StudentName", $"{student.Str("FirstName")} {student.Str("LastName")}"), ("ReservationExpires", r.Str("ReservationExpires")),
-                    ("Cost", club.Dec("Cost")), ("RemainingDuration", (int)Math.Max(0, (r.Date("ReservationExpires") - DateTime.Now).TotalSeconds)),
+                    ("Cost", club.Dec("Cost")), ("RemainingDuration", (int)Math.Max(0, (r.Date("ReservationExpires") - data.Now).TotalSeconds)),
                     ("IsOfflinePaymentEnabled", club.Bool("IsOfflinePaymentEnabled")), ("Deposit", club.Dec("Deposit")), ("ProductID", club.Int("ClubID")));
             }).ToJsonArray())));
         });
@@ -166,14 +166,14 @@ public static class ClubsTripsRoutes
                 var studentId = (int)e.Attribute("StudentID")!;
                 var chargeText = (string?)e.Attribute("ClubChargeID");
                 var charge = string.IsNullOrEmpty(chargeText) ? DefaultCharge(club) : club.Array("Charges").OfType<JsonObject>().FirstOrDefault(c => c.Int("ClubChargeID") == int.Parse(chargeText));
-                if (!sessions.TryGetValue(sessionId, out var date) || date < DateTime.Today || charge == null || Booking(data, club, studentId, date) != null || BookedCount(data, club, date) >= club.Int("MembershipLimit"))
+                if (!sessions.TryGetValue(sessionId, out var date) || date < data.Today || charge == null || Booking(data, club, studentId, date) != null || BookedCount(data, club, date) >= club.Int("MembershipLimit"))
                     return Json.AnswerRaw("false");
                 changes.Add(() => data.Add("ClubSessionBookings", Json.Obj(("ClubID", club.Int("ClubID")), ("StudentID", studentId), ("Date", date.ToString("yyyy-MM-dd")), ("ClubChargeID", charge.Int("ClubChargeID")))));
             }
             foreach (var e in removed)
             {
                 var studentId = (int)e.Attribute("StudentID")!;
-                if (!sessions.TryGetValue((int)e.Attribute("ClubScheduleID")!, out var date) || date <= DateTime.Today) return Json.AnswerRaw("false");
+                if (!sessions.TryGetValue((int)e.Attribute("ClubScheduleID")!, out var date) || date <= data.Today) return Json.AnswerRaw("false");
                 var booking = Booking(data, club, studentId, date);
                 if (booking == null) return Json.AnswerRaw("false");
                 changes.Add(() => data.Table("ClubSessionBookings").Remove(booking));
@@ -212,7 +212,7 @@ public static class ClubsTripsRoutes
             {
                 var club = data.Get("Clubs", "ClubID", sessionId / 100000);
                 var session = Sessions(data, club).FirstOrDefault(s => s.Id == sessionId);
-                if (session.Id == 0 || session.Date < DateTime.Today) throw new HttpError(400, $"Session {sessionId} can't be booked");
+                if (session.Id == 0 || session.Date < data.Today) throw new HttpError(400, $"Session {sessionId} can't be booked");
                 if (BookedCount(data, club, session.Date) >= club.Int("MembershipLimit")) throw new HttpError(409, $"Session {sessionId} is full");
                 if (Booking(data, club, studentId, session.Date) == null)
                     data.Add("ClubSessionBookings", Json.Obj(("ClubID", club.Int("ClubID")), ("StudentID", studentId), ("Date", session.Date.ToString("yyyy-MM-dd")),
@@ -230,7 +230,7 @@ public static class ClubsTripsRoutes
         var member = Member(data, club, studentId);
         if (member == null) member = data.Add("ClubMembers", Json.Obj(("ClubID", clubId), ("StudentID", studentId)));
         member["Status"] = "Enrolled";
-        member["Date"] = Json.Format(DateTime.Now);
+        member["Date"] = Json.Format(data.Now);
         if (orderId > 0) member["OrderID"] = orderId;
         foreach (var reservation in data.Rows("ClubReservations").Where(r => r.Int("ClubID") == clubId && r.Int("StudentID") == studentId).ToList())
             data.Table("ClubReservations").Remove(reservation);
@@ -257,7 +257,7 @@ public static class ClubsTripsRoutes
         data.Rows("ClubSessionBookings").Count(b => b.Int("ClubID") == club.Int("ClubID") && b.Date("Date") == date.Date);
 
     private static IEnumerable<JsonObject> Clubs(SchoolData data, int groupType, JsonObject student) =>
-        data.Rows("Clubs").Where(c => c.Int("GroupType") == groupType && SchoolRoutes.ForYearGroup(c, student.Int("YearGroupID")) && c.Date("EndDate") >= DateTime.Today);
+        data.Rows("Clubs").Where(c => c.Int("GroupType") == groupType && SchoolRoutes.ForYearGroup(c, student.Int("YearGroupID")) && c.Date("EndDate") >= data.Today);
 
     private static JsonObject? Member(SchoolData data, JsonObject club, int studentId) =>
         data.Rows("ClubMembers").FirstOrDefault(m => m.Int("ClubID") == club.Int("ClubID") && m.Int("StudentID") == studentId);
@@ -266,7 +266,7 @@ public static class ClubsTripsRoutes
     private static string? Status(SchoolData data, JsonObject club, int studentId) => Member(data, club, studentId)?.Str("Status");
 
     private static IEnumerable<JsonObject> ActiveReservations(SchoolData data) =>
-        data.Rows("ClubReservations").Where(r => r.Date("ReservationExpires") > DateTime.Now);
+        data.Rows("ClubReservations").Where(r => r.Date("ReservationExpires") > data.Now);
 
     private static int Enrolled(SchoolData data, JsonObject club) => data.Rows("ClubMembers").Count(m => m.Int("ClubID") == club.Int("ClubID") && m.Str("Status") == "Enrolled");
 
@@ -289,7 +289,7 @@ public static class ClubsTripsRoutes
 
     private static JsonObject Available(SchoolData data, JsonObject club, int studentId)
     {
-        var next = Sessions(data, club).Select(s => s.Date).Where(d => d >= DateTime.Today).Cast<DateTime?>().FirstOrDefault();
+        var next = Sessions(data, club).Select(s => s.Date).Where(d => d >= data.Today).Cast<DateTime?>().FirstOrDefault();
         var spaces = SpacesLeft(data, club);
         return Json.Obj(("ClubID", club.Int("ClubID")), ("ClubName", club.Str("ClubName")), ("Teacher", Staff(data, club).Str("Name")),
             ("NextSession", next == null ? "" : next.Value.Add(Time(club)).ToString("ddd d MMM HH:mm")),
@@ -304,7 +304,7 @@ public static class ClubsTripsRoutes
     {
         var members = data.Rows("ClubMembers").Where(m => m.Int("ClubID") == club.Int("ClubID") && m.Str("Status") == "Enrolled" && m.Int("StudentID") > 0)
             .Select(m => m.Int("StudentID").ToString()).ToList();
-        var next = Sessions(data, club).Select(s => s.Date).Where(d => d >= DateTime.Today).Cast<DateTime?>().FirstOrDefault();
+        var next = Sessions(data, club).Select(s => s.Date).Where(d => d >= data.Today).Cast<DateTime?>().FirstOrDefault();
         var days = club.Array("Days").Select(d => (JsonNode)d!.GetValue<string>()).ToJsonArray();
         return Json.Obj(("CollectionID", club.Int("ClubID")), ("CollectionName", club.Str("ClubName")), ("CollectionDescription", club.Str("Description")),
             ("CollectionTypeName", club.Int("GroupType") switch { 1 => "Club", 2 => "Trip", _ => "Wraparound care" }),
@@ -323,7 +323,7 @@ public static class ClubsTripsRoutes
     /// <summary>The club's sessions from last week to eight weeks ahead, as the child sees them.</summary>
     private static IEnumerable<JsonNode> Schedule(SchoolData data, JsonObject club, int studentId)
     {
-        var from = SchoolCalendar.WeekStart(DateTime.Today).AddDays(-7);
+        var from = SchoolCalendar.WeekStart(data.Today).AddDays(-7);
         var to = from.AddDays(7 * 9);
         foreach (var (id, date) in Sessions(data, club).Where(s => s.Date >= from && s.Date < to))
         {
@@ -332,9 +332,9 @@ public static class ClubsTripsRoutes
             var weekStart = SchoolCalendar.WeekStart(date);
             yield return Json.Obj(("WeekBeginning", Json.Format(weekStart)), ("WeekBeginningString", weekStart.ToString("dd/MM/yyyy")),
                 ("DayOfTheWeek", date.DayOfWeek.ToString()), ("ClubScheduleID", id), ("SessionDate", Json.Format(date.Add(Time(club)))),
-                ("IsDayUnavailable", date < DateTime.Today), ("IsClubAvailable", BookedCount(data, club, date) < club.Int("MembershipLimit")),
+                ("IsDayUnavailable", date < data.Today), ("IsClubAvailable", BookedCount(data, club, date) < club.Int("MembershipLimit")),
                 ("IsScheduled", booking != null), ("ChargeCode", charge?.Str("ChargeCode") ?? ""), ("ChargeName", charge?.Str("ChargeName") ?? ""),
-                ("ChargeCost", charge?.Dec("Cost") ?? club.Dec("Cost")), ("IsDayRemovable", booking != null && date > DateTime.Today));
+                ("ChargeCost", charge?.Dec("Cost") ?? club.Dec("Cost")), ("IsDayRemovable", booking != null && date > data.Today));
         }
     }
 }

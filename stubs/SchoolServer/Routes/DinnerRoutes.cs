@@ -20,9 +20,9 @@ public static class DinnerRoutes
             var student = Api.Student(context, studentId);
             var data = Api.Data(context);
             var settings = data.Root["DinnerSettings"]!.AsObject();
-            var start = (body.DateOrNull("StartDate") ?? SchoolCalendar.WeekStart(DateTime.Today)).Date;
+            var start = (body.DateOrNull("StartDate") ?? SchoolCalendar.WeekStart(data.Today)).Date;
             var end = (body.DateOrNull("EndDate") ?? start.AddDays(6)).Date;
-            var publishedUntil = SchoolCalendar.WeekStart(DateTime.Today).AddDays(7 * (settings.Int("PublishedWeeksAhead") + 1));
+            var publishedUntil = SchoolCalendar.WeekStart(data.Today).AddDays(7 * (settings.Int("PublishedWeeksAhead") + 1));
             var calendar = new SchoolCalendar(data);
 
             var days = new JsonArray();
@@ -45,7 +45,7 @@ public static class DinnerRoutes
                     ("DinnerMealChoiceItemID", (c.Date("Date") - ChoiceEpoch).Days * 1000 + o), ("CalendarDate", Json.Format(c.Date("Date"))))));
 
             var weeks = new JsonArray();
-            for (var week = SchoolCalendar.WeekStart(DateTime.Today); week < publishedUntil; week = week.AddDays(7))
+            for (var week = SchoolCalendar.WeekStart(data.Today); week < publishedUntil; week = week.AddDays(7))
                 if (Enumerable.Range(0, 5).Any(i => calendar.IsSchoolDay(week.AddDays(i))))
                     weeks.Add(Json.Obj(("StartDate", Json.Format(week)), ("EndDate", Json.Format(week.AddDays(6)))));
 
@@ -63,7 +63,7 @@ public static class DinnerRoutes
             var data = Api.Data(context);
             var day = body.Date("SelectedDate").Date;
             var settings = data.Root["DinnerSettings"]!;
-            if (day < DateTime.Today.AddDays(settings.Bool("CutOffEnabled") && settings.Bool("CutOffDaysCountEnabled") ? settings.Int("CutOffDaysCount") : 0))
+            if (day < data.Today.AddDays(settings.Bool("CutOffEnabled") && settings.Bool("CutOffDaysCountEnabled") ? settings.Int("CutOffDaysCount") : 0))
                 throw new HttpError(409, "Choices for this day have closed");
             var options = OptionsOn(data, day).ToList();
             var chosen = body.Ints("ChoicesIDs").Select(id => options.FirstOrDefault(o => ChoiceItemId(day, o) == id) ?? throw new HttpError(400, $"No menu item {id} on {day:d}")).ToList();
@@ -85,7 +85,7 @@ public static class DinnerRoutes
             var data = Api.Data(context);
             var choice = data.Get("DinnerChoices", "DinnerRegisterID", registerId);
             Api.Student(context, choice.Int("StudentID"));
-            if (choice.Date("Date") < DateTime.Today) throw new HttpError(409, "That meal is past");
+            if (choice.Date("Date") < data.Today) throw new HttpError(409, "That meal is past");
             data.Table("DinnerChoices").Remove(choice);
             return Results.Ok();
         });
@@ -95,7 +95,7 @@ public static class DinnerRoutes
         {
             Api.Student(context, studentId);
             var data = Api.Data(context);
-            var dinners = data.Rows("DinnerChoices").Where(c => c.Int("StudentID") == studentId && c.Date("Date") < DateTime.Today).OrderByDescending(c => c.Date("Date"))
+            var dinners = data.Rows("DinnerChoices").Where(c => c.Int("StudentID") == studentId && c.Date("Date") < data.Today).OrderByDescending(c => c.Date("Date"))
                 .Select(c =>
                 {
                     var options = c.Ints("OptionIDs").Select(id => data.Get("DinnerFoodOptions", "OptionID", id)).ToList();
@@ -116,6 +116,6 @@ public static class DinnerRoutes
         data.Rows("DinnerFoodOptions").Where(o => o.Array("Days").Any(d => d!.GetValue<string>() == day.DayOfWeek.ToString()));
 
     private static decimal ProjectedBalance(SchoolData data, JsonObject student) =>
-        student.Dec("DinnerBalance") - data.Rows("DinnerChoices").Where(c => c.Int("StudentID") == student.Int("ID") && c.Date("Date") >= DateTime.Today)
+        student.Dec("DinnerBalance") - data.Rows("DinnerChoices").Where(c => c.Int("StudentID") == student.Int("ID") && c.Date("Date") >= data.Today)
             .Sum(c => data.Get("DinnerMenus", "DinnerMenuID", data.Get("DinnerFoodOptions", "OptionID", c.Ints("OptionIDs").First()).Int("DinnerMenuID")).Dec("Charge"));
 }

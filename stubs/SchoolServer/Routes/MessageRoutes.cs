@@ -125,7 +125,7 @@ public static class MessageRoutes
         if (string.IsNullOrWhiteSpace(text)) throw new HttpError(400, "The message is empty");
         var data = Api.Data(context);
         data.Add("Messages", Json.Obj(("MessageID", data.NextId("Messages", "MessageID")), ("ContactID", contactId), ("StaffID", staffId), ("StudentID", studentId),
-            ("MessageDate", Json.Format(DateTime.Now)), ("Subject", subject), ("Message", text), ("Mode", 1), ("IsRead", true),
+            ("MessageDate", Json.Format(data.Now)), ("Subject", subject), ("Message", text), ("Mode", 1), ("IsRead", true),
             ("ReportID", reportId), ("IsSchoolMessage", false), ("Attachments", new JsonArray())));
     }
 }

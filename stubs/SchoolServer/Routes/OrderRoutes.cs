@@ -26,9 +26,6 @@ public static class OrderRoutes
         ["Paid"] = "Paid", ["AwaitingPayment"] = "Awaiting payment", ["AwaitingCardPayment"] = "Card payment not taken", ["Cancelled"] = "Cancelled"
     };
 
-    /// <summary>The six return codes a session was given (success, failure, cancel, expiry, error, pending), by token.</summary>
-    private static readonly Dictionary<string, List<int>> WorldPayReturns = new();
-
     public static void Map(WebApplication app)
     {
         app.MapPost("api/v1/qualedor/orders/startOrderProcess", async (HttpContext context) =>
@@ -70,7 +67,7 @@ public static class OrderRoutes
                 if (refusal != null) return refusal;
 
                 var orderId = data.NextId("Orders", "OrderID");
-                row = data.Add("Orders", Json.Obj(("OrderID", orderId), ("OrderNumber", $"HB-{orderId}"), ("ContactID", contactId), ("OrderDate", Json.Format(DateTime.Now)),
+                row = data.Add("Orders", Json.Obj(("OrderID", orderId), ("OrderNumber", $"HB-{orderId}"), ("ContactID", contactId), ("OrderDate", Json.Format(data.Now)),
                     ("OrderState", "AwaitingPayment"), ("PaymentMethod", MethodNames[method]), ("OrderTotalAmount", total), ("TransactionID", ""), ("Items", lines.ToJsonArray())));
                 foreach (var line in lines.Where(l => l.Int("OrderItemTypeID") == 3 && l.Int("PaymentInstalmentID") == 0)) TakeStock(data, line);
             }
@@ -118,7 +115,7 @@ public static class OrderRoutes
                 var code = RandomNumberGenerator.GetInt32(100000, 999999);
                 if (!codes.Contains(code)) codes.Add(code);
             }
-            WorldPayReturns[Api.Session(context).Token] = codes;
+            Api.Data(context).CardPaymentReturns[Api.Session(context).Token] = codes;
             return Json.AnswerList(codes.Select(c => (JsonNode)c));
         });
 
@@ -128,7 +125,7 @@ public static class OrderRoutes
             var order = Api.Data(context).Rows("Orders").FirstOrDefault(o => o.Str("OrderNumber") == orderCode) ?? throw new HttpError(404, "No order " + orderCode);
             Api.Contact(context, order.Int("ContactID"));
             if (order.Str("OrderState") == "Paid") return Answer("0000", "The card payment was taken", order, "");
-            var codes = WorldPayReturns.GetValueOrDefault(Api.Session(context).Token) ?? new List<int>();
+            var codes = Api.Data(context).CardPaymentReturns.GetValueOrDefault(Api.Session(context).Token) ?? new List<int>();
             var outcome = int.TryParse(worldPayReturn, out var code) ? codes.IndexOf(code) : -1;
             var detail = outcome switch { 2 => "The card payment was cancelled", 3 => "The card payment expired", _ => "The card payment was not taken" };
             return Answer("2000", detail, order, "");
@@ -170,13 +167,13 @@ public static class OrderRoutes
             {
                 var student = data.Student(studentId);
                 student["DinnerBalance"] = student.Dec("DinnerBalance") + amount;
-                data.Add("DinnerPayments", Json.Obj(("StudentID", studentId), ("PaymentDate", Json.Format(DateTime.Now)), ("Amount", amount),
+                data.Add("DinnerPayments", Json.Obj(("StudentID", studentId), ("PaymentDate", Json.Format(data.Now)), ("Amount", amount),
                     ("PaymentMethod", order.Str("PaymentMethod")), ("OrderNumber", order.Str("OrderNumber"))));
             }
             else if (line.Int("OrderItemTypeID") == 1 && line.Int("RunningBalanceClubID") > 0)
             {
                 data.Add("ClubPayments", Json.Obj(("ClubID", line.Int("RunningBalanceClubID")), ("StudentID", studentId), ("Amount", amount),
-                    ("Date", Json.Format(DateTime.Now)), ("OrderID", order.Int("OrderID"))));
+                    ("Date", Json.Format(data.Now)), ("OrderID", order.Int("OrderID"))));
             }
             else if (line.Int("OrderItemTypeID") == 1)
             {
@@ -191,13 +188,13 @@ public static class OrderRoutes
                 var product = data.Get("Products", "ProductID", line.Int("ProductID"));
                 if (line.Bool("IsPartPay"))
                     StartPlan(data, studentId, product.Str("ProductName"), "Product", product.Int("ProductID"), product.Dec("PriceOptionMax"), true, product.Dec("PriceOptionMin"),
-                        amount, order.Str("OrderNumber"), new List<(decimal, DateTime?)> { (product.Dec("PriceOptionMax") - amount, DateTime.Today.AddMonths(1)) });
+                        amount, order.Str("OrderNumber"), new List<(decimal, DateTime?)> { (product.Dec("PriceOptionMax") - amount, data.Today.AddMonths(1)) });
                 else if (line.Bool("IsDeposit"))
                 {
                     var count = Math.Max(1, product.Int("NumberOfInstalments"));
                     var each = Math.Round((product.Dec("PriceOptionMin") - amount) / count, 2);
                     StartPlan(data, studentId, product.Str("ProductName"), "Product", product.Int("ProductID"), product.Dec("PriceOptionMin"), false, 0, amount, order.Str("OrderNumber"),
-                        Enumerable.Range(1, count).Select(n => (each, (DateTime?)DateTime.Today.AddMonths(n))).ToList());
+                        Enumerable.Range(1, count).Select(n => (each, (DateTime?)data.Today.AddMonths(n))).ToList());
                 }
             }
         }
@@ -301,13 +298,13 @@ public static class OrderRoutes
         if (transfer.Int("TransferFromSourceID") == -1)
         {
             student["DinnerBalance"] = student.Dec("DinnerBalance") - amount;
-            data.Add("DinnerPayments", Json.Obj(("StudentID", student.Int("ID")), ("PaymentDate", Json.Format(DateTime.Now)), ("Amount", -amount),
+            data.Add("DinnerPayments", Json.Obj(("StudentID", student.Int("ID")), ("PaymentDate", Json.Format(data.Now)), ("Amount", -amount),
                 ("PaymentMethod", "Transfer"), ("OrderNumber", order.Str("OrderNumber"))));
         }
         else
         {
             data.Add("ClubPayments", Json.Obj(("ClubID", transfer.Int("TransferFromSourceID")), ("StudentID", student.Int("ID")), ("Amount", -amount),
-                ("Date", Json.Format(DateTime.Now)), ("OrderID", order.Int("OrderID"))));
+                ("Date", Json.Format(data.Now)), ("OrderID", order.Int("OrderID"))));
         }
     }
 
@@ -344,7 +341,7 @@ public static class OrderRoutes
     {
         var nextId = data.Rows("InstalmentPlans").SelectMany(p => p.Array("Items").OfType<JsonObject>()).Select(i => i.Int("PaymentInstalmentID")).DefaultIfEmpty(7200).Max() + 1;
         var items = new JsonArray(Json.Obj(("PaymentInstalmentID", nextId++), ("InstalmentNumber", 0), ("InstalmentName", isPartPay ? "First payment" : "Deposit"),
-            ("Amount", paidNow), ("DueDate", Json.Format(DateTime.Today)), ("IsPaid", true), ("OrderNumber", orderNumber)));
+            ("Amount", paidNow), ("DueDate", Json.Format(data.Today)), ("IsPaid", true), ("OrderNumber", orderNumber)));
         var number = 1;
         foreach (var (amount, due) in toPay.Where(p => p.Amount > 0))
         {

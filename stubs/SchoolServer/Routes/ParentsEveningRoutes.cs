@@ -42,7 +42,7 @@ public static class ParentsEveningRoutes
             var evening = data.Get("ParentsEvenings", "ParentsEveningID", eveningId);
             if (Table(evening, employeeId) == null) throw new HttpError(404, $"Staff {employeeId} is not at this evening");
             var taken = Appointments(data, eveningId).Where(a => a.Int("StaffID") == employeeId).Select(a => a.Date("AppointmentDate")).ToHashSet();
-            var open = IsOpen(evening);
+            var open = IsOpen(data, evening);
             return Json.Answer(Json.TableContainer(Slots(evening).Select(slot => (JsonNode)Json.Obj(("AppointmentDate", Json.Format(slot)), ("EmployeeID", employeeId),
                 ("Description", data.Get("Staff", "StaffID", employeeId).Str("Name")), ("IsAvailable", open && !taken.Contains(slot)), ("IsBooked", taken.Contains(slot)),
                 ("AppointmentDateFormatted", slot.ToString("HH:mm"))))));
@@ -61,7 +61,7 @@ public static class ParentsEveningRoutes
             var data = Api.Data(context);
             var appointment = data.Get("ParentsEveningAppointments", "ParentsEveningAppointmentID", int.Parse(body.Str("parentsEveningAppointmentID")));
             Api.Student(context, appointment.Int("StudentID"));
-            if (!IsOpen(data.Get("ParentsEvenings", "ParentsEveningID", appointment.Int("ParentsEveningID"))))
+            if (!IsOpen(data, data.Get("ParentsEvenings", "ParentsEveningID", appointment.Int("ParentsEveningID"))))
                 throw new HttpError(409, "Booking for this evening has closed");
             data.Table("ParentsEveningAppointments").Remove(appointment);
             return Results.Ok();
@@ -90,7 +90,7 @@ public static class ParentsEveningRoutes
                 childTimes.Add(slot.Value);
                 result.Add(Json.Obj(("AppointmentDate", Json.Format(slot.Value)), ("EmployeeID", t.Staff.Int("StaffID")),
                     ("EmployeeName", t.Staff.Str("Name")), ("TeacherName", t.Staff.Str("Name")), ("SubjectID", t.Subject.Int("SubjectID")),
-                    ("SubjectName", t.Subject.Str("SubjectName")), ("Description", t.Subject.Str("SubjectName")), ("IsAvailable", IsOpen(evening)), ("IsSelected", IsOpen(evening))));
+                    ("SubjectName", t.Subject.Str("SubjectName")), ("Description", t.Subject.Str("SubjectName")), ("IsAvailable", IsOpen(data, evening)), ("IsSelected", IsOpen(data, evening))));
             }
             return Json.AnswerList(result);
         });
@@ -114,7 +114,7 @@ public static class ParentsEveningRoutes
         var evening = data.Get("ParentsEvenings", "ParentsEveningID", request.Int("parentsEveningID"));
         var staffId = request.Int("employeeID");
         var when = request.Date("appointmentDate");
-        if (!IsOpen(evening)) throw new HttpError(409, "Booking for this evening has closed");
+        if (!IsOpen(data, evening)) throw new HttpError(409, "Booking for this evening has closed");
         if (Table(evening, staffId) == null || !Slots(evening).Contains(when)) throw new HttpError(400, "There is no such slot");
         var appointments = Appointments(data, evening.Int("ParentsEveningID")).ToList();
         if (appointments.Any(a => a.Int("StaffID") == staffId && a.Date("AppointmentDate") == when)) throw new HttpError(409, "That slot has just been taken");
@@ -130,7 +130,7 @@ public static class ParentsEveningRoutes
 
     private static JsonObject? Table(JsonObject evening, int staffId) => evening.Array("Teachers").OfType<JsonObject>().FirstOrDefault(t => t.Int("StaffID") == staffId);
 
-    private static bool IsOpen(JsonObject evening) => !evening.Bool("IsViewOnly") && DateTime.Now <= evening.Date("BookingDeadline");
+    private static bool IsOpen(SchoolData data, JsonObject evening) => !evening.Bool("IsViewOnly") && data.Now <= evening.Date("BookingDeadline");
 
     private static IEnumerable<DateTime> Slots(JsonObject evening)
     {
@@ -149,10 +149,10 @@ public static class ParentsEveningRoutes
         var data = Api.Data(context);
         var deadline = evening.Date("BookingDeadline");
         var booked = Appointments(data, evening.Int("ParentsEveningID")).Count(a => a.Int("StudentID") == studentId);
-        var status = evening.Bool("IsViewOnly") ? "View only" : DateTime.Now > deadline ? "Booking closed" : booked > 0 ? $"{booked} booked" : "Booking open";
+        var status = evening.Bool("IsViewOnly") ? "View only" : data.Now > deadline ? "Booking closed" : booked > 0 ? $"{booked} booked" : "Booking open";
         return Json.Obj(("ParentsEveningID", evening.Int("ParentsEveningID")), ("EventName", evening.Str("EventName")), ("EventDescription", evening.Str("EventDescription")),
             ("StartDate", evening.Str("StartDate")), ("EndDate", evening.Str("EndDate")), ("BookingDeadline", Json.Format(deadline)),
-            ("BookingDeadlineFormatted", deadline.ToString("ddd d MMM yyyy HH:mm")), ("IsDeadlinePassed", DateTime.Now > deadline),
-            ("IsViewOnly", evening.Bool("IsViewOnly") || DateTime.Now > deadline), ("StatusText", status));
+            ("BookingDeadlineFormatted", deadline.ToString("ddd d MMM yyyy HH:mm")), ("IsDeadlinePassed", data.Now > deadline),
+            ("IsViewOnly", evening.Bool("IsViewOnly") || data.Now > deadline), ("StatusText", status));
     }
 }

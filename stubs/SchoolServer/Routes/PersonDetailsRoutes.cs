@@ -38,7 +38,7 @@ public static class PersonDetailsRoutes
             return Json.Answer(details);
         });
 
-        // Saves a form: the details come as Base64 of their JSON. New entries (ID 0) get an id and wait for the school's approval.
+        // Saves a form: the details come as Base64 of their JSON. New entries (no ID yet) wait for the school's approval.
         app.MapPost("api/v1/qualedor/personDetails/saveV2", async (HttpContext context) =>
         {
             var body = await Json.ReadObject(context);
@@ -84,15 +84,10 @@ public static class PersonDetailsRoutes
             {
                 if (saved[list] is not JsonArray items) continue;
                 var kept = new JsonArray();
-                var nextId = data.Rows("PersonDetails").SelectMany(p => p.Array(list).OfType<JsonObject>()).Select(i => i.Int("ID")).DefaultIfEmpty(0).Max() + 1;
                 foreach (var item in items.OfType<JsonObject>())
                 {
                     var copy = item.Copy();
-                    if (copy.Int("ID") <= 0)
-                    {
-                        copy["ID"] = nextId++;
-                        copy["IsPendingApproval"] = true;
-                    }
+                    if (copy.Int("ID") <= 0) copy["IsPendingApproval"] = true;
                     if (list != "Emails") copy["PersonID"] = personId;
                     kept.Add(copy);
                 }

@@ -18,7 +18,7 @@ public static class ProductRoutes
             Api.Contact(context, contactId);
             var student = Api.Student(context, studentId);
             var data = Api.Data(context);
-            var products = data.Rows("Products").Where(p => OnSale(p, student)).ToList();
+            var products = data.Rows("Products").Where(p => OnSale(data, p, student)).ToList();
             var categories = data.Rows("ProductCategories").Select(c =>
             {
                 var row = c.Copy();
@@ -69,9 +69,9 @@ public static class ProductRoutes
     public static int Stock(JsonObject productOrVariation) => productOrVariation["Stock"] == null ? Uncounted : productOrVariation.Int("Stock");
 
     /// <summary>On sale to the child: its year group, within the display dates, and in stock (a product with variations while any is).</summary>
-    private static bool OnSale(JsonObject product, JsonObject student)
+    private static bool OnSale(SchoolData data, JsonObject product, JsonObject student)
     {
-        var now = DateTime.Now;
+        var now = data.Now;
         var inStock = product.Array("Variations").Count > 0 ? product.Array("Variations").OfType<JsonObject>().Any(v => Stock(v) > 0) : Stock(product) > 0;
         return SchoolRoutes.ForYearGroup(product, student.Int("YearGroupID")) && inStock
             && (product.DateOrNull("DisplayStartDate") ?? DateTime.MinValue) <= now && now <= (product.DateOrNull("DisplayEndDate") ?? DateTime.MaxValue);

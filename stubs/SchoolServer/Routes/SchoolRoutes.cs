@@ -36,7 +36,7 @@ public static class SchoolRoutes
         {
             var data = Api.Data(context);
             var calendar = new SchoolCalendar(data);
-            var year = calendar.YearOf(DateTime.Today) ?? data.Rows("AcademicYears").First();
+            var year = calendar.YearOf(data.Today) ?? data.Rows("AcademicYears").First();
             var events = data.Rows("CalendarEvents").ToList();
             var days = new JsonArray();
             var index = 0;
@@ -127,7 +127,7 @@ public static class SchoolRoutes
         {
             var yearGroup = Api.Student(context, studentId).Int("YearGroupID");
             return Json.AnswerList(Api.Data(context).Rows("ImportantDocuments")
-                .Where(d => ForYearGroup(d, yearGroup) && d.Date("StartDate") <= DateTime.Now)
+                .Where(d => ForYearGroup(d, yearGroup) && d.Date("StartDate") <= Api.Data(context).Now)
                 .OrderByDescending(d => d.Date("StartDate"))
                 .Select(d => (JsonNode)Json.Obj(("ImportantDocumentID", d.Int("ImportantDocumentID")), ("Title", d.Str("Title")), ("Message", d.Str("Message")),
                     ("StartDate", d.Date("StartDate").ToString("dd/MM/yyyy")),

@@ -18,8 +18,8 @@ public static class StudentRoutes
         {
             var student = Api.Student(context, studentId);
             var data = Api.Data(context);
-            var current = new SchoolCalendar(data).YearOf(DateTime.Today);
-            var years = data.Rows("AcademicYears").Where(y => y.Date("YearStartDate") <= DateTime.Today)
+            var current = new SchoolCalendar(data).YearOf(data.Today);
+            var years = data.Rows("AcademicYears").Where(y => y.Date("YearStartDate") <= data.Today)
                 .OrderByDescending(y => y.Date("YearStartDate"))
                 .Select((y, i) =>
                 {
@@ -109,7 +109,7 @@ public static class StudentRoutes
 
             var marks = new List<JsonNode>();
             var summary = new Dictionary<string, int> { ["P"] = 0, ["A"] = 0, ["U"] = 0, ["L"] = 0, ["?"] = 0 };
-            var markedDays = year.Bool("RegistersTaken") ? calendar.SchoolDaysUpTo(DateTime.Today, year) : Enumerable.Empty<DateTime>();
+            var markedDays = year.Bool("RegistersTaken") ? calendar.SchoolDaysUpTo(data.Today, year) : Enumerable.Empty<DateTime>();
             foreach (var day in markedDays)
             {
                 if (subjectId == -1)
@@ -386,7 +386,7 @@ public static class StudentRoutes
                     if (row == null) row = data.Add("ParentalConsents", Json.Obj(("StudentID", studentId), ("ParentalConsentTypeID", typeId)));
                     row["IsGranted"] = granted;
                     row["ChangedBy"] = body.Int("ContactID");
-                    row["ChangedOn"] = Json.Format(DateTime.Now);
+                    row["ChangedOn"] = Json.Format(data.Now);
                 }
             }
             return Results.Ok();
@@ -511,7 +511,7 @@ public sealed class Attendance(SchoolData data, int studentId)
     {
         var calendar = new SchoolCalendar(data);
         var year = calendar.YearOf(day);
-        return year != null && year.Bool("RegistersTaken") && day.Date <= DateTime.Today && calendar.IsSchoolDay(day);
+        return year != null && year.Bool("RegistersTaken") && day.Date <= data.Today && calendar.IsSchoolDay(day);
     }
 
     /// <summary>The mark row (from AttendanceMarks) of the morning ("AM") or afternoon ("PM") session.</summary>

@@ -84,7 +84,7 @@ public static class UserRoutes
             var devices = data.Table("Devices");
             foreach (var old in data.Rows("Devices").Where(d => d.Str("UniqueDeviceID") == body.Str("UniqueDeviceID") && d.Int("UserID") == body.Int("UserID")).ToList())
                 devices.Remove(old);
-            body["RegisteredAt"] = Json.Format(DateTime.Now);
+            body["RegisteredAt"] = Json.Format(data.Now);
             devices.Add(body);
             return Results.Ok();
         });
@@ -105,7 +105,7 @@ public static class UserRoutes
     {
         var dto = student.Without("Photo", "DateOfBirth", "DinnerBalance");
         var born = student.Date("DateOfBirth");
-        var age = DateTime.Today.Year - born.Year - (DateTime.Today.DayOfYear < born.DayOfYear ? 1 : 0);
+        var age = data.Today.Year - born.Year - (data.Today.DayOfYear < born.DayOfYear ? 1 : 0);
         dto["StudentAge"] = age;
         dto["StudentPhoto"] = withPhoto && student.Str("Photo") != null ? Convert.ToBase64String(Files.Read(student.Str("Photo"))) : null;
         dto["HasInstalmentsOrOutstandingPayments"] = student.Bool("HasInstalmentsOrOutstandingPayments")
