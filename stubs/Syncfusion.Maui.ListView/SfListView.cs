@@ -30,6 +30,9 @@ public class SfListView : ContentView
     public static readonly BindableProperty GroupHeaderTemplateProperty = BindableProperty.Create(
         nameof(GroupHeaderTemplate), typeof(DataTemplate), typeof(SfListView), propertyChanged: OnLayoutPropertyChanged);
 
+    public static readonly BindableProperty HeaderTemplateProperty = BindableProperty.Create(
+        nameof(HeaderTemplate), typeof(DataTemplate), typeof(SfListView), propertyChanged: OnLayoutPropertyChanged);
+
     public static readonly BindableProperty FooterTemplateProperty = BindableProperty.Create(
         nameof(FooterTemplate), typeof(DataTemplate), typeof(SfListView), propertyChanged: OnLayoutPropertyChanged);
 
@@ -80,6 +83,13 @@ public class SfListView : ContentView
     {
         get => (DataTemplate)GetValue(GroupHeaderTemplateProperty);
         set => SetValue(GroupHeaderTemplateProperty, value);
+    }
+
+    /// <summary>Shown above the items.</summary>
+    public DataTemplate HeaderTemplate
+    {
+        get => (DataTemplate)GetValue(HeaderTemplateProperty);
+        set => SetValue(HeaderTemplateProperty, value);
     }
 
     public DataTemplate FooterTemplate
@@ -331,6 +341,11 @@ public class SfListView : ContentView
     {
         _panel.Children.Clear();
         _itemViews.Clear();
+
+        if (HeaderTemplate is not null)
+        {
+            _panel.Children.Add(CreateView(HeaderTemplate, BindingContext));
+        }
 
         var items = ItemsSource?.Cast<object>().ToList() ?? new List<object>();
 

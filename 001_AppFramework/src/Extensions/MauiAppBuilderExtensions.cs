@@ -1,4 +1,5 @@
 using AppFramework.AppServices;
+using AppFramework.Controls.ListSelection;
 using AppFramework.Core.Contracts.AppServices;
 using AppFramework.Core.Contracts.Persistence;
 using AppFramework.HandlerMappers;
@@ -70,6 +71,8 @@ public static class MauiAppBuilderExtensions
         builder.Services.AddSingleton<IPersistenceService, EssentialsPersistenceService>();
 
         builder.Services.AddSingleton<IBottomSheetService, BottomSheetService>();
+        // The sheet of the page service's selection lists.
+        builder.Services.AddTransientBottomSheet<ListSelectionView, ListSelectionViewModel>();
         builder.Services.AddSingleton<IAppInformationService, AppInformationService>();
         builder.Services.AddSingleton<IPinService, PinService>();
         builder.Services.AddTransient<IBiometricService, BiometricService>();

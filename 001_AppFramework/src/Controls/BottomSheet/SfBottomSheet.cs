@@ -1,3 +1,4 @@
+using Microsoft.Maui.Controls.Shapes;
 using Syncfusion.Maui.Popup;
 
 namespace AppFramework.Controls.BottomSheet;

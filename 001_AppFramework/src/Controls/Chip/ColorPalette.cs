@@ -16,6 +16,17 @@ namespace AppFramework.Controls.Chip
 
         Blue,
 
-        Amber
+        Amber,
+
+        /// <summary>
+        /// Keeps the chip's own colours.
+        /// </summary>
+        Inherit,
+
+        Success,
+
+        Warning,
+
+        Danger
     }
 }

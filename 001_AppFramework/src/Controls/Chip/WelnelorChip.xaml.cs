@@ -1,3 +1,5 @@
+using AppFramework.Helpers;
+
 namespace AppFramework.Controls.Chip;
 
 public partial class WelnelorChip : ContentView
@@ -106,6 +108,45 @@ public partial class WelnelorChip : ContentView
         }
     }
     
+    public static readonly BindableProperty ColorPaletteProperty = BindableProperty.Create(
+            propertyName: nameof(ColorPalette),
+            returnType: typeof(ColorPalette),
+            declaringType: typeof(WelnelorChip),
+            defaultValue: ColorPalette.Inherit,
+            propertyChanged: OnColorPaletteChanged);
+
+    /// <summary>
+    /// Sets both chip colours from the palette, with the same shades as the ChipStyle styles;
+    /// Inherit, the default, leaves them as they are.
+    /// </summary>
+    public ColorPalette ColorPalette
+    {
+        get => (ColorPalette)GetValue(ColorPaletteProperty);
+        set => SetValue(ColorPaletteProperty, value);
+    }
+
+    static void OnColorPaletteChanged(BindableObject bindable, object oldValue, object newValue)
+    {
+        var (backgroundKey, textKey) = (ColorPalette)newValue switch
+        {
+            ColorPalette.Default => ("BlueGray200", "BlueGray500"),
+            ColorPalette.Red or ColorPalette.Danger => ("TertiaryRed100", "TertiaryRed500"),
+            ColorPalette.Emerald or ColorPalette.Success => ("SecondaryEmerald100", "SecondaryEmerald500"),
+            ColorPalette.Blue => ("PrimaryBlue100", "PrimaryBlue500"),
+            ColorPalette.Amber or ColorPalette.Warning => ("TertiaryAmber100", "TertiaryAmber500"),
+            _ => (null, null)
+        };
+
+        if (backgroundKey == null)
+        {
+            return;
+        }
+
+        var chip = (WelnelorChip)bindable;
+        chip.ChipBackgroundColor = ResourceHelper.FindResource<Color>(backgroundKey);
+        chip.ChipTextColor = ResourceHelper.FindResource<Color>(textKey);
+    }
+
     /// <summary>
     /// InitializeComponent creates ImagePrimary. The image change handler uses it, so Image should
     /// not be set before this runs.
