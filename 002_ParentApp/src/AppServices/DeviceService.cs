@@ -3,7 +3,6 @@ namespace ParentApp.AppServices
     using AppFramework.AppServices;
     using Android.App;
     using Android.Provider;
-    using Android.Widget;
     using ParentApp.Core.Contracts.AppServices;
 
     public class DeviceService : IDeviceService

@@ -3,12 +3,8 @@ namespace ParentApp.AppServices
     using Android;
     using Android.Content;
     using Android.OS;
-    using AndroidX.Core.Content;
-    using AppFramework.AppServices.Serialization;
-    using AppFramework.Core;
     using AppFramework.Core.Contracts.AppServices;
     using AppFramework.Core.Extensions;
-    using AppFramework.Core.Models;
     using Microsoft.Maui.ApplicationModel;
     using Plugin.StoreReview;
     using ParentApp.Core.Contracts.AppServices;

@@ -2,7 +2,6 @@ using Microsoft.Maui.Controls.Xaml;
 
 namespace ParentApp.Views.Store;
 
-[XamlFilePath("Views\\Store\\CheckoutPaypointView.xaml")]
 public partial class CheckoutPaypointView : ContentView
 {
     /// <summary>

@@ -27,7 +27,7 @@ public partial class BalanceTransferOrdersPage
     /// Fired by the list's ItemTapped; SelectionMode is None, so no item stays selected after a
     /// tap.
     /// </summary>
-    private async void SfListView_OnItemTapped(object sender, ItemTappedEventArgs e)
+    private async void SfListView_OnItemTapped(object sender, Syncfusion.Maui.ListView.ItemTappedEventArgs e)
     {
 		if (BindingContext is not BalanceTransferOrdersPageModel pageModel)
 		{

@@ -17,7 +17,7 @@ public partial class MessagesPage : ContentPageBase
     /// async void is required by the event signature, so an exception thrown by the chat command is
     /// not observed by the caller and can bring the app down.
     /// </summary>
-    private async void SfListView_OnItemTapped(object sender, ItemTappedEventArgs e)
+    private async void SfListView_OnItemTapped(object sender, Syncfusion.Maui.ListView.ItemTappedEventArgs e)
     {
         if (BindingContext is not MessagesPageModel pageModel)
         {

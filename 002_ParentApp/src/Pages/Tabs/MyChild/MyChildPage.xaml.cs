@@ -3,7 +3,6 @@ using AppFramework.Core.Constants;
 using AppFramework.Core.Extensions;
 using AppFramework.Core.Models.Environment;
 using AppFramework.Pages.Base;
-using ParentApp.Core.Constants.Api;
 using ParentApp.Core.Contracts.Environment;
 using ParentApp.Core.Models.Environment;
 using ParentApp.Core.PageModels.Tabs.MyChild;

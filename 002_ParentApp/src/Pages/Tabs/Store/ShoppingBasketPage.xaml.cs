@@ -4,7 +4,6 @@ using Microsoft.Maui.Controls.Xaml;
                 
 namespace ParentApp.Pages.Tabs.Store;
 
-[XamlFilePath("Pages\\Tabs\\Store\\ShoppingBasketPage.xaml")]
 public partial class ShoppingBasketPage : ContentPageBase
 {
     public ShoppingBasketPage(ShoppingBasketPageModel pageModel)

@@ -4,6 +4,7 @@ namespace ParentApp.Pages.Tabs.Modules.DataForms
     using AppFramework.Pages.Base;
     using Microsoft.Maui;
     using Microsoft.Maui.Controls;
+    using Microsoft.Maui.Controls.Internals;
     using ParentApp.Core.Models.WebServices.QUALEDOR;
 
     public partial class OtherDetailsPage : ContentPageBase

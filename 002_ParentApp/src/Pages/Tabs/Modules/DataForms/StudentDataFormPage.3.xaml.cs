@@ -9,7 +9,6 @@ using Microsoft.Maui.Controls.Xaml;
 using Serilog;
 
 
-[XamlFilePath("Pages\\Tabs\\Modules\\DataForms\\StudentDataFormPage.xaml")]
 public partial class StudentDataFormPage : ContentPageBase
 {
     /// <summary>

@@ -13,7 +13,7 @@ public partial class ImportantDocumentsPage : ContentPageBase
 		BindingContext = pageModel;
 	}
 
-	private async void SfListView_OnItemTapped(object? sender, ItemTappedEventArgs e)
+	private async void SfListView_OnItemTapped(object? sender, Syncfusion.Maui.ListView.ItemTappedEventArgs e)
 	{
 		// Taps can arrive before a page model is bound, so the handler bails out rather than
 		// throwing.

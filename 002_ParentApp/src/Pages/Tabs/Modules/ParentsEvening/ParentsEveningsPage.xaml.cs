@@ -17,7 +17,7 @@ public partial class ParentsEveningsPage
     /// async void is required by the ItemTapped event signature; an exception thrown by the command
     /// is not observed by any caller.
     /// </summary>
-    private async void SfListView_OnItemTapped(object sender, ItemTappedEventArgs e)
+    private async void SfListView_OnItemTapped(object sender, Syncfusion.Maui.ListView.ItemTappedEventArgs e)
     {
         if (BindingContext is not ParentsEveningsPageModel pageModel)
         {

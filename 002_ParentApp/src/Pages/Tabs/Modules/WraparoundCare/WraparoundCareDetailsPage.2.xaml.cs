@@ -8,9 +8,9 @@ public partial class WraparoundCareDetailsPage : ContentPageBase
 {
     private WraparoundCareDetailsPageModel ViewModel => (WraparoundCareDetailsPageModel)BindingContext;
 
-    protected override void OnAppearingCore()
+    protected override void OnAppearing()
     {
-        base.OnAppearingCore();
+        base.OnAppearing();
 
         // Sends the club's navigation title as the "Club Type" property, so analytics can split
         // page views by club; the null-forgiving operator assumes the title is set before the page
@@ -18,12 +18,12 @@ public partial class WraparoundCareDetailsPage : ContentPageBase
         AppServices.Analytics.TrackEvent(AnalyticEvents.WraparoundCarePage, new Microsoft.AppCenter.Analytics.EventProperties { { "Club Type", ViewModel.NavigationTitle! } });
     }
 
-    protected override void OnDisappearingCore()
+    protected override void OnDisappearing()
     {
         // Clears the refresh flag on leaving so the shared action data store stops refreshing for
         // this page.
         AppServices.ActionDataStore.RefreshData = false;
 
-        base.OnDisappearingCore();
+        base.OnDisappearing();
     }
 }

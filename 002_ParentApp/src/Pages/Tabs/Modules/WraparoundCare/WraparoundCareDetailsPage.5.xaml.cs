@@ -1,12 +1,8 @@
 #pragma warning disable CS0169
 
 using AppFramework.Core.Constants;
-using AppFramework.Enums;
-using AppFramework.Models;
 using AppFramework.Pages.Base;
-using AppFramework.Utilities;
 
-using CommunityToolkit.Maui.Core.Extensions;
 using CommunityToolkit.Maui.Views;
 
 using Microsoft.Maui.Controls;

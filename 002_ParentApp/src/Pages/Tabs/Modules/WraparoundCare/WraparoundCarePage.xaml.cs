@@ -16,7 +16,7 @@ public partial class WraparoundCarePage : ContentPageBase
     /// <summary>
     /// Async void because it is an event handler.
     /// </summary>
-    private async void SfListView_OnItemTapped(object? sender, ItemTappedEventArgs e)
+    private async void SfListView_OnItemTapped(object? sender, Syncfusion.Maui.ListView.ItemTappedEventArgs e)
     {
         // Returns quietly when the binding context is not this page model.
         if (BindingContext is not WraparoundCarePageModel pageModel) return;

@@ -18,7 +18,7 @@ public partial class OnReportsPage : ContentPageBase
     /// Async void is required to match the event handler signature; exceptions thrown by the
     /// navigation command are not observed by any caller.
     /// </summary>
-    private async void SfListView_OnItemTapped(object sender, ItemTappedEventArgs e)
+    private async void SfListView_OnItemTapped(object sender, Syncfusion.Maui.ListView.ItemTappedEventArgs e)
     {
         if (BindingContext is not OnReportsPageModel pageModel)
         {

@@ -1,6 +1,5 @@
 using AppFramework.Pages.Base;
 using ParentApp.Core.PageModels.Tabs.MyChild.Options;
-using ParentApp.Core.Resources.Fonts;
 
 namespace ParentApp.Pages.Tabs.MyChild.Options
 {

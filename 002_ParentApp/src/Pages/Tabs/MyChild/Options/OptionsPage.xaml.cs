@@ -17,7 +17,7 @@ public partial class OptionsPage : ContentPageBase
     /// This is async void because it is an event handler, so exceptions from navigation are not
     /// returned to the list view.
     /// </summary>
-    private async void SfListView_OnItemTapped(object sender, ItemTappedEventArgs e)
+    private async void SfListView_OnItemTapped(object sender, Syncfusion.Maui.ListView.ItemTappedEventArgs e)
     {
         if (this.BindingContext is not OptionsPageModel pageModel)
             return;

@@ -21,7 +21,7 @@ public partial class ReportsPage : ContentPageBase
         BindingContext = pageModel;
     }
 
-    private async void SfListView_OnItemTapped(object sender, ItemTappedEventArgs e)
+    private async void SfListView_OnItemTapped(object sender, Syncfusion.Maui.ListView.ItemTappedEventArgs e)
     {
         if (BindingContext is not ReportsPageModel pageModel)
         {
