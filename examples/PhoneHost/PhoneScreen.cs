@@ -281,25 +281,27 @@ public sealed class PhoneScreen
     static IEnumerable<ScreenNode> Layers(ScreenNode screen) => screen.Children.AsEnumerable().Reverse();
 
     /// <summary>
-    /// What shows <paramref name="target"/>: its text or AutomationId the same, else its text
-    /// containing it; the last opened layer first.
+    /// What shows <paramref name="target"/>: its text or AutomationId the same (first with the same
+    /// case), else its text containing it; one that takes taps before one that does not; the last
+    /// opened layer first.
     /// </summary>
     static ScreenNode? Find(ScreenNode screen, string target)
     {
-        var matchers = new Func<ScreenNode, bool>[]
+        var matchers = new Func<string, bool>[]
         {
-            node => node.Names.Any(name => Same(name, target)),
-            node => node.Names.Any(name => Contains(name, target)),
+            name => Normal(name) == Normal(target),
+            name => Same(name, target),
+            name => Contains(name, target),
         };
         foreach (var matches in matchers)
         {
-            foreach (var layer in Layers(screen))
+            var found = Layers(screen)
+                .SelectMany(layer => layer.DescendantsAndSelf())
+                .Where(node => node.Names.Any(matches))
+                .ToList();
+            if (found.Count > 0)
             {
-                var node = layer.DescendantsAndSelf().FirstOrDefault(matches);
-                if (node is not null)
-                {
-                    return node;
-                }
+                return found.FirstOrDefault(node => node.Tap is not null || node.Ancestors().Any(ancestor => ancestor.Tap is not null)) ?? found[0];
             }
         }
         return null;

@@ -201,6 +201,11 @@ public sealed class ScreenReader
         if (node != parent)
         {
             Collapse(node);
+            // A tap area with nothing to show (an icon font glyph, an empty box) cannot be named.
+            if (node.Children.Count == 0 && node.Names.Count == 0 && node.Line.StartsWith("tappable", StringComparison.Ordinal))
+            {
+                parent.Children.Remove(node);
+            }
         }
     }
 
