@@ -24,7 +24,6 @@ public partial class MyCardsPageModel : PageModelBase
 	private ICollection<SavedCardPaymentMethod>? _savedCards;
 	private double _cardsStackHeight;
 	private bool _isNoCardsMessageVisible;
-	private ICollection<OrderDTO>? _orders;
 	private ICollection<OrderDTO>? _recentOrders;
 	private SavedCardPaymentMethod? _deleteCardModel;
 
@@ -57,17 +56,6 @@ public partial class MyCardsPageModel : PageModelBase
 		{
 			if (_isNoCardsMessageVisible == value) return;
 			_isNoCardsMessageVisible = value;
-			OnPropertyChanged();
-		}
-	}
-
-	public ICollection<OrderDTO>? Orders
-	{
-		get => _orders;
-		set
-		{
-			if (Equals(_orders, value)) return;
-			_orders = value;
 			OnPropertyChanged();
 		}
 	}
@@ -137,12 +125,12 @@ public partial class MyCardsPageModel : PageModelBase
 			CardsStackHeight = savedCards.Count * 72;
 
 			_userOrdersDTO = await _ordersDataServices.OrdersByUserAsync();
-			// Card orders only, newest first, as named by the orders filter ("Card").
-			Orders = _userOrdersDTO.Orders
+			// The five newest card orders; "Card" is the payment method name the orders filter uses.
+			RecentOrders = _userOrdersDTO.Orders
 				.Where(o => o.PaymentMethod.Equals("Card"))
 				.OrderByDescending(o => o.OrderDate)
+				.Take(5)
 				.ToList();
-			RecentOrders = Orders.Take(5).ToList();
 		}
 		catch (Exception ex)
 		{
