@@ -174,7 +174,7 @@ namespace ParentApp.Core.PageModels.Settings
                 }
 
                 groupTitle = value;
-                OnPropertyChanged(nameof(GroupTitle));
+                OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(GroupTitle)));
             }
         }
 

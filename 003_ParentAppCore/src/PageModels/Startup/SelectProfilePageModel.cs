@@ -39,7 +39,7 @@ public partial class SelectProfilePageModel(ParentApp.Core.Contracts.AppServices
         if (selectedUser is not null)
         {
             // The return value is discarded; only the side effect on the sign-in context is used.
-            _ = _signInContext.SetSelectedUser(selectedUser.User);
+            _signInContext.SetSelectedUser(selectedUser.User);
 
             await IsBusyFor(async () => await _appEnvironment.CompleteSignInAsync(_signInContext));
 

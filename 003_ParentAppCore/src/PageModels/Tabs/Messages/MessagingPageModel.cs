@@ -257,7 +257,7 @@ public partial class MessagingPageModel : PageModelBase
             _ = Task.Run(() =>
             {
                 Thread.Sleep(100);
-                MainThread.BeginInvokeOnMainThread(() => { WeakReferenceMessenger.Default.Send(nameof(NewMessageSent)); });
+                MainThread.BeginInvokeOnMainThread(() => { WeakReferenceMessenger.Default.Send("NewMessageSent"); });
             });
         }
     }
@@ -377,7 +377,7 @@ public partial class MessagingPageModel : PageModelBase
                     Mode = MessageModeDTO.Sent
                 });
                 MessageText = "";
-                WeakReferenceMessenger.Default.Send(nameof(NewMessageSent));
+                WeakReferenceMessenger.Default.Send("NewMessageSent");
             }
             catch (Exception exception)
             {

@@ -113,7 +113,7 @@ public partial class StudentMedicalDetailsPageModel : PageModelBase
 
         if (!string.IsNullOrEmpty(validationResult))
         {
-            await _pageService.DisplayAlert(LocalizationResourceManager.Current["AlertTitle_Default"], validationResult, AppResources.Ok_Option);
+            await _pageService.DisplayAlert(AppResources.AlertTitle_Default, validationResult, AppResources.Ok_Option);
             return;
         }
 
@@ -141,7 +141,7 @@ public partial class StudentMedicalDetailsPageModel : PageModelBase
 
             if (!string.IsNullOrEmpty(validationResult))
             {
-                await _pageService.DisplayAlert(LocalizationResourceManager.Current["AlertTitle_Default"], validationResult, AppResources.Ok_Option);
+                await _pageService.DisplayAlert(AppResources.AlertTitle_Default, validationResult, AppResources.Ok_Option);
                 return;
             }
 

@@ -84,7 +84,7 @@ public partial class AttendancePageModel : PageModelBase
             // logs it.
             var yearId = years.Item1.First().YearID;
                 
-            var attendanceDetails = (await _attendanceDataServices.GetStudentAttendanceDetailsAsync(yearId, month: -1, date: null));
+            var attendanceDetails = (await _attendanceDataServices.GetStudentAttendanceDetailsAsync(yearId));
             // The last Table5 row is taken as the year-to-date summary. If there are no rows, the
             // model keeps its previous value.
             var ytd = attendanceDetails.Table5.LastOrDefault();

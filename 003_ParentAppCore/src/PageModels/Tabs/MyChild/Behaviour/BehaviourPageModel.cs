@@ -485,8 +485,7 @@ public partial class BehaviourPageModel : PageModelBase
 
 			// First() throws when no years come back. The catch then leaves BehaviourEvents as the
 			// empty collection set in the constructor.
-			var behaviourDTO = await eventRecordsDataServices.GetChronologicalBehaviourEventsAsync(eventDurationDays: -1,
-                chosenYear: yearDTOCollection.Item1.First().YearID);
+			var behaviourDTO = await eventRecordsDataServices.GetChronologicalBehaviourEventsAsync(yearDTOCollection.Item1.First().YearID);
 
             BehaviourEvents = behaviourDTO.StudentEventsList.ToObservableCollection();
 

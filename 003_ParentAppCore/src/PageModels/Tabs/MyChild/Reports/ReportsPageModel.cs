@@ -199,7 +199,7 @@ public partial class ReportsPageModel : PageModelBase
 			{
 				// Conversations are fetched only when comments are enabled, so ReportConversation
 				// stays null otherwise.
-				var conversations = await _personDataServices.FindConversations(isReport: true);
+				var conversations = await _personDataServices.FindConversations(showSchoolMessages: true);
 				foreach (var report in Reports)
 				{
 					// Each report gets the first conversation whose PublishedDocumentID equals the
