@@ -93,6 +93,15 @@ namespace ParentApp.Core {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Alert.
+        /// </summary>
+        public static string AlertTitle_Default {
+            get {
+                return ResourceManager.GetString("AlertTitle_Default", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Success.
         /// </summary>
         public static string AlertTitle_Success {
