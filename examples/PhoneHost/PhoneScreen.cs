@@ -69,7 +69,7 @@ public sealed class PhoneScreen
         var node = Find(screen, target);
         if (node is null)
         {
-            return $"nothing on the screen shows {ScreenNode.Quote(target)}";
+            return $"nothing {(screen.Children.Skip(1).Any(overlay => overlay.WaitsForUser) ? "in what is open over the page" : "on the screen")} shows {ScreenNode.Quote(target)}";
         }
         var tappable = node.Tap is not null ? node : node.Ancestors().FirstOrDefault(ancestor => ancestor.Tap is not null);
         // A label that takes no taps names the switch, check box or radio button after it.
@@ -277,8 +277,15 @@ public sealed class PhoneScreen
         return $"cannot pick {ScreenNode.Quote(item)} there";
     }
 
-    /// <summary>The layers a finger meets first: the last opened alert, popup or sheet, down to the page.</summary>
-    static IEnumerable<ScreenNode> Layers(ScreenNode screen) => screen.Children.AsEnumerable().Reverse();
+    /// <summary>
+    /// The layers a finger meets, the last opened first: alerts, popups and sheets, then the page,
+    /// which is out of reach while one of them waits on the user.
+    /// </summary>
+    static IEnumerable<ScreenNode> Layers(ScreenNode screen)
+    {
+        var overlays = screen.Children.Skip(1).Reverse().ToList();
+        return overlays.Any(overlay => overlay.WaitsForUser) ? overlays : overlays.Append(screen.Children[0]);
+    }
 
     /// <summary>
     /// What shows <paramref name="target"/>: its text or AutomationId the same (first with the same

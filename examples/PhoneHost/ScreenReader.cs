@@ -128,7 +128,9 @@ public sealed class ScreenReader
             AddAutomationId(toolbarItem, item);
         }
 
-        foreach (var child in VisualChildren(page).Where(child => child != titleView && child != toolbarView))
+        // The title view is the nav bar's, not the content's, shown or not.
+        var notContent = new object?[] { Shell.GetTitleView(page), NavigationPage.GetTitleView(page), toolbarView };
+        foreach (var child in VisualChildren(page).Where(child => !notContent.Contains(child)))
         {
             Walk(child, node);
         }
@@ -276,7 +278,7 @@ public sealed class ScreenReader
                 return checkNode;
             case RadioButton radio:
                 var content = radio.Content as string;
-                var radioNode = Named($"radio ({(radio.IsChecked ? "x" : " ")}) {ScreenNode.Quote(content)}{Disabled(radio)}", content);
+                var radioNode = Named($"radio ({(radio.IsChecked ? "x" : " ")}){(string.IsNullOrEmpty(content) ? string.Empty : " " + ScreenNode.Quote(content))}{Disabled(radio)}", content);
                 radioNode.Tap = () => Enabled(radio, () => radio.IsChecked = true);
                 radioNode.IsToggle = true;
                 return radioNode;
