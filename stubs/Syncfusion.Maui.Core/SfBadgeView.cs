@@ -57,7 +57,8 @@ public class BadgeSettings : Element
 public enum BadgeType
 {
     None,
-    Error
+    Error,
+    Secondary
 }
 
 public enum BadgeIcon

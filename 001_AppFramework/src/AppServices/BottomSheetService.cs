@@ -111,7 +111,7 @@ public class BottomSheetService : IBottomSheetService
         where TBottomSheetView : WelnelorBottomSheet
         where TBottomSheetViewModel : INotifyPropertyChanged
     {
-        ViewModelToViewMappings.Add(typeof(TBottomSheetViewModel), typeof(TBottomSheetView));
+        ViewModelToViewMappings[typeof(TBottomSheetViewModel)] = typeof(TBottomSheetView);
 
         services.AddTransient(typeof(TBottomSheetView));
         // Transient, so every show gets a fresh view model.
@@ -124,7 +124,7 @@ public class BottomSheetService : IBottomSheetService
     )
         where TBottomSheetView : WelnelorBottomSheet
     {
-        StringToViewMappings.Add(registeredName, typeof(TBottomSheetView));
+        StringToViewMappings[registeredName] = typeof(TBottomSheetView);
 
         services.AddTransient(typeof(TBottomSheetView));
     }

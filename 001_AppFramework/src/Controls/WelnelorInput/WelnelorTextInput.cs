@@ -252,6 +252,15 @@ public class WelnelorTextInput : WelnelorInputBase
         }
     }
 
+    /// <summary>
+    /// The text box's own TextChanged, for behaviours that run a command on each change.
+    /// </summary>
+    public event EventHandler<TextChangedEventArgs> TextChanged
+    {
+        add => _entry.TextChanged += value;
+        remove => _entry.TextChanged -= value;
+    }
+
     private readonly Entry _entry;
 
     public WelnelorTextInput()
