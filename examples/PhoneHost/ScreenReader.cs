@@ -201,6 +201,11 @@ public sealed class ScreenReader
         if (node != parent)
         {
             Collapse(node);
+            // A tap area with nothing to show (an icon font glyph, an empty box) cannot be named.
+            if (node.Children.Count == 0 && node.Names.Count == 0 && node.Line.StartsWith("tappable", StringComparison.Ordinal))
+            {
+                parent.Children.Remove(node);
+            }
         }
     }
 
@@ -220,6 +225,10 @@ public sealed class ScreenReader
         {
             case Label label:
                 var text = label.FormattedText?.ToString() ?? label.Text;
+                if (label.TextType == TextType.Html && text is not null)
+                {
+                    text = Regex.Replace(System.Net.WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]*>", " ")), @"\s+", " ").Trim();
+                }
                 return string.IsNullOrWhiteSpace(text) ? null : Named($"label {ScreenNode.Quote(text)}", text);
             case Button button:
                 var buttonNode = Named($"button {ScreenNode.Quote(button.Text)}{Disabled(button)}", button.Text);
