@@ -77,12 +77,22 @@ public sealed class ScreenNode
     /// <summary>This node's line and the texts shown under it.</summary>
     public string Describe()
     {
-        var texts = Children.SelectMany(child => child.Texts()).ToList();
+        var texts = Children.Count == 0 ? new List<string>() : Texts().ToList();
         return texts.Count == 0 || Line.Contains('"') ? Line : $"{Line} {Quote(string.Join(" ", texts))}";
     }
 
-    /// <summary>All texts shown under this node, in order.</summary>
-    public IEnumerable<string> Texts() => DescendantsAndSelf().SelectMany(node => node.Names.Take(1));
+    /// <summary>The texts this node shows, in order; the names of its images when it shows no text.</summary>
+    public IEnumerable<string> Texts()
+    {
+        var texts = Shown(images: false).ToList();
+        return texts.Count > 0 ? texts : Shown(images: true);
+    }
+
+    IEnumerable<string> Shown(bool images)
+    {
+        var own = Line.StartsWith("image ", StringComparison.Ordinal) == images ? Names.Take(1) : Enumerable.Empty<string>();
+        return HidesChildren ? own : own.Concat(Children.SelectMany(child => child.Shown(images)));
+    }
 
     public void Render(StringBuilder text, int indent)
     {

@@ -415,13 +415,13 @@ public sealed class ScreenReader
             var coverNode = new ScreenNode(child is Button ? "button" : "tappable", child)
             {
                 Tap = child is Button button ? () => Click(button) : () => TapGesture(child),
-                HidesChildren = true,
             };
             foreach (var beneath in covered)
             {
                 Walk(beneath, coverNode);
             }
-            var text = string.Join(" ", coverNode.Children.SelectMany(beneath => beneath.Texts()));
+            var text = string.Join(" ", coverNode.Texts());
+            coverNode.HidesChildren = true;
             coverNode.Line += " " + ScreenNode.Quote(text) + (child.IsEnabled ? string.Empty : " (disabled)");
             coverNode.Names.Insert(0, text);
             AddAutomationId(coverNode, child);
