@@ -1,4 +1,4 @@
-using System.Reflection;
+using ParentApp.Core;
 using PhoneHost;
 
 // Starts the app as a phone would and lets a person use it from the terminal:
@@ -10,15 +10,7 @@ if (args.Length != 1)
     return 2;
 }
 
-var mauiProgram = AppMauiProgram();
-if (mauiProgram is null)
-{
-    Console.Error.WriteLine("ParentApp.Core.MauiProgram is not in the ParentApp build yet (issue 8 brings it in).");
-    return 1;
-}
-
-var phone = Phone.Start(args[0], () => (MauiApp)mauiProgram.GetMethod("CreateMauiApp")!.Invoke(null, null)!,
-    mauiProgram.Assembly, Console.WriteLine);
+var phone = Phone.Start(args[0], MauiProgram.CreateMauiApp, typeof(MauiProgram).Assembly, Console.WriteLine);
 Console.WriteLine(PhoneScreen.Commands);
 
 var echo = Console.IsInputRedirected;
@@ -40,8 +32,3 @@ while (Console.ReadLine() is { } line)
 }
 phone.Quit();
 return 0;
-
-// TODO(issue 8): call ParentApp.Core.MauiProgram.CreateMauiApp directly once MauiProgram is in
-// the ParentApp build; until then it is found by name.
-static Type? AppMauiProgram() =>
-    Assembly.Load("ParentApp").GetType("ParentApp.Core.MauiProgram");
