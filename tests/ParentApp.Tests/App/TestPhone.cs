@@ -31,6 +31,23 @@ public static class TestPhone
 
     public static WebApplication Server => _started.Value.Server;
 
+    /// <summary>
+    /// Signs in through the app's environment as the sign-in page does (the first contact unless
+    /// told), then shows the My Child tab, as a stored PIN lets the app do. Job tests start here.
+    /// </summary>
+    public static void SignIn(string email = "jane.hughes@example.org", string password = "Bluebell-42", int contact = 0)
+    {
+        var environment = Phone.MauiApp.Services.GetRequiredService<ParentApp.Core.Contracts.Environment.IAppEnvironment>();
+        Phone.Dispatcher.Invoke(async () =>
+        {
+            var signIn = await environment.StartSignInAsync(email, password);
+            signIn.SetSelectedUser(signIn.AvailableContacts.ElementAt(contact));
+            await environment.CompleteSignInAsync(signIn);
+            await Shell.Current.GoToAsync("//MyChild");
+        }).GetAwaiter().GetResult();
+        Phone.Screen.Wait();
+    }
+
     /// <summary>What the phone did outside the app (browser, launcher, errors the app let escape).</summary>
     public static List<string> Notices { get; } = new();
 }
