@@ -1,24 +1,25 @@
-using System.Reflection;
+using ParentApp.Core;
 using PhoneHost;
 
 // Starts the app as a phone would and lets a person use it from the terminal:
-//   dotnet run --project examples/PhoneHost -- <folder>
+//   dotnet run --project examples/PhoneHost -- <folder> [<school server address>]
 // <folder> keeps what the phone stores between starts (preferences, secure storage, app data).
-if (args.Length != 1)
+if (args.Length is < 1 or > 2)
 {
-    Console.Error.WriteLine("usage: PhoneHost <folder>");
+    Console.Error.WriteLine("usage: PhoneHost <folder> [<school server address>]");
     return 2;
 }
 
-var mauiProgram = AppMauiProgram();
-if (mauiProgram is null)
+var phone = Phone.Start(args[0], () =>
 {
-    Console.Error.WriteLine("ParentApp.Core.MauiProgram is not in the ParentApp build yet (issue 8 brings it in).");
-    return 1;
-}
-
-var phone = Phone.Start(args[0], () => (MauiApp)mauiProgram.GetMethod("CreateMauiApp")!.Invoke(null, null)!,
-    mauiProgram.Assembly, Console.WriteLine);
+    var app = MauiProgram.CreateMauiApp();
+    if (args.Length == 2)
+    {
+        // The app's directory server setting, pointed at another stand-in server on this machine.
+        app.Services.GetRequiredService<Microsoft.Extensions.Configuration.IConfiguration>()["AppFrameworkOptions:DirectoryServerAddress"] = args[1];
+    }
+    return app;
+}, typeof(MauiProgram).Assembly, Console.WriteLine);
 Console.WriteLine(PhoneScreen.Commands);
 
 var echo = Console.IsInputRedirected;
@@ -40,8 +41,3 @@ while (Console.ReadLine() is { } line)
 }
 phone.Quit();
 return 0;
-
-// TODO(issue 8): call ParentApp.Core.MauiProgram.CreateMauiApp directly once MauiProgram is in
-// the ParentApp build; until then it is found by name.
-static Type? AppMauiProgram() =>
-    Assembly.Load("ParentApp").GetType("ParentApp.Core.MauiProgram");
