@@ -2,15 +2,24 @@ using ParentApp.Core;
 using PhoneHost;
 
 // Starts the app as a phone would and lets a person use it from the terminal:
-//   dotnet run --project examples/PhoneHost -- <folder>
+//   dotnet run --project examples/PhoneHost -- <folder> [<school server address>]
 // <folder> keeps what the phone stores between starts (preferences, secure storage, app data).
-if (args.Length != 1)
+if (args.Length is < 1 or > 2)
 {
-    Console.Error.WriteLine("usage: PhoneHost <folder>");
+    Console.Error.WriteLine("usage: PhoneHost <folder> [<school server address>]");
     return 2;
 }
 
-var phone = Phone.Start(args[0], MauiProgram.CreateMauiApp, typeof(MauiProgram).Assembly, Console.WriteLine);
+var phone = Phone.Start(args[0], () =>
+{
+    var app = MauiProgram.CreateMauiApp();
+    if (args.Length == 2)
+    {
+        // The app's directory server setting, pointed at another stand-in server on this machine.
+        app.Services.GetRequiredService<Microsoft.Extensions.Configuration.IConfiguration>()["AppFrameworkOptions:DirectoryServerAddress"] = args[1];
+    }
+    return app;
+}, typeof(MauiProgram).Assembly, Console.WriteLine);
 Console.WriteLine(PhoneScreen.Commands);
 
 var echo = Console.IsInputRedirected;
