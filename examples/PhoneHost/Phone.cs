@@ -38,6 +38,9 @@ public sealed class Phone
     {
         var dispatcher = new PhoneDispatcher(exception => notify($"! the app threw {exception}"));
         DispatcherProvider.SetCurrent(dispatcher);
+        // The phone's main thread is the dispatcher's loop; MainThread asks it (internal setter).
+        typeof(MainThread).GetMethod("SetCustomImplementation", BindingFlags.Static | BindingFlags.NonPublic)!
+            .Invoke(null, new object[] { (Func<bool>)(() => !dispatcher.IsDispatchRequired), (Action<Action>)(action => dispatcher.Dispatch(action)) });
         return dispatcher.Invoke(() =>
         {
             PhoneEssentials.SetDefaults(Path.GetFullPath(folder), appAssembly, notify);
