@@ -27,7 +27,21 @@ public static class TestPhone
         return (phone, server);
     });
 
-    public static Phone Phone => _started.Value.Phone;
+    /// <summary>
+    /// The phone, with MAUI's and the framework's statics pointed back at its app (the framework
+    /// tests in this process point them at their own).
+    /// </summary>
+    public static Phone Phone
+    {
+        get
+        {
+            var phone = _started.Value.Phone;
+            DispatcherProvider.SetCurrent(phone.Dispatcher);
+            AppFramework.Core.Extensions.WelnelorServiceProvider.ServiceProvider = phone.MauiApp.Services;
+            Application.Current = (Application)phone.MauiApp.Services.GetRequiredService<IApplication>();
+            return phone;
+        }
+    }
 
     public static WebApplication Server => _started.Value.Server;
 
