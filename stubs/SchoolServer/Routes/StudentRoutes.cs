@@ -42,7 +42,16 @@ public static class StudentRoutes
                 ("CollectionID", l.Class.Int("CollectionID")), ("Periods", l.Period.Str("SystemPeriodName")), ("SystemPeriodName", l.Period.Str("SystemPeriodName")),
                 ("Subject", l.Subject.Str("SubjectName")), ("Class", l.Class.Str("Class")), ("TeacherName", l.Teacher.Str("Name")),
                 ("SubjectColour", l.Subject.Str("SubjectColour")), ("WeekBeginningDate", Json.Format(weekStart)),
-                ("StartDate", Json.Format(l.Start)), ("EndDate", Json.Format(l.End)), ("CalendarModelID", 1), ("CalendarID", l.Start.DayOfYear)));
+                ("StartDate", Json.Format(l.Start)), ("EndDate", Json.Format(l.End)), ("CalendarModelID", 1), ("CalendarID", l.Start.DayOfYear))).ToList();
+            // The child's detentions that week come as periods of class "Detention" named by their session (the app marks them by that class).
+            foreach (var detention in Api.Data(context).Rows("Detentions").Where(d => d.Int("StudentID") == studentid && d.Date("Date").Date >= weekStart && d.Date("Date").Date <= weekStart.AddDays(4)))
+            {
+                var start = detention.Date("Date").Date.Add(TimeSpan.Parse(detention.Str("StartTime"), CultureInfo.InvariantCulture));
+                timetable.Add(Json.Obj(("CollectionID", 0), ("Periods", detention.Str("Session")), ("SystemPeriodName", detention.Str("Session")),
+                    ("Subject", detention.Str("Subject")), ("Class", "Detention"), ("TeacherName", detention.Str("Teacher")), ("SubjectColour", Subject(Api.Data(context), detention.Int("SubjectID")).Str("SubjectColour")),
+                    ("WeekBeginningDate", Json.Format(weekStart)), ("StartDate", Json.Format(start)), ("EndDate", Json.Format(start.AddMinutes(detention.Int("Duration")))),
+                    ("CalendarModelID", 1), ("CalendarID", start.DayOfYear)));
+            }
             return Json.Answer(Json.Obj(("Table", timetable.ToJsonArray()), ("Table1", periods.ToJsonArray()),
                 ("Table2", new JsonArray(Json.Obj(("WeekBeginningDate", Json.Format(weekStart)), ("StartDate", Json.Format(weekStart)))))));
         });

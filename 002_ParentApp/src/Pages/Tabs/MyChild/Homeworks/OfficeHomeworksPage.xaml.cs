@@ -20,4 +20,14 @@ public partial class OfficeHomeworksPage : ContentPageBase
         // OfficeHomeworksPageModel, resolve the title and list items against this injected model.
         BindingContext = pageModel;
     }
+
+    /// <summary>
+    /// A tapped assignment opens its details, as HomeworksPage does for its list.
+    /// </summary>
+    private async void SfListView_OnItemTapped(object sender, Syncfusion.Maui.ListView.ItemTappedEventArgs e)
+    {
+        if (BindingContext is not OfficeHomeworksPageModel pm || e.DataItem is not ParentApp.Core.Models.Homework.HomeworkAssignmentModel item)
+            return;
+        await pm.NavigateHomeworkDetailsCommand.ExecuteAsync(item);
+    }
 }

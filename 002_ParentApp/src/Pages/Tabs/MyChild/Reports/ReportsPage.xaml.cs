@@ -2,6 +2,7 @@ namespace ParentApp.Pages.Tabs.MyChild.Reports;
 
 using AppFramework.Pages.Base;
 using CommunityToolkit.Maui.Core.Platform;
+using ParentApp.Core.Models.WebServices.Administration.Students;
 using ParentApp.Core.PageModels.Tabs.MyChild.Reports;
 using Syncfusion.Maui.ListView;
 
@@ -26,6 +27,12 @@ public partial class ReportsPage : ContentPageBase
         if (BindingContext is not ReportsPageModel pageModel)
         {
             return;
+        }
+
+        // A tapped report opens its document.
+        if (e.DataItem is ReportDTO report)
+        {
+            await pageModel.ReportTappedCommand.ExecuteAsync(report);
         }
 
         // Taps only close the comment box when parent comments are enabled; otherwise the box
