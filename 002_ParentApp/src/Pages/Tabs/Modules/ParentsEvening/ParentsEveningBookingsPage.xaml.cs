@@ -1,4 +1,5 @@
 using AppFramework.Pages.Base;
+using ParentApp.Core.Models.ParentsEvening;
 using ParentApp.Core.Models.WebServices.Diary;
 using ParentApp.Core.PageModels.Tabs.Modules.ParentsEvening;
 using ParentApp.Pages.Tabs.Modules.ParentsEvening;
@@ -31,7 +32,8 @@ public partial class ParentsEveningBookingsPage : ContentPageBase
 }
 
 /// <summary>
-/// Picks the row template by the type of the appointment shown.
+/// Picks the row template by the state of the booking shown: a view-only evening's rows, a booked
+/// meeting, or a teacher still to book.
 /// </summary>
 public class AppointmentDataTemplateSelector : DataTemplateSelector
 {
@@ -43,8 +45,8 @@ public class AppointmentDataTemplateSelector : DataTemplateSelector
     {
         return item switch
         {
-            PEBookedAppointmentDTO => BookedAppointmentTemplate,
-            PEViewAppointmentDTO => ViewOnlyAppointmentTemplate,
+            ParentsEveningBooking { IsParentsEveningViewOnly: true } => ViewOnlyAppointmentTemplate,
+            ParentsEveningBooking { IsBooked: true } => BookedAppointmentTemplate,
             _ => AvailableAppointmentTemplate
         };
     }
