@@ -1,4 +1,3 @@
-using AppFramework.Core.Extensions;
 using ParentApp.Core;
 using ParentApp.Core.Contracts.AppServices;
 using ParentApp.Core.Contracts.Environment;
@@ -10,35 +9,8 @@ namespace ParentApp.Tests.Jobs;
 /// The start-up flow (J01, J04, J05, J06) driven on the phone's screen as a person does it.
 /// </summary>
 [Collection(Framework.FrameworkTestApp.Collection)]
-public class StartupTests : IDisposable
+public class StartupTests
 {
-    private readonly IDispatcherProvider _dispatcherProvider;
-    private readonly Application _application;
-    private readonly IServiceProvider _serviceProvider;
-
-    /// <summary>
-    /// The framework's own tests, in this process, put their dispatcher, app and container in the
-    /// statics the app reads (Shell.Current, the shell made by the page service): the phone's go
-    /// back there while these tests run, and what was there before after them.
-    /// </summary>
-    public StartupTests()
-    {
-        var services = TestPhone.Phone.MauiApp.Services;
-        _dispatcherProvider = DispatcherProvider.Current;
-        _application = Application.Current;
-        _serviceProvider = WelnelorServiceProvider.ServiceProvider;
-        DispatcherProvider.SetCurrent(TestPhone.Phone.Dispatcher);
-        Application.Current = (Application)services.GetRequiredService<IApplication>();
-        WelnelorServiceProvider.ServiceProvider = services;
-    }
-
-    public void Dispose()
-    {
-        DispatcherProvider.SetCurrent(_dispatcherProvider);
-        Application.Current = _application;
-        WelnelorServiceProvider.ServiceProvider = _serviceProvider;
-    }
-
     [Fact]
     public void Signing_in_picks_the_profile_creates_a_PIN_shows_My_Child_and_a_new_start_unlocks_with_the_PIN()
     {
