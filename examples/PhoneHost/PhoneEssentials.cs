@@ -298,7 +298,8 @@ public static class PhoneEssentials
 
         public Task<bool> OpenAsync(OpenFileRequest request)
         {
-            notify($"launcher opens file {request.File?.FullPath} ({request.File?.ContentType})");
+            // A file's ContentType, when not given, asks the platform (which throws here): only its path is printed.
+            notify($"launcher opens file {request.File?.FullPath}");
             return Task.FromResult(true);
         }
 

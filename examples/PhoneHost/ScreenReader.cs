@@ -233,7 +233,9 @@ public sealed class ScreenReader
                 }
                 return string.IsNullOrWhiteSpace(text) ? null : Named($"label {ScreenNode.Quote(text)}", text);
             case Button button:
-                var buttonNode = Named($"button {ScreenNode.Quote(button.Text)}{Disabled(button)}", button.Text);
+                // A button with no text (an icon button) goes by its image's name.
+                var buttonText = string.IsNullOrEmpty(button.Text) ? ImageName(button.ImageSource) : button.Text;
+                var buttonNode = Named($"button {ScreenNode.Quote(buttonText)}{Disabled(button)}", buttonText);
                 buttonNode.Tap = () => Click(button);
                 return buttonNode;
             case ImageButton imageButton:

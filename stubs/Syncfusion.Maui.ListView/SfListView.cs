@@ -493,7 +493,8 @@ public class ItemSelectionChangingEventArgs : CancelEventArgs
 public enum AutoFitMode
 {
     None,
-    Height
+    Height,
+    DynamicHeight
 }
 
 public enum SelectionMode

@@ -25,7 +25,7 @@ public static class MessageRoutes
                     var ordered = g.OrderBy(m => m.Date("MessageDate")).ToList();
                     var last = ordered.Last();
                     return (Last: last.Date("MessageDate"), Node: (JsonNode)Json.Obj(
-                        ("RecipientID", g.Key.Staff),
+                        ("RecipientID", g.Key.Staff == SchoolOffice ? -1 : g.Key.Staff), // -1: the school, no member of staff
                         ("RecipientName", data.Get("Staff", "StaffID", g.Key.Staff).Str("Name")),
                         ("Messages", ordered.Select(m => (JsonNode)Json.Obj(("MessageID", m.Int("MessageID")), ("MessageDate", m.Str("MessageDate")),
                             ("Subject", m.Str("Subject")), ("Message", m.Str("Message")), ("IsRead", m.Bool("IsRead")), ("Mode", m.Int("Mode")),
@@ -96,8 +96,9 @@ public static class MessageRoutes
         app.MapGet("api/v1/person/{contactId:int}/messages/{messageId:int}/attachments/{attachmentId:int}", (HttpContext context, int contactId, int messageId, int attachmentId) =>
         {
             Api.Contact(context, contactId);
-            var message = Api.Data(context).Rows("Messages").FirstOrDefault(m => m.Int("MessageID") == messageId && m.Int("ContactID") == contactId)
-                ?? throw new HttpError(404, "No message " + messageId);
+            // The app asks with message 0: the attachment is then found among all the contact's messages.
+            var message = Api.Data(context).Rows("Messages").FirstOrDefault(m => (messageId == 0 ? m.Array("Attachments").Any(a => a.Int("AttachmentID") == attachmentId) : m.Int("MessageID") == messageId)
+                && m.Int("ContactID") == contactId) ?? throw new HttpError(404, "No message " + messageId);
             var attachment = message.Array("Attachments").FirstOrDefault(a => a.Int("AttachmentID") == attachmentId) ?? throw new HttpError(404, "No attachment " + attachmentId);
             return Json.AnswerString(Files.DataUrl(attachment.Str("File")));
         });

@@ -122,7 +122,10 @@ public static class UserRoutes
             .Select(c => c.Int("StaffID")).Distinct()
             .Select(id => data.Get("Staff", "StaffID", id))
             .OrderBy(s => s.Str("Name"))
-            .Select(s => (JsonNode)Json.Obj(("TeacherID", s.Int("StaffID")), ("TeacherName", s.Str("Name"))));
+            .Select(s => (JsonNode)Json.Obj(("TeacherID", s.Int("StaffID")), ("TeacherName", s.Str("Name"))))
+            // The school itself is a recipient (TeacherID 0, the app names it) where parents may contact the school.
+            .Concat(Api.School(context)["Configuration"]!.Str("QUALEDORNotificationSettingsEnableContactSchool") == "True"
+                ? new[] { (JsonNode)Json.Obj(("TeacherID", 0), ("TeacherName", "School")) } : Array.Empty<JsonNode>());
     }
 }
 
