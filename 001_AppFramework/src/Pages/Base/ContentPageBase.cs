@@ -85,20 +85,6 @@ public class ContentPageBase : ContentPage, IQueryAttributable
     {
     }
 
-    /// <summary>
-    /// The title view's template binds to itself, so the ToolbarView it shows is given the page's
-    /// BindingContext here (its buttons bind to the page model).
-    /// </summary>
-    protected override void OnBindingContextChanged()
-    {
-        base.OnBindingContextChanged();
-
-        if (ToolbarView != null)
-        {
-            ToolbarView.BindingContext = BindingContext;
-        }
-    }
-
     protected override async void OnAppearing()
     {
         base.OnAppearing();
