@@ -136,14 +136,14 @@ public static class ClubsTripsRoutes
             return Results.Ok();
         });
 
-        // Enrols the child in a club that costs nothing: "true" when enrolled.
+        // Enrols the child in a club that costs nothing, or that charges its sessions to a balance: "true" when enrolled.
         app.MapGet(Route + "CheckAndEnrolStudents/{clubId:int}/{studentId:int}/{contactId:int}", (HttpContext context, int clubId, int studentId, int contactId) =>
         {
             Api.Student(context, studentId);
             Api.Contact(context, contactId);
             var data = Api.Data(context);
             var club = data.Get("Clubs", "ClubID", clubId);
-            if (club.Dec("Cost") > 0 || Status(data, club, studentId) == "Enrolled" || SpacesLeft(data, club) <= 0) return Json.AnswerRaw("false");
+            if ((club.Dec("Cost") > 0 && club.Str("ChargeType") != "RunningBalance") || Status(data, club, studentId) == "Enrolled" || SpacesLeft(data, club) <= 0) return Json.AnswerRaw("false");
             Enrol(data, clubId, studentId, 0);
             return Json.AnswerRaw("true");
         });
@@ -280,6 +280,7 @@ public static class ClubsTripsRoutes
     private static string Price(JsonObject club) => club.Str("ChargeType") switch
     {
         "Free" => "Free",
+        "RunningBalance" => "RunningBalance",
         "Variable" => $"£{club.Dec("VariablePriceMin"):0.00} - £{club.Dec("Cost"):0.00}",
         "Instalment" => $"£{club.Dec("Cost"):0.00} (deposit £{club.Dec("Deposit"):0.00})",
         _ => $"£{club.Dec("Cost"):0.00}"

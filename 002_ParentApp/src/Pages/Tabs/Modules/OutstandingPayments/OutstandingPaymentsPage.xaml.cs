@@ -23,6 +23,22 @@ public partial class OutstandingPaymentsPage
     }
 
     /// <summary>
+    /// On one of the ListViewOutstandingPayments row tapped
+    /// </summary>
+    private async void ListViewOutstandingPayments_OnItemTapped(object sender, SyncfusionItemTappedArgs e)
+    {
+        if (BindingContext is not OutstandingPaymentsPageModel pageModel)
+        {
+            return;
+        }
+
+        if (e.DataItem is OutstandingPaymentDTO outstandingPayment)
+        {
+            await pageModel.NavigateOutstandingPaymentDetailsCommand.ExecuteAsync(outstandingPayment);
+        }
+    }
+
+    /// <summary>
     /// On one of the ListViewBalances row tapped
     /// </summary>
     private async void ListViewBalances_OnItemTapped(object sender, SyncfusionItemTappedArgs e)

@@ -17,5 +17,6 @@ public partial class WraparoundCareDetailsPage : ContentPageBase
 
 		// Bindings in the XAML resolve against the page model only after this assignment.
 		BindingContext = pageModel;
+		BindableLayout.SetItemTemplate(ClubChargesLayout, CreateClubChargeItemTemplate());
 	}
 }

@@ -21,10 +21,12 @@ public partial class WraparoundCarePage : ContentPageBase
         // Returns quietly when the binding context is not this page model.
         if (BindingContext is not WraparoundCarePageModel pageModel) return;
 
-        // Waiting-list rows also raise this handler, but their items are AvailableClubTripDTO, so
-        // only enrolled clubs open details.
-        if (e.DataItem is ParentApp.Core.Models.WebServices.QUALEDOR.ClubsTrips.EnrolledClubTripDTO enrolledClub)
+        // Waiting-list items are AvailableClubTripDTO: a tap offers to leave the waiting list (with
+        // its confirm). Available and enrolled clubs open their details.
+        if (e.DataItem is ParentApp.Core.Models.WebServices.QUALEDOR.ClubsTrips.AvailableClubTripDTO waitingClub)
+            await pageModel.RemoveFromWaitingListCommand.ExecuteAsync(waitingClub);
+        else
             // Navigate to club details with club object
-            await pageModel.NavigateToDetailsCommand.ExecuteAsync(enrolledClub);
+            await pageModel.NavigateToDetailsCommand.ExecuteAsync(e.DataItem);
     }
 }
