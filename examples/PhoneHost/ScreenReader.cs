@@ -233,8 +233,8 @@ public sealed class ScreenReader
                 }
                 return string.IsNullOrWhiteSpace(text) ? null : Named($"label {ScreenNode.Quote(text)}", text);
             case Button button:
-                // A button with no text shows its image (named by it).
-                var buttonText = string.IsNullOrEmpty(button.Text) ? ImageName(button.ImageSource) ?? button.Text : button.Text;
+                // A button with no text (an icon button) goes by its image's name.
+                var buttonText = string.IsNullOrEmpty(button.Text) ? ImageName(button.ImageSource) : button.Text;
                 var buttonNode = Named($"button {ScreenNode.Quote(buttonText)}{Disabled(button)}", buttonText);
                 buttonNode.Tap = () => Click(button);
                 return buttonNode;
