@@ -325,8 +325,8 @@ public class UserDataService : IUserDataService
                         }
                     }                    
                     
-                    // The first student's school id is passed twice, as the constructor requires.
-                    contacts.Add(new SelectAccountContactModel(account, userDetails, firstStudent.StudentId, firstStudent.SchoolID, firstStudent.SchoolID, null, isSelected));
+                    // The contact is listed under its first student's school.
+                    contacts.Add(new SelectAccountContactModel(account, userDetails, firstStudent.StudentId, firstStudent.SchoolID, firstStudent.SchoolName, null, isSelected));
                 }
 
                 // First throws if the profile user or school is missing. For the selected account,
