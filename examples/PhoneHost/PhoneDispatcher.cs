@@ -112,13 +112,17 @@ public sealed class PhoneDispatcher : IDispatcher, IDispatcherProvider
                 if (_running || _queue.Count > 0 || HttpRequests.InFlight > 0
                     || _delayed.Any(d => d.Counts && d.Due - _clock.Elapsed < SoonDue))
                 {
+                    // Quiet time counts from the end of the app's work, web requests included.
+                    _lastActivity = _clock.Elapsed;
                     continue;
                 }
                 quiet = _clock.Elapsed - _lastActivity;
                 operations = _operations;
             }
 
-            if (operations == 0 && quiet > TimeSpan.FromMilliseconds(50))
+            // The app's web calls go on off the main thread between requests (reading the answer,
+            // the next call), so a short quiet time is not yet the end of its work.
+            if (operations == 0 && quiet > TimeSpan.FromMilliseconds(500))
             {
                 return true;
             }
