@@ -1,5 +1,4 @@
 using AppFramework.Core.Contracts.AppServices;
-using AppFramework.Core.Extensions;
 using AppFramework.Core.Models.WebServices.Authentication;
 using ParentApp.Core.Contracts.AppServices;
 using ParentApp.Core.Contracts.Environment;
@@ -15,15 +14,7 @@ namespace ParentApp.Tests.PageModels;
 [Collection(Framework.FrameworkTestApp.Collection)]
 public class PageModelTests
 {
-    private static readonly PhoneHost.Phone Phone = TestPhone.Phone;
-
-    public PageModelTests()
-    {
-        // Other tests in this process point MAUI's and the framework's statics at their own app.
-        DispatcherProvider.SetCurrent(Phone.Dispatcher);
-        WelnelorServiceProvider.ServiceProvider = Phone.MauiApp.Services;
-        Application.Current = (Application)Get<IApplication>();
-    }
+    private static PhoneHost.Phone Phone => TestPhone.Phone;
 
     private static T Get<T>() where T : notnull => Phone.MauiApp.Services.GetRequiredService<T>();
 
