@@ -10,7 +10,7 @@ namespace PhoneHost;
 /// </summary>
 public sealed class PhoneScreen
 {
-    public const string Commands = "commands: show | tap <text or AutomationId> | type [<field>] <text> | pick [<field>] <item> | back | tab <title> | wait | quit";
+    public const string Commands = "commands: show | tap <text or AutomationId> | type [<field>] <text> | pick [<field>] <item> | back | tab <title> | open <url> | wait | quit";
 
     readonly PhoneDispatcher _dispatcher;
     readonly Window _window;
@@ -44,6 +44,7 @@ public sealed class PhoneScreen
                 "pick" => OnMain(() => PickLine(rest)),
                 "back" => Back(),
                 "tab" => Tab(Unquote(rest)),
+                "open" => Open(Unquote(rest)),
                 "wait" => Wait(),
                 _ => $"unknown command {command}; {Commands}",
             };
@@ -122,6 +123,30 @@ public sealed class PhoneScreen
         }
         ((IShellItemController)shellItem).ProposeSection(tab, true);
         return $"tab {tab.Title}";
+    });
+
+    /// <summary>
+    /// The page inside the web view on the screen goes to <paramref name="url"/> (a link on it
+    /// followed, or its redirect): the web view tells the app first, as the platform's does, with
+    /// the address written as a browser writes it, and goes there unless the app cancels.
+    /// </summary>
+    public string Open(string url) => OnMain(() =>
+    {
+        var webView = Layers(_reader.Read()).SelectMany(layer => layer.DescendantsAndSelf()).Select(node => node.Element).OfType<WebView>().FirstOrDefault();
+        if (webView is null)
+        {
+            return "no web page on the screen";
+        }
+        var address = new Uri(url).AbsoluteUri;
+        var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, webView.Source, address);
+        ((IWebViewController)webView).SendNavigating(navigating);
+        if (navigating.Cancel)
+        {
+            return $"the app kept the web page from going to {address}";
+        }
+        webView.Source = address;
+        ((IWebViewController)webView).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, webView.Source, address, WebNavigationResult.Success));
+        return $"web page {address}";
     });
 
     /// <summary>Waits until the app has done what it had to do (or waits on the user).</summary>

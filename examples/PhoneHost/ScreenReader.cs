@@ -564,7 +564,10 @@ public sealed class ScreenReader
         }
     }
 
-    /// <summary>ListView: its own templated cells; a tap on a row raises ItemTapped as the platform does.</summary>
+    /// <summary>
+    /// ListView: its own templated cells (grouped: each group's header cell, then its rows); a tap
+    /// on a row raises ItemTapped as the platform does.
+    /// </summary>
     void ReadListView(ListView listView, ScreenNode node)
     {
         var list = node.Add(new ScreenNode("list", listView));
@@ -573,40 +576,63 @@ public sealed class ScreenReader
             Walk(header, list);
         }
         var cells = ((ITemplatedItemsView<Cell>)listView).TemplatedItems;
+        var count = 0;
         for (var index = 0; index < cells.Count; index++)
         {
-            var cell = cells[index];
             var row = index;
-            var selected = listView.SelectedItem is not null && Equals(listView.SelectedItem, cell.BindingContext);
-            var item = list.Add(new ScreenNode("item" + (selected ? " (selected)" : string.Empty), cell)
+            if (listView.IsGroupingEnabled)
             {
-                Tap = () =>
+                var group = cells.GetGroup(row);
+                ReadCell(listView, group.HeaderContent, "group", list, null);
+                for (var inGroup = 0; inGroup < group.Count; inGroup++)
                 {
-                    listView.NotifyRowTapped(row, cell);
-                    return "tapped";
-                },
-            });
-            switch (cell)
-            {
-                case ViewCell viewCell when viewCell.View is not null:
-                    Walk(viewCell.View, item);
-                    break;
-                case TextCell textCell:
-                    Walk(new Label { Text = textCell.Text }, item);
-                    Walk(new Label { Text = textCell.Detail }, item);
-                    break;
-                case SwitchCell switchCell:
-                    Walk(new Label { Text = switchCell.Text }, item);
-                    item.Line += switchCell.On ? " (on)" : " (off)";
-                    break;
+                    var cell = group[inGroup];
+                    var rowInGroup = inGroup;
+                    ReadCell(listView, cell, "item", list, () => listView.NotifyRowTapped(row, rowInGroup, cell));
+                    count++;
+                }
             }
-            Collapse(item);
+            else
+            {
+                var cell = cells[row];
+                ReadCell(listView, cell, "item", list, () => listView.NotifyRowTapped(row, cell));
+                count++;
+            }
         }
         if (listView.Footer is View footer)
         {
             Walk(footer, list);
         }
-        list.Line = $"list ({cells.Count} items)";
+        list.Line = $"list ({count} items)";
+    }
+
+    void ReadCell(ListView listView, Cell cell, string line, ScreenNode list, Action? tap)
+    {
+        var selected = listView.SelectedItem is not null && Equals(listView.SelectedItem, cell.BindingContext);
+        var item = list.Add(new ScreenNode(line + (selected ? " (selected)" : string.Empty), cell));
+        if (tap is not null)
+        {
+            item.Tap = () =>
+            {
+                tap();
+                return "tapped";
+            };
+        }
+        switch (cell)
+        {
+            case ViewCell viewCell when viewCell.View is not null:
+                Walk(viewCell.View, item);
+                break;
+            case TextCell textCell:
+                Walk(new Label { Text = textCell.Text }, item);
+                Walk(new Label { Text = textCell.Detail }, item);
+                break;
+            case SwitchCell switchCell:
+                Walk(new Label { Text = switchCell.Text }, item);
+                item.Line += switchCell.On ? " (on)" : " (off)";
+                break;
+        }
+        Collapse(item);
     }
 
     // The finger. Each runs the element's own handler, as the platform's view does on a touch.

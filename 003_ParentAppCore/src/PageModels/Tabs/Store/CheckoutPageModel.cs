@@ -544,9 +544,10 @@ public partial class CheckoutPageModel : PageModelBase
             {
                 _pageService.DisplayProgressHUD("");
                 await _paymentsDataServices.DeleteUserCardAsync(paym.UserCardId);
-                // Reloads through the command so the deleted card disappears from the list before
-                // the progress indicator is dismissed.
-                await InitializeAsyncCommand.ExecuteAsync(null);
+                // Reloads the payment methods so the deleted card disappears from the list before
+                // the progress indicator is dismissed (InitializeAsync reloads them only on the
+                // first run).
+                await InitAsync();
                 _pageService.DismissProgressHUD();
             }
         }
