@@ -92,7 +92,7 @@ public static class PaymentRoutes
             return Json.Answer(Json.Obj(("OutstandingInstallments", installments.ToJsonArray()), ("OutstandingInstallmentItems", items.ToJsonArray())));
         });
 
-        // The child's wraparound care accounts: sessions booked, their cost, money paid in and what is owed.
+        // The child's wraparound care accounts: sessions booked, their cost, money paid in and the balance left (less than 0: owed), as the app reads it.
         app.MapGet("api/v1/qualedor/payments/FindOutstandingBalances/{studentId:int}", (HttpContext context, int studentId) =>
         {
             Api.Student(context, studentId);
@@ -101,7 +101,7 @@ public static class PaymentRoutes
             {
                 var balance = WraparoundBalance(data, club, studentId);
                 return (JsonNode)Json.Obj(("ClubID", club.Int("ClubID")), ("ClubName", club.Str("ClubName")), ("NumberOfSessions", balance.Sessions),
-                    ("TotalCost", balance.TotalCost), ("PaymentReceived", balance.PaymentReceived), ("TotalOutstanding", balance.TotalCost - balance.PaymentReceived));
+                    ("TotalCost", balance.TotalCost), ("PaymentReceived", balance.PaymentReceived), ("TotalOutstanding", balance.PaymentReceived - balance.TotalCost));
             })));
         });
     }

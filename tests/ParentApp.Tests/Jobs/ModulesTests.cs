@@ -58,4 +58,62 @@ public class ModulesTests
         Assert.DoesNotContain("City walk", Do("tap OK"));
         Assert.Contains("City walk", Do("tap Enrolled"));
     }
+
+    [Fact]
+    public void J32_wraparound_care_opens_a_club_and_a_waiting_list_place_is_left()
+    {
+        TestPhone.SignIn("sam.okafor@example.org", "Harbour-17", contact: 1);
+        Assert.Contains("Breakfast session (BRK)", Do("tap Wraparound Care", "tap Enrolled", "tap Breakfast club"));
+
+        Assert.Contains("Please confirm you want to be removed from the waiting list for After-school club ?",
+            Do("back", "tap Waiting List", "tap After-school club"));
+        Assert.Contains("There is no wraparound care for this child.", Do("tap Yes"));
+    }
+
+    [Fact]
+    public void J33_booking_a_session_confirms_the_balance_it_creates()
+    {
+        TestPhone.SignIn();
+        Assert.Contains("Please select at least one session to proceed", Do("tap Wraparound Care", "tap Enrolled", "tap After-school club", "tap Proceed"));
+
+        Assert.Contains("This will create a balance of £6.00", Do("tap OK", "tap 16", "tap Proceed"));
+        Assert.DoesNotContain("\"16\"", Do("tap OK"));
+    }
+
+    [Fact]
+    public void J33_enrolling_without_the_money_tops_up_at_checkout()
+    {
+        TestPhone.SignIn();
+        Assert.Contains("Please select at least one session to enrol", Do("tap Wraparound Care", "tap Breakfast club", "tap Enrol To Selected"));
+
+        Assert.Contains("You do not have enough money in your balance", Do("tap OK", "tap 16", "tap Enrol To Selected"));
+        var checkout = Do("tap Top Up");
+        Assert.Contains("page CheckoutPage", checkout);
+        Assert.Contains("£4.50", checkout);
+    }
+
+    [Fact]
+    public void J33_a_club_of_preferred_days_asks_consent_and_a_day()
+    {
+        TestPhone.SignIn("sam.okafor@example.org", "Harbour-17", contact: 1);
+        Assert.Contains("I agree to my child staying in the late room", Do("tap Wraparound Care", "tap Late room (Year 7)", "tap Select Preferences"));
+        Assert.DoesNotContain("sheet", Do("tap No"));
+
+        Assert.Contains("Please select preferred day", Do("tap Select Preferences", "tap Give Consent", "tap Done"));
+        Assert.Contains("Monday, Wednesday", Do("tap OK", "tap Select Preferences", "tap Give Consent", "tap Monday", "tap Wednesday", "tap Done"));
+    }
+
+    [Fact]
+    public void J34_a_top_up_needs_an_amount_of_the_minimum_and_goes_to_the_basket()
+    {
+        TestPhone.SignIn();
+        Assert.Contains("Please enter top up amount.", Do("tap Wraparound Care", "tap Enrolled", "tap After-school club", "tap Top Up", "tap Add to Basket"));
+        Assert.Contains("Please enter top up amount.", Do("tap OK", "type Amount 0", "tap Add to Basket"));
+        Assert.Contains("less than a pound", Do("tap OK", "type Amount 0.5", "tap Add to Basket"));
+        Assert.Contains("Please top up at least £10.00", Do("tap OK", "type Amount 5", "tap Add to Basket"));
+
+        var basket = Do("tap OK", "type Amount 15", "tap Add to Basket");
+        Assert.Contains("page ShoppingBasketPage", basket);
+        Assert.Contains("After-school club", basket);
+    }
 }

@@ -41,7 +41,7 @@ public class ModuleTests
         Assert.True(await clubs.SaveStudentClubSchedulesAsync("421", sessions, null));
         var balance = Assert.Single(await app.Get<IPaymentsDataServices>().GetOutstandingBalancesAsync(7003));
 
-        Assert.Equal((6, 27.00m, 17.00m), (balance.NumberOfSessions, balance.TotalCost, balance.TotalOutstanding));
+        Assert.Equal((6, 27.00m, -17.00m), (balance.NumberOfSessions, balance.TotalCost, balance.TotalOutstanding));
     }
 
     [Fact]

@@ -4,7 +4,8 @@ namespace AppFramework.Controls.ListSelection;
 
 /// <summary>
 /// The bottom sheet of the page service's selection lists: a WelnelorListView over the items of a
-/// ListSelectionViewModel, with Back and Done (Back only when the list is not editable).
+/// ListSelectionViewModel, with Back and Done (Back only for a single-selection list that is not
+/// editable, where a tap confirms).
 /// </summary>
 public partial class ListSelectionView : WelnelorBottomSheet
 {
