@@ -129,9 +129,10 @@ public static class SchoolRoutes
             return Json.AnswerList(Api.Data(context).Rows("ImportantDocuments")
                 .Where(d => ForYearGroup(d, yearGroup) && d.Date("StartDate") <= Api.Data(context).Now)
                 .OrderByDescending(d => d.Date("StartDate"))
+                // A document without files has no attachment list (null), which the app reads as nothing to open.
                 .Select(d => (JsonNode)Json.Obj(("ImportantDocumentID", d.Int("ImportantDocumentID")), ("Title", d.Str("Title")), ("Message", d.Str("Message")),
                     ("StartDate", d.Date("StartDate").ToString("dd/MM/yyyy")),
-                    ("Attchements", d.Array("Attachments").OfType<JsonObject>().Select(f => (JsonNode)f.Without("File")).ToJsonArray()))));
+                    ("Attchements", d.Array("Attachments").Count == 0 ? null : d.Array("Attachments").OfType<JsonObject>().Select(f => (JsonNode)f.Without("File")).ToJsonArray()))));
         });
 
         app.MapPost("api/v1/qualedor/importantDocuments/file/{attachmentId:int}", (HttpContext context, int attachmentId) =>

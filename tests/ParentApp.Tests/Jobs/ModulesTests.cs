@@ -116,4 +116,103 @@ public class ModulesTests
         Assert.Contains("page ShoppingBasketPage", basket);
         Assert.Contains("After-school club", basket);
     }
+
+    [Fact]
+    public void J35_dinner_shows_the_menu_week_history_and_payments_with_dates_in_order()
+    {
+        TestPhone.SignIn();
+        Assert.Contains("Chicken curry, Chocolate sponge", Do("tap Dinner"));
+        Assert.Contains("Beef lasagne, Fruit crumble", Do("tap angle_left_regular.png"));
+        Assert.Contains("Chicken curry, Chocolate sponge", Do("tap angle_right_regular.png"));
+
+        Assert.Contains("11/12/2026", Do("tap Ordered"));
+        Assert.Contains("Start date cannot be greater than the end date", Do("tap 28/11/2026", "pick 2026-12-20", "tap OK"));
+        Assert.Contains("30/11/2026", Do("tap OK", "tap Payments"));
+    }
+
+    [Fact]
+    public void J36_a_meal_is_chosen_with_its_food_details_and_cancelled()
+    {
+        TestPhone.SignIn();
+        Assert.Contains("Contains gluten, sulphites", Do("tap Dinner", "tap Thursday 17/12", "tap Hot meal", "tap Info"));
+        TestPhone.Phone.Dispatcher.Invoke(() => Syncfusion.Maui.Popup.SfPopup.OpenPopups.Last().Dismiss());
+
+        Assert.Contains("Veggie sausage and mash", Do("tap Veggie sausage and mash", "tap Submit"));
+        Assert.Contains("Cancel Selection", Do("tap Thursday 17/12", "tap Hot meal"));
+        Assert.DoesNotContain("Veggie sausage and mash", Do("tap Cancel Selection"));
+    }
+
+    [Fact]
+    public void J36_a_meal_without_the_funds_tops_up_at_checkout()
+    {
+        TestPhone.SignIn("sam.okafor@example.org", "Harbour-17", contact: 1);
+        Assert.Contains("You have run out of available funds", Do("tap Dinner", "tap Wednesday 16/12", "tap Grab and go", "tap Submit"));
+        var checkout = Do("tap Top Up");
+        Assert.Contains("page CheckoutPage", checkout);
+        Assert.Contains("£6.90", checkout);
+    }
+
+    [Fact]
+    public void J37_dinner_money_needs_an_amount_of_the_minimum_and_goes_to_the_basket()
+    {
+        TestPhone.SignIn();
+        Assert.Contains("Please enter amount.", Do("tap Dinner", "tap Add Dinner Money", "tap Add to basket"));
+        Assert.Contains("Please enter the valid amount", Do("tap OK", "type 0", "tap Add to basket"));
+        Assert.Contains("The minimum deposit amount is £5.00", Do("tap OK", "type 3", "tap Add to basket"));
+
+        Assert.Contains("entry \"12.34\"", Do("tap OK", "type 12.345"));
+        var basket = Do("tap Add to basket");
+        Assert.Contains("page ShoppingBasketPage", basket);
+        Assert.Contains("12.34", basket);
+    }
+
+    [Fact]
+    public void J38_an_important_document_opens_and_one_without_a_file_says_so()
+    {
+        TestPhone.SignIn();
+        Do("tap Important Documents", "tap Term dates 2026/2027");
+        Assert.Contains(TestPhone.Notices, notice => notice.Contains("term-dates-2026-27.pdf"));
+        Assert.Contains("Can't open document", Do("tap School photographs"));
+        Do("tap OK");
+    }
+
+    [Fact]
+    public void J39_J40_an_outstanding_order_opens_and_pays_at_checkout_and_a_balance_opens_its_club()
+    {
+        TestPhone.SignIn();
+        var order = Do("tap Outstanding Payments", "tap HB-8007");
+        Assert.Contains("page OutstandingOrderPage", order);
+        Assert.Contains("School tie", order);
+        Assert.Contains("£6.50", Do("tap Pay Now"));
+        var checkout = Do("back", "back", "tap Pay Now");
+        Assert.Contains("page CheckoutPage", checkout);
+        Assert.Contains("£6.50", checkout);
+
+        Assert.Contains("page WraparoundCareDetailsPage", Do("back", "tap Balance", "tap After-school club"));
+        Assert.Contains("Guitar lessons, spring term", Do("back", "tap Instalment"));
+    }
+
+    [Fact]
+    public void J41_a_part_payment_takes_an_amount_in_its_range()
+    {
+        TestPhone.SignIn();
+        Assert.Contains("Minimum payment amount should be at least £10.00",
+            Do("tap Outstanding Payments", "tap Instalment", "tap Guitar lessons, spring term", "tap Add to Basket", "tap Add to Basket"));
+        Assert.Contains("Amount should be equal or less then £40.00", Do("tap OK", "type Amount 50", "tap Add to Basket"));
+
+        var basket = Do("tap OK", "type Amount 20", "tap Add to Basket");
+        Assert.Contains("page ShoppingBasketPage", basket);
+        Assert.Contains("20.00", basket);
+    }
+
+    [Fact]
+    public void J41_instalments_go_to_the_basket_once_one_is_selected()
+    {
+        TestPhone.SignIn("sam.okafor@example.org", "Harbour-17");
+        Assert.Contains("Please select an instalment", Do("tap Outstanding Payments", "tap Instalment", "tap Normandy residential", "tap Add to Basket"));
+
+        var basket = Do("tap OK", "tap Instalment 2", "tap Add to Basket");
+        Assert.Contains("page ShoppingBasketPage", basket);
+        Assert.Contains("Instalment 2", basket);
+    }
 }
