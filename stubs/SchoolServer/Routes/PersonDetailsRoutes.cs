@@ -48,10 +48,14 @@ public static class PersonDetailsRoutes
             var studentId = saved.Int("StudentId");
             Api.Student(context, studentId);
 
+            // The app's forms carry the signed-in contact's id as StudentContactID (the child's own
+            // form too, told apart by its StudentAdditionalDetails); the contact read gives the link's id.
             int personId;
-            if (saved.Int("StudentContactID") > 0)
+            if (saved.Int("StudentContactID") > 0 && saved["StudentAdditionalDetails"] is not JsonObject)
             {
-                var link = data.Get("StudentContacts", "StudentContactID", saved.Int("StudentContactID"));
+                var link = data.Find("StudentContacts", "StudentContactID", saved.Int("StudentContactID"))
+                    ?? data.Rows("StudentContacts").FirstOrDefault(l => l.Int("StudentID") == studentId && l.Int("ContactId") == saved.Int("StudentContactID"))
+                    ?? throw new HttpError(404, $"No StudentContacts row with StudentContactID {saved.Int("StudentContactID")}");
                 if (link.Int("StudentID") != studentId) throw new HttpError(400, "The contact is not this child's");
                 personId = link.Int("ContactId");
                 if (saved["StudentRelationTypeId"] != null) link["RelationTypeID"] = saved.Int("StudentRelationTypeId");

@@ -1,0 +1,204 @@
+using ParentApp.Tests.App;
+using Syncfusion.Maui.Popup;
+
+namespace ParentApp.Tests.Jobs;
+
+/// <summary>
+/// Data-collection forms (J46-J48) on the phone's screen: Sam's consents, Jane's Oliver and
+/// Jane's own details.
+/// </summary>
+[Collection(Framework.FrameworkTestApp.Collection)]
+public class DataFormsTests
+{
+    /// <summary>Runs the commands as typed on PhoneHost and returns what the screen then shows.</summary>
+    static string Run(params string[] lines)
+    {
+        foreach (var line in lines)
+        {
+            TestPhone.Phone.Screen.Run(line);
+        }
+        return TestPhone.Phone.Screen.Show();
+    }
+
+    /// <summary>
+    /// Flips the switch shown beside <paramref name="label"/> (in an open sheet or on the page), as
+    /// a finger does: PhoneHost names a switch by the text before it, which here is another row's.
+    /// </summary>
+    static void Toggle(string label) => TestPhone.Phone.Dispatcher.Invoke(() =>
+    {
+        var shown = SfPopup.OpenPopups.Cast<Element>().Append(Shell.Current.CurrentPage);
+        var toggle = shown.SelectMany(e => e.GetVisualTreeDescendants()).OfType<Switch>()
+            .First(s => s.Parent is Layout row && row.Children.OfType<Label>().Any(l => l.Text == label));
+        toggle.IsToggled = !toggle.IsToggled;
+    });
+
+    /// <summary>Taps the Parent Information row <paramref name="text"/>: its text also names a Student Information row above it.</summary>
+    static string TapParentRow(string text)
+    {
+        TestPhone.Phone.Dispatcher.Invoke(() =>
+        {
+            Element element = Shell.Current.CurrentPage.GetVisualTreeDescendants().OfType<Label>().Last(l => l.Text == text);
+            while (element is not View view || !view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+            {
+                element = element.Parent;
+            }
+            var tap = ((View)element).GestureRecognizers.OfType<TapGestureRecognizer>().First();
+            tap.Command.Execute(tap.CommandParameter);
+        });
+        return Run("wait");
+    }
+
+    /// <summary>Signs in as Jane, opens Data Collection and confirms the consents if the school asks.</summary>
+    static void OpenJanesForms()
+    {
+        TestPhone.SignIn();
+        if (Run("tap Data Collection", "wait", "tap Medical Information", "wait").Contains("I confirm that I have read"))
+        {
+            Toggle("I confirm that I have read and understood this document.");
+            Run("tap Confirm", "wait");
+        }
+        else
+        {
+            Run("back", "wait");
+        }
+    }
+
+    /// <summary>Leaves the forms for My Child and opens them again, so they are read from the school anew.</summary>
+    static void ReadAgain()
+    {
+        while (!Run().Contains("page MyChildPage"))
+        {
+            Run("back", "wait");
+        }
+        Run("tap Data Collection", "wait");
+    }
+
+    [Fact]
+    public void Consents_are_saved_only_once_confirmed_and_then_the_sections_open()
+    {
+        TestPhone.SignIn("sam.okafor@example.org", "Harbour-17");
+
+        var sheet = Run("tap Data Collection", "wait", "tap Languages", "wait");
+        Assert.Contains("Privacy notice for parents", sheet);
+        Run("tap Privacy notice for parents", "wait");
+        Assert.Contains(TestPhone.Notices, n => n.Contains("launcher opens file") && n.Contains("Privacy notice"));
+
+        // Unticked, Confirm saves nothing and the sheet stays.
+        Assert.Contains("I confirm that I have read", Run("tap Confirm", "wait"));
+        Toggle("I confirm that I have read and understood this document.");
+        Assert.DoesNotContain("I confirm that I have read", Run("tap Confirm", "wait"));
+
+        ReadAgain();
+        Assert.Contains("page LanguagesPage", Run("tap Languages", "wait"));
+    }
+
+    [Fact]
+    public void The_childs_profile_is_saved_and_read_back_and_a_required_field_is_checked()
+    {
+        OpenJanesForms();
+        Run("tap Profile", "wait");
+
+        Assert.Contains("Gender is a required field.", Run("tap Male", "wait", "tap Select", "tap Done", "wait", "tap Save Changes", "wait"));
+        Run("tap OK", "wait", "tap Select", "wait", "tap Male", "tap Done", "wait");
+        Assert.Contains("Your child's details have been sent to the school.", Run("type \"Preferred First Name\" Ollie", "tap Save Changes", "wait"));
+        Run("tap OK", "wait");
+
+        ReadAgain();
+        Assert.Contains("entry \"Ollie\"", Run("tap Profile", "wait"));
+    }
+
+    [Fact]
+    public void Medical_details_need_the_emergency_consent_are_saved_and_show_the_special_needs()
+    {
+        OpenJanesForms();
+        Run("tap Medical Information", "wait");
+
+        Assert.Contains("Emergency Consent is a required field.", Run("tap Save Changes", "wait"));
+        Run("tap OK", "wait");
+        Toggle("Emergency Consent to School");
+        Assert.Contains("Your child's details have been sent to the school.", Run("type \"NHS Number\" 485 777 9999", "tap Save Changes", "wait"));
+        Run("tap OK", "wait");
+
+        ReadAgain();
+        var medical = Run("tap Medical Information", "wait");
+        Assert.Contains("entry \"485 777 9999\"", medical);
+        Assert.Contains("switch on", medical);
+        Assert.Contains("page SENPage", Run("tap View Special Education Needs", "wait"));
+    }
+
+    [Fact]
+    public void A_previous_school_and_a_language_are_added_and_kept()
+    {
+        OpenJanesForms();
+
+        Run("tap Previous Schools", "wait", "tap plus_regular.png", "wait", "tap Select", "wait", "tap Westbury Park Primary", "tap Done", "wait");
+        Run("tap Please Select", "wait", "pick 2016-09-01", "tap OK", "wait", "tap Please Select", "wait", "pick 2017-07-20", "tap OK", "wait");
+        Assert.Contains("Westbury Park Primary", Run("tap Save Changes", "wait"));
+        Run("back", "wait", "tap Languages", "wait", "tap plus_regular.png", "wait", "tap Select", "wait", "tap Home language", "tap Done", "wait");
+        Assert.Contains("Welsh", Run("tap Select", "wait", "tap Welsh", "tap Done", "wait", "tap Save Changes", "wait"));
+
+        ReadAgain();
+        Assert.Contains("Westbury Park Primary", Run("tap Previous Schools", "wait"));
+        Assert.Contains("Welsh", Run("back", "wait", "tap Languages", "wait"));
+    }
+
+    [Fact]
+    public void An_address_phone_and_email_are_added_after_the_postcode_lookup_and_the_checks()
+    {
+        OpenJanesForms();
+        Run("tap Contact Information", "wait", "tap Address", "wait", "tap plus_regular.png", "wait");
+
+        Assert.Contains("No address found", Run("type \"Post Code\" ZZ1 1ZZ", "wait"));
+        Run("tap OK", "wait", "type \"Post Code\" BS9 4QJ", "wait", "tap 16 Orchard Road, Hollybrook, Bristol BS9 4QJ", "tap Done", "wait");
+        Assert.Contains("16 Orchard Road", Run("tap Select", "wait", "tap Correspondence", "tap Done", "wait", "tap Save Changes", "wait"));
+
+        Run("back", "wait", "tap Phone", "wait", "tap plus_regular.png", "wait", "tap Select", "wait", "tap Mobile", "tap Done", "wait");
+        // A number that is not 8 to 12 digits keeps the page open.
+        Assert.Contains("page AddPhoneNumberPage", Run("type Number 12ab", "tap Save Changes", "wait"));
+        Assert.Contains("07700900123", Run("type Number 07700900123", "tap Save Changes", "wait"));
+
+        Run("back", "wait", "tap Mail", "wait", "tap plus_regular.png", "wait", "tap Select", "wait", "tap Personal", "tap Done", "wait");
+        Assert.Contains("page AddEmailPage", Run("tap Save Changes", "wait"));
+        Assert.Contains("olly@example.org", Run("type Email olly@example.org", "tap Save Changes", "wait"));
+
+        ReadAgain();
+        Run("tap Contact Information", "wait");
+        Assert.Contains("16 Orchard Road", Run("tap Address", "wait"));
+        Assert.Contains("07700900123", Run("back", "wait", "tap Phone", "wait"));
+        Assert.Contains("olly@example.org", Run("back", "wait", "tap Mail", "wait"));
+    }
+
+    [Fact]
+    public void The_childs_other_details_are_saved_and_read_back()
+    {
+        OpenJanesForms();
+        Run("tap Other Details", "wait", "tap Walk", "wait", "tap Bicycle", "tap Done", "wait");
+
+        Assert.Contains("Your child's details have been sent to the school.", Run("type \"Dietary requirements\" Vegetarian", "tap Save Changes", "wait"));
+        Run("tap OK", "wait");
+
+        ReadAgain();
+        var details = Run("tap Other Details", "wait");
+        Assert.Contains("button \"Bicycle\"", details);
+        Assert.Contains("entry \"Vegetarian\"", details);
+    }
+
+    [Fact]
+    public void The_parents_profile_and_other_details_are_saved_and_read_back()
+    {
+        OpenJanesForms();
+
+        TapParentRow("Profile");
+        Assert.Contains("Your details have been sent to the school.", Run("type Salutation Jane", "tap Save Changes", "wait"));
+        Run("tap OK", "wait");
+        TapParentRow("Other Details");
+        Toggle("Happy to volunteer on school trips");
+        Assert.Contains("Your details have been sent to the school.", Run("tap Save Changes", "wait"));
+        Run("tap OK", "wait");
+
+        ReadAgain();
+        Assert.Contains("entry \"Jane\"", TapParentRow("Profile"));
+        Run("back", "wait");
+        Assert.Contains("switch off", TapParentRow("Other Details"));
+    }
+}
