@@ -61,6 +61,15 @@ public static class PersonDetailsRoutes
                 if (saved["StudentRelationTypeId"] != null) link["RelationTypeID"] = saved.Int("StudentRelationTypeId");
                 if (saved["ContactPriority"] != null) link["ContactPriority"] = saved.Int("ContactPriority");
             }
+            else if (saved.Bool("IsOtherContact"))
+            {
+                // A new additional contact from the admission form: a new person, linked to the child last.
+                personId = data.NextId("PersonDetails", "PersonID");
+                data.Add("PersonDetails", Json.Obj(("PersonID", personId), ("Person", new JsonObject())));
+                data.Add("StudentContacts", Json.Obj(("StudentContactID", data.NextId("StudentContacts", "StudentContactID")), ("StudentID", studentId), ("ContactId", personId),
+                    ("ContactPriority", data.Rows("StudentContacts").Where(l => l.Int("StudentID") == studentId).Select(l => l.Int("ContactPriority")).DefaultIfEmpty(0).Max() + 1),
+                    ("RelationTypeID", saved.Int("StudentRelationTypeId"))));
+            }
             else
             {
                 personId = studentId;

@@ -48,11 +48,10 @@ public class DataFormsTests
         return Run("wait");
     }
 
-    /// <summary>Signs in as Jane, opens Data Collection and confirms the consents if the school asks.</summary>
-    static void OpenJanesForms()
+    /// <summary>Opens the forms (Jane's by default) and confirms the consents if the school asks.</summary>
+    static void OpenForms(string module = "Data Collection", string section = "Medical Information")
     {
-        TestPhone.SignIn();
-        if (Run("tap Data Collection", "wait", "tap Medical Information", "wait").Contains("I confirm that I have read"))
+        if (Run($"tap {module}", "wait", $"tap {section}", "wait").Contains("I confirm that I have read"))
         {
             Toggle("I confirm that I have read and understood this document.");
             Run("tap Confirm", "wait");
@@ -63,14 +62,14 @@ public class DataFormsTests
         }
     }
 
-    /// <summary>Leaves the forms for My Child and opens them again, so they are read from the school anew.</summary>
-    static void ReadAgain()
+    /// <summary>Leaves the forms for My Child and opens them (<paramref name="module"/>) again, so they are read from the school anew.</summary>
+    static void ReadAgain(string module = "Data Collection")
     {
         while (!Run().Contains("page MyChildPage"))
         {
             Run("back", "wait");
         }
-        Run("tap Data Collection", "wait");
+        Run($"tap {module}", "wait");
     }
 
     [Fact]
@@ -95,7 +94,8 @@ public class DataFormsTests
     [Fact]
     public void The_childs_profile_is_saved_and_read_back_and_a_required_field_is_checked()
     {
-        OpenJanesForms();
+        TestPhone.SignIn();
+        OpenForms();
         Run("tap Profile", "wait");
 
         Assert.Contains("Gender is a required field.", Run("tap Male", "wait", "tap Select", "tap Done", "wait", "tap Save Changes", "wait"));
@@ -110,7 +110,8 @@ public class DataFormsTests
     [Fact]
     public void Medical_details_need_the_emergency_consent_are_saved_and_show_the_special_needs()
     {
-        OpenJanesForms();
+        TestPhone.SignIn();
+        OpenForms();
         Run("tap Medical Information", "wait");
 
         Assert.Contains("Emergency Consent is a required field.", Run("tap Save Changes", "wait"));
@@ -129,7 +130,8 @@ public class DataFormsTests
     [Fact]
     public void A_previous_school_and_a_language_are_added_and_kept()
     {
-        OpenJanesForms();
+        TestPhone.SignIn();
+        OpenForms();
 
         Run("tap Previous Schools", "wait", "tap plus_regular.png", "wait", "tap Select", "wait", "tap Westbury Park Primary", "tap Done", "wait");
         Run("tap Please Select", "wait", "pick 2016-09-01", "tap OK", "wait", "tap Please Select", "wait", "pick 2017-07-20", "tap OK", "wait");
@@ -145,7 +147,8 @@ public class DataFormsTests
     [Fact]
     public void An_address_phone_and_email_are_added_after_the_postcode_lookup_and_the_checks()
     {
-        OpenJanesForms();
+        TestPhone.SignIn();
+        OpenForms();
         Run("tap Contact Information", "wait", "tap Address", "wait", "tap plus_regular.png", "wait");
 
         Assert.Contains("No address found", Run("type \"Post Code\" ZZ1 1ZZ", "wait"));
@@ -171,7 +174,8 @@ public class DataFormsTests
     [Fact]
     public void The_childs_other_details_are_saved_and_read_back()
     {
-        OpenJanesForms();
+        TestPhone.SignIn();
+        OpenForms();
         Run("tap Other Details", "wait", "tap Walk", "wait", "tap Bicycle", "tap Done", "wait");
 
         Assert.Contains("Your child's details have been sent to the school.", Run("type \"Dietary requirements\" Vegetarian", "tap Save Changes", "wait"));
@@ -186,7 +190,8 @@ public class DataFormsTests
     [Fact]
     public void The_parents_profile_and_other_details_are_saved_and_read_back()
     {
-        OpenJanesForms();
+        TestPhone.SignIn();
+        OpenForms();
 
         TapParentRow("Profile");
         Assert.Contains("Your details have been sent to the school.", Run("type Salutation Jane", "tap Save Changes", "wait"));
@@ -200,5 +205,45 @@ public class DataFormsTests
         Assert.Contains("entry \"Jane\"", TapParentRow("Profile"));
         Run("back", "wait");
         Assert.Contains("switch off", TapParentRow("Other Details"));
+    }
+
+    [Fact]
+    public void The_admission_form_steps_through_the_childs_sections_and_stops_at_what_is_missing()
+    {
+        TestPhone.SignIn("sam.okafor@example.org", "Harbour-17", 1);
+        OpenForms("Admission Form", "Student Details");
+        Run("tap Student Details", "wait", "tap Next", "wait", "tap Next", "wait");
+
+        Assert.Contains("How does your child travel to school? is a required field.", Run("tap Next", "wait"));
+        Run("tap OK", "wait", "tap Select", "wait", "tap Bus", "tap Done", "wait", "tap Next", "wait");
+        Assert.Contains("Please add previous school", Run("tap trash_can_red.png", "wait", "tap Next", "wait"));
+        Run("tap OK", "wait", "tap plus_regular.png", "wait", "tap Select", "wait", "tap St Mary's C of E Primary", "tap Done", "wait", "tap Save Changes", "wait", "tap Next", "wait");
+        Assert.Contains("Please add a language", Run("tap trash_can_red.png", "wait", "tap Next", "wait"));
+        Run("tap OK", "wait", "tap plus_regular.png", "wait", "tap Select", "wait", "tap First language", "tap Done", "wait");
+        Run("tap Select", "wait", "tap English", "tap Done", "wait", "tap Save Changes", "wait", "tap Next", "wait");
+        Assert.Contains("Enter Address", Run("tap Address", "wait", "tap trash_can_red.png", "wait", "back", "wait", "tap Send to School", "wait"));
+        Run("tap OK", "wait");
+    }
+
+    [Fact]
+    public void Additional_contacts_are_added_updated_and_deleted_and_the_new_one_is_sent_with_the_admission_form()
+    {
+        TestPhone.SignIn("sam.okafor@example.org", "Harbour-17", 1);
+        OpenForms("Admission Form", "Contact Details");
+        Run("tap Contact Details", "wait", "tap Next", "wait", "tap Next", "wait");
+
+        Assert.Contains("School requires at least 3 additional contacts.", Run("tap Complete", "wait"));
+        Assert.Contains("First Name Required", Run("tap OK", "wait", "tap plus_regular.png", "wait", "tap Next", "wait"));
+        Run("tap OK", "wait", "type \"First Name\" Grace", "type \"Last Name\" Adeyemi", "tap Select", "wait", "tap Grandparent", "tap Done", "wait", "tap Next", "wait");
+        Assert.Contains("Gracie Adeyemi", Run("tap pen_regular.png", "wait", "type \"First Name\" Gracie", "tap Next", "wait"));
+        Run("tap plus_regular.png", "wait", "type \"First Name\" Tom", "type \"Last Name\" Test", "tap Select", "wait", "tap Other", "tap Done", "wait", "tap Next", "wait");
+        var kept = Run("tap trash_can_red.png", "wait");
+        Assert.DoesNotContain("Gracie Adeyemi", kept);
+        Assert.Contains("Your details have been sent to the school.", Run("tap Complete", "wait"));
+        Run("tap OK", "wait");
+
+        ReadAgain("Admission Form");
+        Run("tap Contact Details", "wait", "tap Next", "wait", "tap Next", "wait");
+        Assert.Contains("label \"Tom Test\"", Run());
     }
 }

@@ -125,7 +125,8 @@ public class ContactDataCollectionForm : DataCollectionForm
                     LegalFullName = Person.Person.FirstName + " " + Person.Person.LastName,
                     RelationTypeDescription = relationType.RelationTypeDescription
                 },
-                Person = Person
+                Person = Person,
+                IsNewContact = true
             });
         }
         else
