@@ -97,7 +97,9 @@ public class AccountTests
         Assert.Contains("label \"Maya Okafor\"", Screen.Show());
         Assert.Equal("Ms Ngozi Okafor", Get<IAppEnvironment>().SelectedUser.UserDTO.FullName);
 
-        Tap("Maya Okafor", "Theo Okafor");
+        Tap("Maya Okafor");
+        Assert.Contains("label \"Maya Okafor\"\n    image arrow_checked.png", Screen.Show());
+        Tap("Theo Okafor");
         Assert.Contains("label \"Theo Okafor\"", Screen.Show());
         Assert.Equal(7003, Get<IAppEnvironment>().SelectedUser.SelectedStudent.StudentDTO.StudentId);
     }

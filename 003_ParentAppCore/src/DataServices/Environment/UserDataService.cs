@@ -163,8 +163,7 @@ public class UserDataService : IUserDataService
 
                     var groupedStudentsCollection = groupedStudentsDict[studentDetails.SchoolID];
                     // A student counts as selected only when student, user and school all match
-                    // the selected profile. Because line 180 overwrites this on every visit, the
-                    // last user seen for a student decides the flag.
+                    // the selected profile; a later user of the same student does not clear it.
                     var isSelectedStudent = studentDetails.StudentId == selectedAccount.AccountProfile.StudentId && userDetails.UserID == selectedAccount.AccountProfile.UserId && studentDetails.SchoolID == selectedAccount.AccountProfile.SchoolId.ToString();
                     var groupedStudent = groupedStudentsCollection.FirstOrDefault(s => s.StudentId == studentDetails.StudentId);
                     if (groupedStudent == null)
@@ -198,7 +197,10 @@ public class UserDataService : IUserDataService
                     }
 
                     var userFullName = userDetails.FirstName + " " + userDetails.LastName;
-                    groupedStudent.IsSelectedStudent = isSelectedStudent;
+                    if (isSelectedStudent)
+                    {
+                        groupedStudent.IsSelectedStudent = true;
+                    }
                     groupedStudent.Contacts.Add(new GroupedStudentContact(userDetails.FullName, userFullName, studentDetails.SchoolID, userDetails.UserID, userDetails.UserEmail));
                 }
             }
