@@ -244,6 +244,7 @@ public class StoreTests
 
         Do("tap Pay by Card", "tap PayPoint Balance", "tap Next");
         var details = Do("tap Order Detail");
+        Assert.DoesNotContain("button \"‹\"", details);
         Assert.Contains($"\"{LastOrder(5101).Str("OrderNumber")}\"", details);
         Assert.Contains("\"Christmas concert ticket\"", details);
         Assert.Contains("page StorePage", Do("back", "tap Done"));

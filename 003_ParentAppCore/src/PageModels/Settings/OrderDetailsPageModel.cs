@@ -94,7 +94,7 @@ namespace ParentApp.Core.PageModels.Settings
             // read, so InitializeAsync must take the checkout branch.
             if (query.TryGetValue("CheckoutResult", out var result))
             {
-                _checkoutResult = (CheckoutResult)result;
+                CheckoutResult = (CheckoutResult)result;
                 return;
             }
             
