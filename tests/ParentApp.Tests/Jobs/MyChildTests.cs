@@ -118,13 +118,16 @@ public class MyChildTests
     [Fact]
     public void J18_exams_filter_by_date_and_a_result_opens()
     {
-        Assert.Contains("\"Upcoming\"", Open("Exam"));
+        var exams = Open("Exam");
+        Assert.Contains("\"Upcoming\"", exams);
+        Assert.Contains("label \"Science\"\n  label \"Year 8 end of year exam\"", exams);
+        Assert.Contains("\"Room: Sports hall\"\n  label \"Seat: A03\"", exams);
 
         var filtered = Tap("9");
         Assert.Contains("\"09/12/2026\"", filtered);
         Assert.DoesNotContain("\"Upcoming\"", filtered);
         Assert.Contains("\"Upcoming\"", Tap("Clear"));
-        Tap("Exam Results");
+        Assert.Contains("label \"Maths\"\n        label \"End of unit test: number\"", Tap("Exam Results"));
         var result = Tap("Internal");
         Assert.Contains("page ExamResultPage", result);
         Assert.Contains("\"38/50\"", result);

@@ -5,6 +5,8 @@ namespace ParentApp.Core.Models.WebServices.Exams
     /// </summary>
     public class ExamResultDTO
     {
+        public string Subject { get; set; }
+        public string Title { get; set; }
         public string Board { get; set; }
         public string CourseworkGrade { get; set; }
         public string ForecastGrade { get; set; }

@@ -10,5 +10,9 @@ namespace ParentApp.Core.Models.WebServices.Exams
     {
         public DateTime ExamDate { get; set; }
         public string ExamTime { get; set; }
+        public string Subject { get; set; }
+        public string Title { get; set; }
+        public string Room { get; set; }
+        public string Seat { get; set; }
     }
 }
