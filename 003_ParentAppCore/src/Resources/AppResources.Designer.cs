@@ -334,5 +334,23 @@ namespace ParentApp.Core {
                 return ResourceManager.GetString("TabBar_Store_Title", resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Sign out.
+        /// </summary>
+        public static string Accounts_Sign_Out {
+            get {
+                return ResourceManager.GetString("Accounts_Sign_Out", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to You will be signed out of this account, and you will need to sign in again to use it. Do you want to continue?.
+        /// </summary>
+        public static string Accounts_Sign_Out_Message {
+            get {
+                return ResourceManager.GetString("Accounts_Sign_Out_Message", resourceCulture);
+            }
+        }
     }
 }

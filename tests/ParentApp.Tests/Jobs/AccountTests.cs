@@ -121,9 +121,12 @@ public class AccountTests
     }
 
     [Fact]
-    public void J10_accounts_lists_the_contacts_under_their_school_and_adds_an_account_through_sign_in()
+    public void J10_accounts_lists_the_contacts_under_their_school_adds_an_account_through_sign_in_and_signs_out()
     {
+        // Accounts other tests signed in are signed out first, so the phone holds only those added here.
+        TestPhone.Phone.Dispatcher.Invoke(() => Get<IAppEnvironment>().ResetAsync()).GetAwaiter().GetResult();
         TestPhone.SignIn();
+        Get<IPinService>().SetPin("12345", UserType.Parent);
         OpenSettings("Account Settings");
 
         var screen = Screen.Show();
@@ -133,6 +136,35 @@ public class AccountTests
 
         Tap("user_plus_regular.png");
         Assert.StartsWith("page LoginPage", Screen.Show());
+        AddAccount("sam.okafor@example.org", "Harbour-17");
+        Tap("Mr Sam Okafor", "Select Profile");
+
+        // Signing out of the other account keeps the selected one.
+        OpenSettings("Account Settings");
+        Tap("sam.okafor@example.org", "jane.hughes@example.org", "Sign out");
+        Assert.Contains("You will be signed out of this account", Screen.Show());
+        Tap("Yes");
+        Assert.DoesNotContain("jane.hughes@example.org", Screen.Show());
+
+        // Signing out of the selected account switches to the remaining one.
+        Tap("user_plus_regular.png");
+        AddAccount("jane.hughes@example.org", "Bluebell-42");
+        OpenSettings("Account Settings");
+        Tap("Sign out", "Yes");
+        Assert.Contains("label \"Maya Okafor\"", Screen.Show());
+
+        // Signing out of the last account starts again at sign-in.
+        OpenSettings("Account Settings");
+        Tap("Sign out", "Yes");
+        Assert.StartsWith("page LoginPage", Screen.Show());
+        Assert.Empty(Get<IAccountStore>().GetAccounts());
+    }
+
+    private static void AddAccount(string email, string password)
+    {
+        Screen.Type("Enter your email address", email);
+        Screen.Type("Enter your password", password);
+        Tap("Sign in");
     }
 
     [Fact]

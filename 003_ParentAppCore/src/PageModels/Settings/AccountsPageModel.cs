@@ -1,3 +1,4 @@
+using AppFramework.Core.Models.Controls;
 using AppFramework.Core.PageModels.Base;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -55,6 +56,43 @@ public partial class AccountsPageModel : PageModelBase
             // The double-slash route replaces the stack, so the child's home is shown again for
             // the switched account.
             await _pageService.NavigateToAsync($"//{BRANELORNavigationRoute.MyChild}");
+        }
+        catch (Exception ex)
+        {
+            LogException(ex);
+        }
+    }
+
+    [RelayCommand]
+    private async Task SignOutAsync(SelectAccountModel accountModel)
+    {
+        try
+        {
+            if (!await _pageService.DisplayAlert(string.Empty, AppResources.Accounts_Sign_Out_Message, AppResources.Yes_Option, AppResources.No_Option, AlertType.YesNo))
+            {
+                return;
+            }
+
+            await IsBusyFor(async () =>
+            {
+                await _appEnvironment.SignOutAsync(accountModel.Account);
+            });
+
+            var remainingAccounts = SwitchAccountContext.AccountModels.Where(a => a != accountModel).ToList();
+            if (!remainingAccounts.Any())
+            {
+                // With no account left the app starts again: Splash, then Login.
+                _pageService.Init();
+            }
+            else if (accountModel.IsSelectedAccount)
+            {
+                // The account in use is gone, so the first remaining account's first contact takes its place.
+                await SwitchAccountAsync(remainingAccounts.First().LinkedContacts.First());
+            }
+            else
+            {
+                await InitializeAsync();
+            }
         }
         catch (Exception ex)
         {
