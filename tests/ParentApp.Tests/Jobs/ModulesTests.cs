@@ -125,9 +125,9 @@ public class ModulesTests
         Assert.Contains("Beef lasagne, Fruit crumble", Do("tap angle_left_regular.png"));
         Assert.Contains("Chicken curry, Chocolate sponge", Do("tap angle_right_regular.png"));
 
-        Assert.Contains("11/12/2026", Do("tap Ordered"));
+        Assert.Contains("\"11/12/2026\"\n      label \"Hot meal\"\n      label \"Fish and chips, Seasonal vegetables, Fresh fruit\"\n      label \"£2.60\"", Do("tap Ordered"));
         Assert.Contains("Start date cannot be greater than the end date", Do("tap 28/11/2026", "pick 2026-12-20", "tap OK"));
-        Assert.Contains("30/11/2026", Do("tap OK", "tap Payments"));
+        Assert.Contains("\"30/11/2026\"\n      label \"Card\"\n      label \"£20.00\"", Do("tap OK", "tap Payments"));
     }
 
     [Fact]

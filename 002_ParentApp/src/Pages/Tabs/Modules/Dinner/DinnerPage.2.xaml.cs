@@ -380,19 +380,51 @@ public partial class DinnerPage : ContentPageBase
         return row;
     }
 
-    private object LoadDinnerDetailsTemplate()
-    {
-        var dateLabel = new Label { Margin = new Thickness(8) };
-        dateLabel.SetBinding(Label.TextProperty, new Binding("DinnerDate", stringFormat: "{0:dd/MM/yyyy}"));
-        dateLabel.SetDynamicResource(Label.TextColorProperty, "BlueGray600");
-        return new ViewCell { View = dateLabel };
-    }
+    private object LoadDinnerDetailsTemplate() => this.CreateHistoryRow("DinnerDate", "Cost", "DinnerMenuName", "MealDescription");
 
-    private object LoadDinnerPaymentTemplate()
+    private object LoadDinnerPaymentTemplate() => this.CreateHistoryRow("PaymentDate", "Amount", "PaymentMethod");
+
+    /// <summary>
+    /// A row of the ordered dinners or payments lists: the date and the item's details on the left,
+    /// its amount in pounds on the right.
+    /// </summary>
+    private object CreateHistoryRow(string dateMember, string amountMember, params string[] detailMembers)
     {
-        var dateLabel = new Label { Margin = new Thickness(8) };
-        dateLabel.SetBinding(Label.TextProperty, new Binding("PaymentDate", stringFormat: "{0:dd/MM/yyyy}"));
-        dateLabel.SetDynamicResource(Label.TextColorProperty, "BlueGray600");
-        return new ViewCell { View = dateLabel };
+        var dateLabel = new Label { FontFamily = (string)Application.Current.Resources["FontMedium"], FontSize = 14 };
+        dateLabel.SetBinding(Label.TextProperty, new Binding(dateMember, stringFormat: "{0:dd/MM/yyyy}"));
+        dateLabel.SetDynamicResource(Label.TextColorProperty, "BlueGray700");
+
+        var details = new VerticalStackLayout();
+        details.Children.Add(dateLabel);
+        foreach (var detailMember in detailMembers)
+        {
+            var detailLabel = new Label { FontSize = 12 };
+            detailLabel.SetBinding(Label.TextProperty, detailMember);
+            detailLabel.SetDynamicResource(Label.TextColorProperty, "BlueGray600");
+            details.Children.Add(detailLabel);
+        }
+
+        var amountLabel = new Label
+        {
+            FontFamily = (string)Application.Current.Resources["FontMedium"],
+            FontSize = 14,
+            VerticalOptions = LayoutOptions.Center
+        };
+        amountLabel.SetBinding(Label.TextProperty, new Binding(amountMember, stringFormat: "£{0:F2}"));
+        amountLabel.SetDynamicResource(Label.TextColorProperty, "BlueGray700");
+        Grid.SetColumn(amountLabel, 1);
+
+        var row = new Grid
+        {
+            Padding = new Thickness(8),
+            ColumnDefinitions =
+            {
+                new ColumnDefinition(GridLength.Star),
+                new ColumnDefinition(GridLength.Auto)
+            }
+        };
+        row.Children.Add(details);
+        row.Children.Add(amountLabel);
+        return new ViewCell { View = row };
     }
 }
