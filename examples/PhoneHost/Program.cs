@@ -15,8 +15,9 @@ var phone = Phone.Start(args[0], () =>
     var app = MauiProgram.CreateMauiApp();
     if (args.Length == 2)
     {
-        // The app's directory server setting, pointed at another stand-in server on this machine.
+        // The app's directory server and terms settings, pointed at another stand-in server on this machine.
         app.Services.GetRequiredService<Microsoft.Extensions.Configuration.IConfiguration>()["AppFrameworkOptions:DirectoryServerAddress"] = args[1];
+        app.Services.GetRequiredService<Microsoft.Extensions.Configuration.IConfiguration>()["AppFrameworkOptions:TermsAndConditionsAddress"] = args[1] + "/proxy/config/TermsAndConditionsContent";
     }
     return app;
 }, typeof(MauiProgram).Assembly, Console.WriteLine);

@@ -25,6 +25,10 @@ public static class SchoolRoutes
 
         app.MapGet("api/v1/qualedor/pages", (HttpContext context) => Json.Answer(Api.School(context).Array("Pages")));
 
+        // The terms and conditions the app shows (its TermsAndConditionsAddress), as HTML; asked for without a token.
+        app.MapGet("proxy/config/TermsAndConditionsContent", (HttpContext context) =>
+            Results.Content(Api.Data(context).Root.Str("TermsAndConditions"), "text/html")).WithMetadata(new Anonymous());
+
         // Options (e.g. GCSE choices) open to the child's year group.
         app.MapGet("api/v1/options/activesetupsmcas/{studentId:int}", (HttpContext context, int studentId) =>
         {

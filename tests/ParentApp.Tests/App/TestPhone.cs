@@ -22,6 +22,7 @@ public static class TestPhone
             var app = MauiProgram.CreateMauiApp();
             // Read when the framework's options are first asked for, after the build.
             app.Services.GetRequiredService<IConfiguration>()["AppFrameworkOptions:DirectoryServerAddress"] = SchoolServer.Program.GetAddress(server);
+            app.Services.GetRequiredService<IConfiguration>()["AppFrameworkOptions:TermsAndConditionsAddress"] = SchoolServer.Program.GetAddress(server) + "/proxy/config/TermsAndConditionsContent";
             return app;
         }, typeof(MauiProgram).Assembly, Notices.Add);
         return (phone, server);

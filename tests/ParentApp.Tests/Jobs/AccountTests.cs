@@ -214,7 +214,7 @@ public class AccountTests
     }
 
     [Fact]
-    public void J66_the_chosen_communication_language_is_read_back_and_terms_stay_empty_without_a_network()
+    public void J66_the_chosen_communication_language_is_read_back_and_the_terms_are_shown()
     {
         TestPhone.SignIn();
         OpenSettings("Communication Language");
@@ -225,14 +225,11 @@ public class AccountTests
         Assert.Contains("button \"Cymraeg\"", Screen.Show());
         Assert.Equal(5, Data.Contact(5101).Int("PreferredLanguageID"));
 
-        // The terms come from https://www.parentportal.example/..., which no network here reaches:
-        // the page model's load fails (logged by the page) and the web view stays empty.
         Screen.Back();
         Screen.Wait();
         Tap("Terms and Conditions");
-        Assert.StartsWith("page TermsConditionsPage", Screen.Show());
-        var terms = TestPhone.Phone.Dispatcher.Invoke(() => (TermsConditionsPageModel)Shell.Current.CurrentPage.BindingContext);
-        Assert.Null(terms.WebViewSource);
-        Assert.False(terms.IsInitialized);
+        var terms = Screen.Show();
+        Assert.StartsWith("page TermsConditionsPage", terms);
+        Assert.Contains("web page \"Hollybrook Academy parent app: terms and conditions", terms);
     }
 }

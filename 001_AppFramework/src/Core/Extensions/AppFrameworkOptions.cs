@@ -6,6 +6,7 @@ namespace AppFramework.Core.Extensions;
 /// <code>
 /// "AppFrameworkOptions": {
 ///   "DirectoryServerAddress": "http://127.0.0.1:5080",
+///   "TermsAndConditionsAddress": "http://127.0.0.1:5080/proxy/config/TermsAndConditionsContent",
 ///   "LoggingOptions": {
 ///     "ApplicationName": "ParentApp",
 ///     "EventHubOptions": { "UseEventHub": false, "ConnectionString": "", "EventHubName": "" },
@@ -21,6 +22,11 @@ public class AppFrameworkOptions
     /// to, each school's server address and the password hash (see AuthenticationService).
     /// </summary>
     public string DirectoryServerAddress { get; set; }
+
+    /// <summary>
+    /// Address of the terms and conditions (HTML) that the Terms and Conditions page shows.
+    /// </summary>
+    public string TermsAndConditionsAddress { get; set; } = "https://www.parentportal.example/proxy/config/TermsAndConditionsContent";
 
     public LoggingOptions LoggingOptions { get; set; } = new();
 }

@@ -1,11 +1,13 @@
 using AppFramework.Core.PageModels.Base;
 using AppFramework.Core.Contracts.WebServices.ServiceExecutor;
+using AppFramework.Core.Extensions;
 
 namespace ParentApp.Core.PageModels.Settings
 {
     public class TermsConditionsPageModel : PageModelBase
     {
         private readonly IServiceExecutor _serviceExecutor;
+        private readonly AppFrameworkOptions _options;
 
         #region Public properties
         
@@ -28,9 +30,10 @@ namespace ParentApp.Core.PageModels.Settings
 
         #region Ctor
 
-        public TermsConditionsPageModel(IServiceExecutor serviceExecutor)
+        public TermsConditionsPageModel(IServiceExecutor serviceExecutor, AppFrameworkOptions options)
         {
             _serviceExecutor = serviceExecutor;
+            _options = options;
         }
 
         #endregion
@@ -41,7 +44,7 @@ namespace ParentApp.Core.PageModels.Settings
         {
             // Fetched without authentication; any failure propagates out of initialization and
             // WebViewSource stays unset.
-            string termsDetails = await _serviceExecutor.GetAnonymousAsync("https://www.parentportal.example/proxy/config/TermsAndConditionsContent");
+            string termsDetails = await _serviceExecutor.GetAnonymousAsync(_options.TermsAndConditionsAddress);
             // The server content is inserted as raw HTML into the body without escaping, so it
             // must already be HTML.
             string htmlSource = "<html><body> " + termsDetails + " </body></html>";
