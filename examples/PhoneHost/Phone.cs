@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Reflection;
 using Microsoft.Maui.Handlers;
 
@@ -36,6 +37,8 @@ public sealed class Phone
     /// </summary>
     public static Phone Start(string folder, Func<MauiApp> createMauiApp, Assembly appAssembly, Action<string> notify)
     {
+        // The phone's locale (a UK phone): the app formats ({0:C}, {0:d}) and reads with it on every thread.
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("en-GB");
         var dispatcher = new PhoneDispatcher(exception => notify($"! the app threw {exception}"));
         DispatcherProvider.SetCurrent(dispatcher);
         // The phone's main thread is the dispatcher's loop; MainThread asks it (internal setter).

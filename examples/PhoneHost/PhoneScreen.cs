@@ -1,5 +1,6 @@
 using System.Text;
 using System.Text.RegularExpressions;
+using AppFramework.Controls.WelnelorInput;
 
 namespace PhoneHost;
 
@@ -10,7 +11,7 @@ namespace PhoneHost;
 /// </summary>
 public sealed class PhoneScreen
 {
-    public const string Commands = "commands: show | tap <text or AutomationId> | type [<field>] <text> | pick [<field>] <item> | back | tab <title> | open <url> | wait | quit";
+    public const string Commands = "commands: show | tap <text or AutomationId> [#<n>] | type [<field> [#<n>]] <text> | pick [<field> [#<n>]] <item> | back | tab <title> | open <url> | wait | quit";
 
     readonly PhoneDispatcher _dispatcher;
     readonly Window _window;
@@ -39,7 +40,7 @@ public sealed class PhoneScreen
             {
                 "" => string.Empty,
                 "show" => Show(),
-                "tap" => Tap(Unquote(rest)),
+                "tap" => TapLine(rest),
                 "type" => OnMain(() => TypeLine(rest)),
                 "pick" => OnMain(() => PickLine(rest)),
                 "back" => Back(),
@@ -63,16 +64,17 @@ public sealed class PhoneScreen
         return text.ToString().TrimEnd();
     });
 
-    /// <summary>Taps what shows <paramref name="target"/> (its text or AutomationId).</summary>
-    public string Tap(string target) => OnMain(() =>
+    /// <summary>Taps what shows <paramref name="target"/> (its text or AutomationId; the <paramref name="nth"/> one that does).</summary>
+    public string Tap(string target, int? nth = null) => OnMain(() =>
     {
         var screen = _reader.Read();
-        var node = Find(screen, target);
+        var node = Find(screen, target, nth);
         if (node is null)
         {
-            return $"nothing {(screen.Children.Skip(1).Any(overlay => overlay.WaitsForUser) ? "in what is open over the page" : "on the screen")} shows {ScreenNode.Quote(target)}";
+            return $"nothing {(screen.Children.Skip(1).Any(overlay => overlay.WaitsForUser) ? "in what is open over the page" : "on the screen")} shows {ScreenNode.Quote(target)}{(nth is null ? string.Empty : $" #{nth}")}";
         }
-        var tappable = node.Tap is not null ? node : node.Ancestors().FirstOrDefault(ancestor => ancestor.Tap is not null);
+        // A switch input's title or text, or a label beside a switch in its row, toggles the switch as a finger on it does.
+        var tappable = node.Tap is not null ? node : ToggleBeside(screen, node) ?? node.Ancestors().FirstOrDefault(ancestor => ancestor.Tap is not null);
         // A label that takes no taps names the switch, check box or radio button after it.
         tappable ??= Layers(screen).SelectMany(layer => layer.DescendantsAndSelf()).FirstOrDefault(toggle => toggle.IsToggle && Same(toggle.Label, target));
         if (tappable is null)
@@ -90,22 +92,29 @@ public sealed class PhoneScreen
     /// one or the only one on the screen. Replaces what it held, a character at a time, then
     /// presses the keyboard's return key.
     /// </summary>
-    public string Type(string? field, string text) => OnMain(() =>
+    public string Type(string? field, string text, int nth = 1) => OnMain(() =>
     {
-        var input = FindField(_reader.Read(), field, node => node.IsInput);
+        var input = FindField(_reader.Read(), field, node => node.IsInput, nth);
         return input is null ? NoField(field, "entry or editor") : TypeInto((InputView)input.Element!, text);
     });
 
     /// <summary>Picks <paramref name="item"/> in the picker found by <paramref name="field"/> (as for <see cref="Type"/>).</summary>
-    public string Pick(string? field, string item) => OnMain(() =>
+    public string Pick(string? field, string item, int nth = 1) => OnMain(() =>
     {
-        var picker = FindField(_reader.Read(), field, node => node.IsPicker);
+        var picker = FindField(_reader.Read(), field, node => node.IsPicker, nth);
         return picker is null ? NoField(field, "picker") : PickIn(picker.Element!, item);
     });
 
-    /// <summary>The phone's back button.</summary>
+    /// <summary>The phone's back button: it closes a sheet or popup open over the page first.</summary>
     public string Back() => OnMain(() =>
-        ((IWindow)_window).BackButtonClicked() ? "went back" : "nothing to go back to (the phone would leave the app)");
+    {
+        if (_reader.Read().Children.Skip(1).LastOrDefault(overlay => overlay.Element is View) is { } open)
+        {
+            SyncfusionViews.Close((View)open.Element!);
+            return $"closed the {open.Line}";
+        }
+        return ((IWindow)_window).BackButtonClicked() ? "went back" : "nothing to go back to (the phone would leave the app)";
+    });
 
     /// <summary>Taps the tab titled <paramref name="title"/> in the tab bar.</summary>
     public string Tab(string title) => OnMain(() =>
@@ -157,30 +166,36 @@ public sealed class PhoneScreen
 
     T OnMain<T>(Func<T> function) => _dispatcher.Invoke(function);
 
+    string TapLine(string rest) => Regex.Match(rest, @"^(.*?)\s+#(\d+)$") is { Success: true } nth
+        ? Tap(Unquote(nth.Groups[1].Value), int.Parse(nth.Groups[2].Value))
+        : Tap(Unquote(rest));
+
     string TypeLine(string rest)
     {
-        var (field, text) = SplitField(rest, node => node.IsInput);
-        var input = FindField(_reader.Read(), field, node => node.IsInput);
+        var (field, nth, text) = SplitField(rest, node => node.IsInput);
+        var input = FindField(_reader.Read(), field, node => node.IsInput, nth);
         return input is null ? NoField(field, "entry or editor") : TypeInto((InputView)input.Element!, text);
     }
 
     string PickLine(string rest)
     {
-        var (field, item) = SplitField(rest, node => node.IsPicker);
-        var picker = FindField(_reader.Read(), field, node => node.IsPicker);
+        var (field, nth, item) = SplitField(rest, node => node.IsPicker);
+        var picker = FindField(_reader.Read(), field, node => node.IsPicker, nth);
         return picker is null ? NoField(field, "picker") : PickIn(picker.Element!, item);
     }
 
     /// <summary>
-    /// Splits "&lt;field&gt; &lt;text&gt;": a quoted field, else the longest leading words that name a
-    /// field on the screen; with none, the whole line is the text (for the focused or only field).
+    /// Splits "&lt;field&gt; [#&lt;n&gt;] &lt;text&gt;": a quoted field, else the longest leading words that name a
+    /// field on the screen (the n-th field they name); with none, the whole line is the text (for the focused or only field).
     /// </summary>
-    (string? Field, string Text) SplitField(string rest, Func<ScreenNode, bool> kind)
+    (string? Field, int Nth, string Text) SplitField(string rest, Func<ScreenNode, bool> kind)
     {
+        (string?, int, string) Nth(string field, string text) =>
+            Regex.Match(text, @"^#(\d+)(?:\s+|$)(.*)$") is { Success: true } nth ? (field, int.Parse(nth.Groups[1].Value), Unquote(nth.Groups[2].Value)) : (field, 1, Unquote(text));
         var quoted = Regex.Match(rest, "^\"([^\"]*)\"\\s*(.*)$");
         if (quoted.Success)
         {
-            return (quoted.Groups[1].Value, Unquote(quoted.Groups[2].Value));
+            return Nth(quoted.Groups[1].Value, quoted.Groups[2].Value);
         }
         var screen = _reader.Read();
         var words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -189,10 +204,10 @@ public sealed class PhoneScreen
             var field = string.Join(' ', words.Take(count));
             if (FieldsOn(screen, kind).Any(entry => entry.Names.Any(name => Same(name, field))))
             {
-                return (field, Unquote(string.Join(' ', words.Skip(count))));
+                return Nth(field, string.Join(' ', words.Skip(count)));
             }
         }
-        return (null, Unquote(rest));
+        return (null, 1, Unquote(rest));
     }
 
     /// <summary>The fields of a kind, each with the label shown before it and its x:Name added to its names.</summary>
@@ -215,7 +230,7 @@ public sealed class PhoneScreen
         return fields;
     }
 
-    ScreenNode? FindField(ScreenNode screen, string? field, Func<ScreenNode, bool> kind)
+    ScreenNode? FindField(ScreenNode screen, string? field, Func<ScreenNode, bool> kind, int nth = 1)
     {
         var fields = FieldsOn(screen, kind);
         if (field is null)
@@ -223,8 +238,8 @@ public sealed class PhoneScreen
             return fields.FirstOrDefault(entry => entry.Node.Element == _focused).Node
                 ?? (fields.Count == 1 ? fields[0].Node : null);
         }
-        return fields.FirstOrDefault(entry => entry.Names.Any(name => Same(name, field))).Node
-            ?? fields.FirstOrDefault(entry => entry.Names.Any(name => Contains(name, field))).Node;
+        var named = fields.Where(entry => entry.Names.Any(name => Same(name, field))).ToList();
+        return (named.Count > 0 ? named : fields.Where(entry => entry.Names.Any(name => Contains(name, field)))).ElementAtOrDefault(nth - 1).Node;
     }
 
     static string NoField(string? field, string kind) => field is null
@@ -314,10 +329,10 @@ public sealed class PhoneScreen
 
     /// <summary>
     /// What shows <paramref name="target"/>: its text or AutomationId the same (first with the same
-    /// case), else its text containing it; one that takes taps before one that does not; the last
-    /// opened layer first.
+    /// case), else its text containing it; one that takes taps before one that does not (or the
+    /// <paramref name="nth"/> one as shown); the last opened layer first.
     /// </summary>
-    static ScreenNode? Find(ScreenNode screen, string target)
+    static ScreenNode? Find(ScreenNode screen, string target, int? nth)
     {
         var matchers = new Func<string, bool>[]
         {
@@ -333,10 +348,36 @@ public sealed class PhoneScreen
                 .ToList();
             if (found.Count > 0)
             {
-                return found.FirstOrDefault(node => node.Tap is not null || node.Ancestors().Any(ancestor => ancestor.Tap is not null)) ?? found[0];
+                // Counted as shown: a match inside another (a text under a button drawn over it) is that one.
+                return nth is not null
+                    ? found.Where(node => !node.Ancestors().Any(found.Contains)).ElementAtOrDefault(nth.Value - 1)
+                    : found.FirstOrDefault(node => node.Tap is not null || node.Ancestors().Any(ancestor => ancestor.Tap is not null)) ?? found[0];
             }
         }
         return null;
+    }
+
+    /// <summary>
+    /// The switch a label of a switch input (its title or text) names, over the input's frame; else
+    /// for a label with no tap of its own or around it, the one switch, check box or radio button in
+    /// its row (the same layout and grid row, before or after it).
+    /// </summary>
+    static ScreenNode? ToggleBeside(ScreenNode screen, ScreenNode label)
+    {
+        if (label.Element is not Label shown)
+        {
+            return null;
+        }
+        var toggles = Layers(screen).SelectMany(layer => layer.DescendantsAndSelf()).Where(node => node.IsToggle).ToList();
+        for (var parent = shown.Parent; parent is not null; parent = parent.Parent)
+        {
+            if (parent is WelnelorSwitchInput input)
+            {
+                return toggles.FirstOrDefault(toggle => input.GetVisualTreeDescendants().Contains(toggle.Element));
+            }
+        }
+        var inRow = toggles.Where(toggle => toggle.Element!.Parent == shown.Parent && Grid.GetRow(toggle.Element) == Grid.GetRow(shown)).ToList();
+        return inRow.Count == 1 && !label.Ancestors().Any(ancestor => ancestor.Tap is not null) ? inRow[0] : null;
     }
 
     static string Normal(string text) => Regex.Replace(text, @"\s+", " ").Trim();

@@ -12,6 +12,9 @@ static class SyncfusionViews
     /// <summary>The popups and sheets open now, the last opened last.</summary>
     public static IEnumerable<View> OpenPopups() => SfPopup.OpenPopups.ToList();
 
+    /// <summary>Closes an open popup or sheet (as the phone's back button does).</summary>
+    public static void Close(View popup) => ((SfPopup)popup).IsOpen = false;
+
     /// <summary>
     /// An SfListView prints as a list whose items are its own item views (made from its templates;
     /// a tap on one runs the list's item tap through the item's tap gesture).
