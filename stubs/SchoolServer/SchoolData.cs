@@ -15,12 +15,14 @@ public sealed class SchoolData
 {
     public static readonly JsonNodeOptions NodeOptions = new() { PropertyNameCaseInsensitive = true };
 
-    private readonly Dictionary<string, Session> _sessions = new();
+    /// <summary>Signs the tokens; the same for every start on the same data file, so tokens outlive a restart.</summary>
+    private readonly byte[] _tokenKey;
 
     private SchoolData(string filePath, JsonObject root)
     {
         FilePath = filePath;
         Root = root;
+        _tokenKey = SHA256.HashData(Encoding.UTF8.GetBytes(filePath));
     }
 
     public string FilePath { get; }
@@ -87,17 +89,27 @@ public sealed class SchoolData
 
     // ---- sign-in sessions --------------------------------------------------------------------
 
+    /// <summary>A signed token that carries the account, school and expiry: "claims.signature", both hex.</summary>
     public Session StartSession(JsonObject account, int schoolId)
     {
-        var session = new Session(Convert.ToHexString(RandomNumberGenerator.GetBytes(24)), account.Str("Email"), schoolId, DateTimeOffset.UtcNow.AddHours(8));
-        _sessions[session.Token] = session;
-        return session;
+        var expiresAt = DateTimeOffset.UtcNow.AddHours(8);
+        var claims = Convert.ToHexString(Encoding.UTF8.GetBytes($"{account.Str("Email")}|{schoolId}|{expiresAt.ToUnixTimeSeconds()}"));
+        return new Session(claims + "." + Sign(claims), account.Str("Email"), schoolId, expiresAt);
     }
+
+    private string Sign(string claims) => Convert.ToHexString(HMACSHA256.HashData(_tokenKey, Encoding.ASCII.GetBytes(claims)));
 
     /// <summary>The six codes the bank page sends back (success, failure, cancel, expiry, error, pending), by token.</summary>
     public Dictionary<string, List<int>> CardPaymentReturns { get; } = new();
 
-    public Session? FindSession(string token) => _sessions.TryGetValue(token, out var s) && s.ExpiresAt > DateTimeOffset.UtcNow ? s : null;
+    public Session? FindSession(string token)
+    {
+        var parts = token.Split('.');
+        if (parts.Length != 2 || parts[1] != Sign(parts[0])) return null;
+        var claims = Encoding.UTF8.GetString(Convert.FromHexString(parts[0])).Split('|');
+        var session = new Session(token, claims[0], int.Parse(claims[1]), DateTimeOffset.FromUnixTimeSeconds(long.Parse(claims[2])));
+        return session.ExpiresAt > DateTimeOffset.UtcNow ? session : null;
+    }
 
     // ---- for tests only ----------------------------------------------------------------------
 
