@@ -44,11 +44,13 @@ public static class UserRoutes
             return Json.Answer(Json.TableContainer(Teachers(context, new[] { studentId })));
         });
 
-        // Password change (0 done, 1 current password wrong, as plain text) or communication language change.
+        // Password change (0 done, 1 current password wrong, as plain text; 400 for an empty new password) or communication language change (-1: none).
         app.MapPost("api/v1/qualedor/user/saveUserAccountSettings", async (HttpContext context) =>
         {
             var body = await Json.ReadObject(context);
             var account = Api.Account(context);
+            if (!string.IsNullOrEmpty(body.Str("currentPassword")) && string.IsNullOrEmpty(body.Str("newPassword")))
+                throw new HttpError(400, "A new password is needed");
             if (!string.IsNullOrEmpty(body.Str("newPassword")))
             {
                 if (body.Str("currentPassword") != account.Str("Password"))
@@ -58,7 +60,7 @@ public static class UserRoutes
             if (!string.IsNullOrEmpty(body.Str("languagePreference")))
             {
                 var languageId = int.Parse(body.Str("languagePreference"));
-                if (!Api.Data(context).Root["Lookups"]!["CommunicationLanguages"]!.AsArray().Any(l => l.Int("LanguageID") == languageId))
+                if (languageId != -1 && !Api.Data(context).Root["Lookups"]!["CommunicationLanguages"]!.AsArray().Any(l => l.Int("LanguageID") == languageId))
                     throw new HttpError(400, $"No language {languageId}");
                 foreach (var contact in Api.Contacts(context)) contact["PreferredLanguageID"] = languageId;
             }

@@ -165,6 +165,11 @@ public class AccountTests
         OpenSettings("Privacy And Security");
         Tap("Change Password");
         Screen.Type("Current password", "Bluebell-42");
+        Tap("Change Password");
+        Assert.Contains("The password could not be changed.", Screen.Show());
+        Tap("OK");
+        Assert.Equal("Bluebell-42", Data.Account("jane.hughes@example.org")!.Str("Password"));
+
         Screen.Type("New password", "Snowdrop-9");
         Screen.Type("Confirm new password", "Snowdrop-8");
         Tap("Change Password");
@@ -224,6 +229,8 @@ public class AccountTests
         Tap("Communication Language");
         Assert.Contains("button \"Cymraeg\"", Screen.Show());
         Assert.Equal(5, Data.Contact(5101).Int("PreferredLanguageID"));
+        Tap("Cymraeg", "Not Selected", "Done");
+        Assert.Equal(-1, Data.Contact(5101).Int("PreferredLanguageID"));
 
         // The terms come from https://www.parentportal.example/..., which no network here reaches:
         // the page model's load fails (logged by the page) and the web view stays empty.
