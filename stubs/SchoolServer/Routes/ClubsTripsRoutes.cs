@@ -40,7 +40,7 @@ public static class ClubsTripsRoutes
                 {
                     var member = Member(data, c, studentId)!;
                     var order = member.Int("OrderID") > 0 ? data.Find("Orders", "OrderID", member.Int("OrderID")) : null;
-                    var line = order?.Array("Items").OfType<JsonObject>().FirstOrDefault(i => i.Int("ProductID") == c.Int("ClubID"));
+                    var line = order?.Array("Items").OfType<JsonObject>().FirstOrDefault(i => i.Int("ProductID") == c.Int("AttachedProductID"));
                     var next = Sessions(data, c).Select(s => s.Date).Where(d => d >= data.Today).Cast<DateTime?>().FirstOrDefault();
                     return (JsonNode)Json.Obj(("ClubID", c.Int("ClubID")), ("ClubName", c.Str("ClubName")), ("Teacher", Staff(data, c).Str("Name")),
                         ("NextSession", next == null ? null : Json.Format(next.Value.Add(Time(c)))), ("StartTime", Json.Format(c.Date("StartDate").Add(Time(c)))),
@@ -123,7 +123,7 @@ public static class ClubsTripsRoutes
                 return (JsonNode)Json.Obj(("BasketClubReservationID", r.Int("BasketClubReservationID")), ("ClubID", club.Int("ClubID")), ("ClubName", club.Str("ClubName")),
                     ("StudentID", student.Int("ID")), ("StudentName", $"{student.Str("FirstName")} {student.Str("LastName")}"), ("ReservationExpires", r.Str("ReservationExpires")),
                     ("Cost", club.Dec("Cost")), ("RemainingDuration", (int)Math.Max(0, (r.Date("ReservationExpires") - data.Now).TotalSeconds)),
-                    ("IsOfflinePaymentEnabled", club.Bool("IsOfflinePaymentEnabled")), ("Deposit", club.Dec("Deposit")), ("ProductID", club.Int("ClubID")));
+                    ("IsOfflinePaymentEnabled", club.Bool("IsOfflinePaymentEnabled")), ("Deposit", club.Dec("Deposit")), ("ProductID", club.Int("AttachedProductID")));
             }).ToJsonArray())));
         });
 
@@ -166,9 +166,13 @@ public static class ClubsTripsRoutes
                 var studentId = (int)e.Attribute("StudentID")!;
                 var chargeText = (string?)e.Attribute("ClubChargeID");
                 var charge = string.IsNullOrEmpty(chargeText) ? DefaultCharge(club) : club.Array("Charges").OfType<JsonObject>().FirstOrDefault(c => c.Int("ClubChargeID") == int.Parse(chargeText));
-                if (!sessions.TryGetValue(sessionId, out var date) || date < data.Today || charge == null || Booking(data, club, studentId, date) != null || BookedCount(data, club, date) >= club.Int("MembershipLimit"))
+                if (!sessions.TryGetValue(sessionId, out var date) || date < data.Today || charge == null || Booking(data, club, studentId, date) != null || BookedCount(data, club, date, studentId) >= club.Int("MembershipLimit"))
                     return Json.AnswerRaw("false");
-                changes.Add(() => data.Add("ClubSessionBookings", Json.Obj(("ClubID", club.Int("ClubID")), ("StudentID", studentId), ("Date", date.ToString("yyyy-MM-dd")), ("ClubChargeID", charge.Int("ClubChargeID")))));
+                changes.Add(() =>
+                {
+                    data.Add("ClubSessionBookings", Json.Obj(("ClubID", club.Int("ClubID")), ("StudentID", studentId), ("Date", date.ToString("yyyy-MM-dd")), ("ClubChargeID", charge.Int("ClubChargeID"))));
+                    data.Table("ClubSessionHolds").Remove(Hold(data, club, studentId, date));
+                });
             }
             foreach (var e in removed)
             {
@@ -200,7 +204,8 @@ public static class ClubsTripsRoutes
             return Results.Ok();
         });
 
-        // Books the listed wraparound sessions for the child at the club's default charge.
+        // Holds the listed wraparound sessions for the child while the parent tops up (for the club basket reservation time):
+        // a held place is taken, but not booked or charged until SaveStudentClubSchedules books it.
         app.MapPost(Route + "WraparoundClubReservation", async (HttpContext context) =>
         {
             var body = await Json.ReadObject(context);
@@ -208,15 +213,16 @@ public static class ClubsTripsRoutes
             Api.Student(context, studentId);
             Api.Contact(context, body.Int("ContactID"));
             var data = Api.Data(context);
+            var until = Json.Format(data.Now.AddMinutes(int.Parse(Api.School(context)["Configuration"]!.Str("QUALEDORClubBasketReservationDuration"))));
             foreach (var sessionId in StudentRoutes.Ids(body.Str("ClubScheduleIDs")))
             {
                 var club = data.Get("Clubs", "ClubID", sessionId / 100000);
                 var session = Sessions(data, club).FirstOrDefault(s => s.Id == sessionId);
                 if (session.Id == 0 || session.Date < data.Today) throw new HttpError(400, $"Session {sessionId} can't be booked");
-                if (BookedCount(data, club, session.Date) >= club.Int("MembershipLimit")) throw new HttpError(409, $"Session {sessionId} is full");
+                if (BookedCount(data, club, session.Date, studentId) >= club.Int("MembershipLimit")) throw new HttpError(409, $"Session {sessionId} is full");
                 if (Booking(data, club, studentId, session.Date) == null)
-                    data.Add("ClubSessionBookings", Json.Obj(("ClubID", club.Int("ClubID")), ("StudentID", studentId), ("Date", session.Date.ToString("yyyy-MM-dd")),
-                        ("ClubChargeID", DefaultCharge(club)?.Int("ClubChargeID") ?? 0)));
+                    (Hold(data, club, studentId, session.Date) ?? data.Add("ClubSessionHolds", Json.Obj(("ClubID", club.Int("ClubID")), ("StudentID", studentId),
+                        ("Date", session.Date.ToString("yyyy-MM-dd")))))["HeldUntil"] = until;
             }
             return Results.Ok();
         });
@@ -253,8 +259,13 @@ public static class ClubsTripsRoutes
     private static JsonObject? DefaultCharge(JsonObject club) =>
         club.Array("Charges").OfType<JsonObject>().FirstOrDefault(c => c.Bool("IsDefault")) ?? club.Array("Charges").OfType<JsonObject>().FirstOrDefault();
 
-    private static int BookedCount(SchoolData data, JsonObject club, DateTime date) =>
-        data.Rows("ClubSessionBookings").Count(b => b.Int("ClubID") == club.Int("ClubID") && b.Date("Date") == date.Date);
+    /// <summary>The places taken on the day: bookings, and other children's holds (all holds when no child is given).</summary>
+    private static int BookedCount(SchoolData data, JsonObject club, DateTime date, int exceptStudentId = 0) =>
+        data.Rows("ClubSessionBookings").Count(b => b.Int("ClubID") == club.Int("ClubID") && b.Date("Date") == date.Date)
+        + data.Rows("ClubSessionHolds").Count(h => h.Int("ClubID") == club.Int("ClubID") && h.Date("Date") == date.Date && h.Date("HeldUntil") > data.Now && h.Int("StudentID") != exceptStudentId);
+
+    private static JsonObject? Hold(SchoolData data, JsonObject club, int studentId, DateTime date) =>
+        data.Rows("ClubSessionHolds").FirstOrDefault(h => h.Int("ClubID") == club.Int("ClubID") && h.Int("StudentID") == studentId && h.Date("Date") == date.Date);
 
     private static IEnumerable<JsonObject> Clubs(SchoolData data, int groupType, JsonObject student) =>
         data.Rows("Clubs").Where(c => c.Int("GroupType") == groupType && SchoolRoutes.ForYearGroup(c, student.Int("YearGroupID")) && c.Date("EndDate") >= data.Today);
@@ -317,7 +328,7 @@ public static class ClubsTripsRoutes
             ("IsOfflinePaymentEnabled", club.Bool("IsOfflinePaymentEnabled")), ("IsWaitingListEnabled", club.Bool("IsWaitingListEnabled")),
             ("NumberOfInstalments", club.Array("Instalments").Count), ("QUALEDORBuyingOption", club.Int("BuyingOption")),
             ("StudentCountInNextSession", next == null ? 0 : BookedCount(data, club, next.Value)), ("ClubScheduleDays", days), ("ClubSchedule", new JsonArray()),
-            ("AttachedProductID", 0), ("ConsentRequired", club.Bool("ConsentRequired")), ("ConsentMessage", club.Str("ConsentMessage")),
+            ("AttachedProductID", club.Int("AttachedProductID")), ("ConsentRequired", club.Bool("ConsentRequired")), ("ConsentMessage", club.Str("ConsentMessage")),
             ("IsPartPay", club.Bool("IsPartPay")), ("PriceOptionMin", club.Dec("VariablePriceMin")));
     }
 

@@ -81,6 +81,9 @@ public static class OrderRoutes
                     return Answer("WORLDPAY", "The payment needs the bank", row, $"{AuthenticationRoutes.OwnAddress(context)}/QUALEDOR/cardpayment/{row.Str("OrderNumber")}?standIn=true");
                 case Cash or Cheque:
                     row["OrderState"] = "AwaitingPayment";
+                    // A club or trip paid for at the office keeps the child's place: the child is enrolled and the order waits for the money.
+                    foreach (var line in row.Array("Items").OfType<JsonObject>().Where(l => l.Int("OrderItemTypeID") == 1 && l.Int("RunningBalanceClubID") == 0 && l.Int("PaymentInstalmentID") == 0))
+                        ClubsTripsRoutes.Enrol(data, data.Get("Clubs", "AttachedProductID", line.Int("ProductID")).Int("ClubID"), line.Int("PersonID"), row.Int("OrderID"));
                     return Answer("1", "Please pay at the school office", row, "");
                 case PayPoint:
                     var account = Api.Account(context);
@@ -154,7 +157,8 @@ public static class OrderRoutes
     {
         if (order.Str("OrderState") == "Paid") return;
         order["OrderState"] = "Paid";
-        order["TransactionID"] = $"{order.Str("PaymentMethod").ToUpperInvariant()}-{order.Int("OrderID")}";
+        // A card payment's transaction is the order code the bank page was given; the app finds the paid card order by it.
+        order["TransactionID"] = order.Str("PaymentMethod") == "Card" ? order.Str("OrderNumber") : $"{order.Str("PaymentMethod").ToUpperInvariant()}-{order.Int("OrderID")}";
         foreach (var line in order.Array("Items").OfType<JsonObject>())
         {
             var amount = line.Dec("OrderItemPrice") * line.Int("OrderItemQuantity");
@@ -177,7 +181,7 @@ public static class OrderRoutes
             }
             else if (line.Int("OrderItemTypeID") == 1)
             {
-                var club = data.Get("Clubs", "ClubID", line.Int("ProductID"));
+                var club = data.Get("Clubs", "AttachedProductID", line.Int("ProductID"));
                 ClubsTripsRoutes.Enrol(data, club.Int("ClubID"), studentId, order.Int("OrderID"));
                 if (line.Bool("IsDeposit"))
                     StartPlan(data, studentId, club.Str("ClubName"), "Club", club.Int("ClubID"), club.Dec("Cost"), false, 0, amount, order.Str("OrderNumber"),
@@ -236,7 +240,7 @@ public static class OrderRoutes
         }
         else if (item.Int("OrderItemTypeID") == 1)
         {
-            var club = data.Find("Clubs", "ClubID", item.Int("ProductID"));
+            var club = data.Find("Clubs", "AttachedProductID", item.Int("ProductID"));
             if (club == null) return (null, "No such club or trip");
             if (data.Rows("ClubMembers").Any(m => m.Int("ClubID") == club.Int("ClubID") && m.Int("StudentID") == student.Int("ID") && m.Str("Status") == "Enrolled"))
                 return (null, $"{name} is already in {club.Str("ClubName")}");

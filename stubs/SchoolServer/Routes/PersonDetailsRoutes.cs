@@ -106,6 +106,9 @@ public static class PersonDetailsRoutes
                 }
                 row[list] = kept;
             }
+            // The admission form sent (the child's section: status 1, the contact's: status 2) awaits the school's approval.
+            if (saved.Bool("IsSourceAdmissionForm") && !saved.Bool("IsOtherContact") && data.Student(studentId)["AdmissionFormSubmitStatuses"] is JsonArray { Count: > 2 } statuses)
+                statuses[personId == studentId ? 1 : 2] = 1;
             return Results.Ok();
         });
 

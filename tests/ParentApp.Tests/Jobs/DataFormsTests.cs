@@ -1,4 +1,5 @@
 using ParentApp.Tests.App;
+using SchoolServer;
 using Syncfusion.Maui.Popup;
 
 namespace ParentApp.Tests.Jobs;
@@ -112,8 +113,9 @@ public class DataFormsTests
     {
         TestPhone.SignIn();
         OpenForms();
-        Run("tap Medical Information", "wait");
+        Assert.Contains("switch on", Run("tap Medical Information", "wait"));
 
+        Toggle("Emergency Consent to School");
         Assert.Contains("Emergency Consent is a required field.", Run("tap Save Changes", "wait"));
         Run("tap OK", "wait");
         Toggle("Emergency Consent to School");
@@ -241,6 +243,7 @@ public class DataFormsTests
         Assert.DoesNotContain("Gracie Adeyemi", kept);
         Assert.Contains("Your details have been sent to the school.", Run("tap Complete", "wait"));
         Run("tap OK", "wait");
+        Assert.Equal(1, TestPhone.Server.Services.GetRequiredService<SchoolData>().Student(7003).Array("AdmissionFormSubmitStatuses")[2]!.GetValue<int>());
 
         ReadAgain("Admission Form");
         Run("tap Contact Details", "wait", "tap Next", "wait", "tap Next", "wait");

@@ -1,4 +1,5 @@
 using ParentApp.Tests.App;
+using SchoolServer;
 
 namespace ParentApp.Tests.Jobs;
 
@@ -9,6 +10,8 @@ namespace ParentApp.Tests.Jobs;
 [Collection(Framework.FrameworkTestApp.Collection)]
 public class ModulesTests
 {
+    private static SchoolData Data => TestPhone.Server.Services.GetRequiredService<SchoolData>();
+
     /// <summary>Runs the commands one after another, waiting for the app after each, and returns what the screen then shows.</summary>
     private static string Do(params string[] commands)
     {
@@ -38,13 +41,24 @@ public class ModulesTests
     }
 
     [Fact]
-    public void J31_a_paid_club_goes_to_the_basket_with_its_reservation()
+    public void J31_a_paid_club_goes_to_the_basket_with_its_reservation_and_is_paid_at_the_office_and_a_trip_from_PayPoint()
     {
-        TestPhone.SignIn();
-        var basket = Do("tap Clubs", "tap Chess club", "tap Add to Basket");
+        TestPhone.SignIn("sam.okafor@example.org", "Harbour-17");
+        var basket = Do("tap Clubs", "tap Drama club", "type Amount 10", "tap Add to Basket");
         Assert.Contains("page ShoppingBasketPage", basket);
-        Assert.Contains("Chess club", basket);
+        Assert.Contains("Drama club", basket);
         Assert.Contains("Reserved", basket);
+        Assert.Contains("page OrderConfirmationPage", Do("tap Checkout", "tap Pay by Card", "tap Offline Payment", "tap Next"));
+        TestPhone.SignIn("sam.okafor@example.org", "Harbour-17");
+        Assert.Contains("Drama club", Do("tap Clubs", "tap Enrolled"));
+
+        TestPhone.SignIn();
+        var jane = Data.Account("jane.hughes@example.org")!;
+        jane["PayPointBalance"] = jane.Dec("PayPointBalance") + 28m;
+        Assert.Contains("page OrderConfirmationPage", Do("tap Trips", "tap Science Museum, London", "tap Add to Basket", "tap Give Consent", "tap Checkout",
+            "tap Pay by Card", "tap PayPoint Balance", "tap Next"));
+        TestPhone.SignIn();
+        Assert.Contains("Science Museum, London", Do("tap Trips", "tap Enrolled"));
     }
 
     [Fact]
@@ -90,6 +104,12 @@ public class ModulesTests
         var checkout = Do("tap Top Up");
         Assert.Contains("page CheckoutPage", checkout);
         Assert.Contains("£4.50", checkout);
+
+        // The reserved session is held, not booked, until the top-up is paid; then it is booked without asking for more money.
+        bool Booked() => Data.Rows("ClubSessionBookings").Any(s => s.Int("ClubID") == 421 && s.Int("StudentID") == 7001 && s.Str("Date") == "2026-12-16");
+        Assert.False(Booked());
+        Assert.DoesNotContain("You do not have enough money", Do("tap Pay by Card", "tap PayPoint Balance", "tap Next", "tap Done"));
+        Assert.True(Booked());
     }
 
     [Fact]

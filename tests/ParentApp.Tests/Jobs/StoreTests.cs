@@ -230,6 +230,7 @@ public class StoreTests
         bank = Do("tap OK", "tap Next");
         Data.MarkCardPaymentTaken(HttpUtility.UrlDecode(new Uri(BankPage(bank)).Segments[^1]));
         Assert.Contains("page OrderConfirmationPage", Do("open " + BankReturn(bank, "successURL")));
+        Assert.Contains($"\"{LastOrder(5101).Str("OrderNumber")}\"", Do("tap Order Detail"));
     }
 
     private static string BankPage(string screen) => screen.Split("web page ")[1].Trim();
