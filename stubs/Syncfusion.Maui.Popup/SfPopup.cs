@@ -67,6 +67,9 @@ public class SfPopup : ContentView
 
     public PopupStyle PopupStyle { get; } = new();
 
+    /// <summary>Raised when the popup has closed, however it was closed.</summary>
+    public event EventHandler Closed;
+
     /// <summary>Opens the popup; isFullScreen is taken as given, there being no screen to fill.</summary>
     public void Show(bool isFullScreen = false)
     {
@@ -102,6 +105,7 @@ public class SfPopup : ContentView
             _openPopups.Remove(popup);
             popup.ReleaseSections();
             popup.Content = null;
+            popup.Closed?.Invoke(popup, EventArgs.Empty);
         }
     }
 

@@ -143,6 +143,9 @@ public abstract class PageServiceBase : IPageServiceBase
 
         _openAlerts.Add(alertView, (popup, answer));
         alertView.IsAccepted += OnAlertIsAccepted;
+
+        // Closed without a button (the phone's back, a tap outside): the alert is declined.
+        popup.Closed += (_, _) => OnAlertIsAccepted(alertView, new AlertEventArgs(false));
         popup.Show(false);
 
         return await answer.Task;

@@ -267,7 +267,7 @@ public static class ClubsTripsRoutes
     private static JsonObject? Hold(SchoolData data, JsonObject club, int studentId, DateTime date) =>
         data.Rows("ClubSessionHolds").FirstOrDefault(h => h.Int("ClubID") == club.Int("ClubID") && h.Int("StudentID") == studentId && h.Date("Date") == date.Date);
 
-    private static IEnumerable<JsonObject> Clubs(SchoolData data, int groupType, JsonObject student) =>
+    public static IEnumerable<JsonObject> Clubs(SchoolData data, int groupType, JsonObject student) =>
         data.Rows("Clubs").Where(c => c.Int("GroupType") == groupType && SchoolRoutes.ForYearGroup(c, student.Int("YearGroupID")) && c.Date("EndDate") >= data.Today);
 
     private static JsonObject? Member(SchoolData data, JsonObject club, int studentId) =>

@@ -92,12 +92,13 @@ public static class PaymentRoutes
             return Json.Answer(Json.Obj(("OutstandingInstallments", installments.ToJsonArray()), ("OutstandingInstallmentItems", items.ToJsonArray())));
         });
 
-        // The child's wraparound care accounts: sessions booked, their cost, money paid in and the balance left (less than 0: owed), as the app reads it.
+        // The child's wraparound care accounts (each club offered to the child or that the child has sessions or money in): sessions booked,
+        // their cost, money paid in and the balance left (less than 0: owed), as the app reads it.
         app.MapGet("api/v1/qualedor/payments/FindOutstandingBalances/{studentId:int}", (HttpContext context, int studentId) =>
         {
-            Api.Student(context, studentId);
+            var student = Api.Student(context, studentId);
             var data = Api.Data(context);
-            return Json.Answer(Json.TableContainer(WraparoundClubsOf(data, studentId).Select(club =>
+            return Json.Answer(Json.TableContainer(ClubsTripsRoutes.Clubs(data, 3, student).Union(WraparoundClubsOf(data, studentId)).Select(club =>
             {
                 var balance = WraparoundBalance(data, club, studentId);
                 return (JsonNode)Json.Obj(("ClubID", club.Int("ClubID")), ("ClubName", club.Str("ClubName")), ("NumberOfSessions", balance.Sessions),

@@ -49,7 +49,7 @@ public static class UserRoutes
         {
             var body = await Json.ReadObject(context);
             var account = Api.Account(context);
-            if (!string.IsNullOrEmpty(body.Str("currentPassword")) && string.IsNullOrEmpty(body.Str("newPassword")))
+            if (string.IsNullOrEmpty(body.Str("newPassword")) && (!string.IsNullOrEmpty(body.Str("currentPassword")) || string.IsNullOrEmpty(body.Str("languagePreference"))))
                 throw new HttpError(400, "A new password is needed");
             if (!string.IsNullOrEmpty(body.Str("newPassword")))
             {
