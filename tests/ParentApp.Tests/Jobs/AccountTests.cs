@@ -197,7 +197,9 @@ public class AccountTests
     {
         TestPhone.SignIn();
         OpenSettings("Privacy And Security");
-        Tap("Change Password");
+        Tap("Change Password", "Change Password");
+        Assert.Contains("The password could not be changed.", Screen.Show());
+        Tap("OK");
         Screen.Type("Current password", "Bluebell-42");
         Tap("Change Password");
         Assert.Contains("The password could not be changed.", Screen.Show());

@@ -1,6 +1,5 @@
 using ParentApp.Tests.App;
 using SchoolServer;
-using Syncfusion.Maui.Popup;
 
 namespace ParentApp.Tests.Jobs;
 
@@ -21,41 +20,12 @@ public class DataFormsTests
         return TestPhone.Phone.Screen.Show();
     }
 
-    /// <summary>
-    /// Flips the switch shown beside <paramref name="label"/> (in an open sheet or on the page), as
-    /// a finger does: PhoneHost names a switch by the text before it, which here is another row's.
-    /// </summary>
-    static void Toggle(string label) => TestPhone.Phone.Dispatcher.Invoke(() =>
-    {
-        var shown = SfPopup.OpenPopups.Cast<Element>().Append(Shell.Current.CurrentPage);
-        var toggle = shown.SelectMany(e => e.GetVisualTreeDescendants()).OfType<Switch>()
-            .First(s => s.Parent is Layout row && row.Children.OfType<Label>().Any(l => l.Text == label));
-        toggle.IsToggled = !toggle.IsToggled;
-    });
-
-    /// <summary>Taps the Parent Information row <paramref name="text"/>: its text also names a Student Information row above it.</summary>
-    static string TapParentRow(string text)
-    {
-        TestPhone.Phone.Dispatcher.Invoke(() =>
-        {
-            Element element = Shell.Current.CurrentPage.GetVisualTreeDescendants().OfType<Label>().Last(l => l.Text == text);
-            while (element is not View view || !view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
-            {
-                element = element.Parent;
-            }
-            var tap = ((View)element).GestureRecognizers.OfType<TapGestureRecognizer>().First();
-            tap.Command.Execute(tap.CommandParameter);
-        });
-        return Run("wait");
-    }
-
     /// <summary>Opens the forms (Jane's by default) and confirms the consents if the school asks.</summary>
     static void OpenForms(string module = "Data Collection", string section = "Medical Information")
     {
         if (Run($"tap {module}", "wait", $"tap {section}", "wait").Contains("I confirm that I have read"))
         {
-            Toggle("I confirm that I have read and understood this document.");
-            Run("tap Confirm", "wait");
+            Run("tap I confirm that I have read and understood this document.", "tap Confirm", "wait");
         }
         else
         {
@@ -85,8 +55,7 @@ public class DataFormsTests
 
         // Unticked, Confirm saves nothing and the sheet stays.
         Assert.Contains("I confirm that I have read", Run("tap Confirm", "wait"));
-        Toggle("I confirm that I have read and understood this document.");
-        Assert.DoesNotContain("I confirm that I have read", Run("tap Confirm", "wait"));
+        Assert.DoesNotContain("I confirm that I have read", Run("tap I confirm that I have read and understood this document.", "tap Confirm", "wait"));
 
         ReadAgain();
         Assert.Contains("page LanguagesPage", Run("tap Languages", "wait"));
@@ -115,11 +84,8 @@ public class DataFormsTests
         OpenForms();
         Assert.Contains("switch on", Run("tap Medical Information", "wait"));
 
-        Toggle("Emergency Consent to School");
-        Assert.Contains("Emergency Consent is a required field.", Run("tap Save Changes", "wait"));
-        Run("tap OK", "wait");
-        Toggle("Emergency Consent to School");
-        Assert.Contains("Your child's details have been sent to the school.", Run("type \"NHS Number\" 485 777 9999", "tap Save Changes", "wait"));
+        Assert.Contains("Emergency Consent is a required field.", Run("tap Emergency Consent to School", "tap Save Changes", "wait"));
+        Assert.Contains("Your child's details have been sent to the school.", Run("tap OK", "wait", "tap Emergency Consent to School", "type \"NHS Number\" 485 777 9999", "tap Save Changes", "wait"));
         Run("tap OK", "wait");
 
         ReadAgain();
@@ -195,18 +161,19 @@ public class DataFormsTests
         TestPhone.SignIn();
         OpenForms();
 
-        TapParentRow("Profile");
-        Assert.Contains("Your details have been sent to the school.", Run("type Salutation Jane", "tap Save Changes", "wait"));
+        Assert.Contains("Your details have been sent to the school.", Run("tap Profile #2", "wait", "type Salutation Jane", "tap Save Changes", "wait"));
         Run("tap OK", "wait");
-        TapParentRow("Other Details");
-        Toggle("Happy to volunteer on school trips");
-        Assert.Contains("Your details have been sent to the school.", Run("tap Save Changes", "wait"));
+        Assert.Contains("Your details have been sent to the school.", Run("tap \"Other Details\" #2", "wait", "tap Happy to volunteer on school trips", "tap Save Changes", "wait"));
         Run("tap OK", "wait");
 
         ReadAgain();
-        Assert.Contains("entry \"Jane\"", TapParentRow("Profile"));
-        Run("back", "wait");
-        Assert.Contains("switch off", TapParentRow("Other Details"));
+        Assert.Contains("entry \"Jane\"", Run("tap Profile #2", "wait"));
+        Assert.Contains("switch off", Run("back", "wait", "tap \"Other Details\" #2", "wait"));
+
+        // Ngozi's profile as Mrs N Okafor, a contact of Maya's.
+        TestPhone.SignIn("ngozi.okafor@example.org", "Kestrel-56", 2);
+        OpenForms();
+        Assert.Contains("entry \"Ngozi Okafor\"", Run("tap Profile #2", "wait"));
     }
 
     [Fact]
@@ -234,7 +201,7 @@ public class DataFormsTests
         OpenForms("Admission Form", "Contact Details");
         Run("tap Contact Details", "wait", "tap Next", "wait", "tap Next", "wait");
 
-        Assert.Contains("School requires at least 3 additional contacts.", Run("tap Complete", "wait"));
+        Assert.Contains("School requires at least 4 additional contacts.", Run("tap Complete", "wait"));
         Assert.Contains("First Name Required", Run("tap OK", "wait", "tap plus_regular.png", "wait", "tap Next", "wait"));
         Run("tap OK", "wait", "type \"First Name\" Grace", "type \"Last Name\" Adeyemi", "tap Select", "wait", "tap Grandparent", "tap Done", "wait", "tap Next", "wait");
         Assert.Contains("Gracie Adeyemi", Run("tap pen_regular.png", "wait", "type \"First Name\" Gracie", "tap Next", "wait"));

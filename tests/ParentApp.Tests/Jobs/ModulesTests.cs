@@ -1,3 +1,4 @@
+using System.Globalization;
 using ParentApp.Tests.App;
 using SchoolServer;
 
@@ -55,8 +56,9 @@ public class ModulesTests
         TestPhone.SignIn();
         var jane = Data.Account("jane.hughes@example.org")!;
         jane["PayPointBalance"] = jane.Dec("PayPointBalance") + 28m;
-        Assert.Contains("page OrderConfirmationPage", Do("tap Trips", "tap Science Museum, London", "tap Add to Basket", "tap Give Consent", "tap Checkout",
-            "tap Pay by Card", "tap PayPoint Balance", "tap Next"));
+        // The consent asked again after the phone's back closed it unanswered.
+        Assert.Contains("I agree to my child going on this trip", Do("tap Trips", "tap Science Museum, London", "tap Add to Basket", "back", "tap Add to Basket"));
+        Assert.Contains("page OrderConfirmationPage", Do("tap Give Consent", "tap Checkout", "tap Pay by Card", "tap PayPoint Balance", "tap Next"));
         TestPhone.SignIn();
         Assert.Contains("Science Museum, London", Do("tap Trips", "tap Enrolled"));
     }
@@ -135,6 +137,11 @@ public class ModulesTests
         var basket = Do("tap OK", "type Amount 15", "tap Add to Basket");
         Assert.Contains("page ShoppingBasketPage", basket);
         Assert.Contains("After-school club", basket);
+
+        // Maya has no sessions or money in the breakfast club yet.
+        TestPhone.SignIn("sam.okafor@example.org", "Harbour-17");
+        Assert.Contains("Please top up at least £10.00", Do("tap Wraparound Care", "tap Breakfast club", "tap Top Up", "type Amount 5", "tap Add to Basket"));
+        Do("tap OK");
     }
 
     [Fact]
@@ -142,11 +149,13 @@ public class ModulesTests
     {
         TestPhone.SignIn();
         Assert.Contains("Chicken curry, Chocolate sponge", Do("tap Dinner"));
-        Assert.Contains("Beef lasagne, Fruit crumble", Do("tap angle_left_regular.png"));
-        Assert.Contains("Chicken curry, Chocolate sponge", Do("tap angle_right_regular.png"));
+        // The weeks start at this one (the server's today); the next one shown holds no choices yet.
+        Assert.DoesNotContain("Chicken curry, Chocolate sponge", Do("tap angle_right_regular.png"));
+        Assert.Contains("Chicken curry, Chocolate sponge", Do("tap angle_left_regular.png"));
 
         Assert.Contains("\"11/12/2026\"\n      label \"Hot meal\"\n      label \"Fish and chips, Seasonal vegetables, Fresh fruit\"\n      label \"£2.60\"", Do("tap Ordered"));
-        Assert.Contains("Start date cannot be greater than the end date", Do("tap 28/11/2026", "pick 2026-12-20", "tap OK"));
+        Assert.Contains("Start date cannot be greater than the end date", Do($"tap {DateTime.Today.AddDays(-15).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture)}",
+            $"pick {DateTime.Today.AddDays(1):yyyy-MM-dd}", "tap OK"));
         Assert.Contains("\"30/11/2026\"\n      label \"Card\"\n      label \"£20.00\"", Do("tap OK", "tap Payments"));
     }
 

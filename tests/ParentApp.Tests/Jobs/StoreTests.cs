@@ -54,19 +54,23 @@ public class StoreTests
 
     private static IShoppingBasket Basket => Service<IAppEnvironment>().ShoppingBasket;
 
-    /// <summary>The billing addresses the phone keeps: none, or one (selected).</summary>
-    private static void BillingAddress(bool saved) => TestPhone.Phone.Dispatcher.Invoke(async () =>
+    /// <summary>The billing addresses the phone keeps for Jane, signed in here: none, or one (selected).</summary>
+    private static void BillingAddress(bool saved)
     {
-        var store = Service<ICardAddressStore>();
-        foreach (var address in await store.GetSavedCardAddressesAsync())
+        TestPhone.SignIn();
+        TestPhone.Phone.Dispatcher.Invoke(async () =>
         {
-            await store.DeleteSavedCardAddressAsync(address);
-        }
-        if (saved)
-        {
-            await store.AddSavedCardAddressAsync(new SavedCardAddress { Address = "4 Mill Lane", City = "Bristol", PostCode = "BS9 4RT", IsSelected = true });
-        }
-    }).GetAwaiter().GetResult();
+            var store = Service<ICardAddressStore>();
+            foreach (var address in await store.GetSavedCardAddressesAsync())
+            {
+                await store.DeleteSavedCardAddressAsync(address);
+            }
+            if (saved)
+            {
+                await store.AddSavedCardAddressAsync(new SavedCardAddress { Address = "4 Mill Lane", City = "Bristol", PostCode = "BS9 4RT", IsSelected = true });
+            }
+        }).GetAwaiter().GetResult();
+    }
 
     /// <summary>A card saved on the server before the test, first in the parent's list.</summary>
     private static void SavedCard(int contactId, string lastDigits) => Data.Table("SavedCards").Insert(0, JsonNode.Parse(

@@ -39,7 +39,7 @@ public class ModuleTests
         var sessions = schedule.Where(s => !s.IsScheduled && !s.IsDayUnavailable).Take(2)
             .Select(s => new ClubSession { StudentId = 7003, ClubScheduleId = s.ClubScheduleID, ClubChargeId = -1 }).ToList();
         Assert.True(await clubs.SaveStudentClubSchedulesAsync("421", sessions, null));
-        var balance = Assert.Single(await app.Get<IPaymentsDataServices>().GetOutstandingBalancesAsync(7003));
+        var balance = (await app.Get<IPaymentsDataServices>().GetOutstandingBalancesAsync(7003)).Single(b => b.ClubID == 421);
 
         Assert.Equal((6, 27.00m, -17.00m), (balance.NumberOfSessions, balance.TotalCost, balance.TotalOutstanding));
     }
