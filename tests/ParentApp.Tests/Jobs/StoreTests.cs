@@ -54,23 +54,19 @@ public class StoreTests
 
     private static IShoppingBasket Basket => Service<IAppEnvironment>().ShoppingBasket;
 
-    /// <summary>The billing addresses the phone keeps for Jane, signed in here: none, or one (selected).</summary>
-    private static void BillingAddress(bool saved)
+    /// <summary>The billing addresses the phone keeps for the signed-in account: none, or one (selected).</summary>
+    private static void BillingAddress(bool saved) => TestPhone.Phone.Dispatcher.Invoke(async () =>
     {
-        TestPhone.SignIn();
-        TestPhone.Phone.Dispatcher.Invoke(async () =>
+        var store = Service<ICardAddressStore>();
+        foreach (var address in await store.GetSavedCardAddressesAsync())
         {
-            var store = Service<ICardAddressStore>();
-            foreach (var address in await store.GetSavedCardAddressesAsync())
-            {
-                await store.DeleteSavedCardAddressAsync(address);
-            }
-            if (saved)
-            {
-                await store.AddSavedCardAddressAsync(new SavedCardAddress { Address = "4 Mill Lane", City = "Bristol", PostCode = "BS9 4RT", IsSelected = true });
-            }
-        }).GetAwaiter().GetResult();
-    }
+            await store.DeleteSavedCardAddressAsync(address);
+        }
+        if (saved)
+        {
+            await store.AddSavedCardAddressAsync(new SavedCardAddress { Address = "4 Mill Lane", City = "Bristol", PostCode = "BS9 4RT", IsSelected = true });
+        }
+    }).GetAwaiter().GetResult();
 
     /// <summary>A card saved on the server before the test, first in the parent's list.</summary>
     private static void SavedCard(int contactId, string lastDigits) => Data.Table("SavedCards").Insert(0, JsonNode.Parse(
@@ -80,9 +76,14 @@ public class StoreTests
 
     private static JsonObject LastOrder(int contactId) => Data.Rows("Orders").Where(o => o.Int("ContactID") == contactId).MaxBy(o => o.Int("OrderID"))!;
 
-    private static string TicketAtCheckout(string email = "jane.hughes@example.org", string password = "Bluebell-42")
+    /// <summary>The ticket in the basket at checkout; with <paramref name="savedAddress"/>, the billing addresses are set first.</summary>
+    private static string TicketAtCheckout(string email = "jane.hughes@example.org", string password = "Bluebell-42", bool? savedAddress = null)
     {
         Store(email, password);
+        if (savedAddress is { } saved)
+        {
+            BillingAddress(saved);
+        }
         return Do("tap Christmas concert ticket", "tap Add to Basket", "tap cart_shopping_regular.png", "tap Checkout");
     }
 
@@ -176,8 +177,7 @@ public class StoreTests
     [Fact]
     public void J56_a_card_needs_an_address_and_items_sold_out_meanwhile_empty_the_basket()
     {
-        BillingAddress(saved: false);
-        TicketAtCheckout();
+        TicketAtCheckout(savedAddress: false);
         Assert.Contains("You should select an address.", Do("tap Next"));
 
         var stock = Ticket.Int("Stock");
@@ -209,8 +209,7 @@ public class StoreTests
     [Fact]
     public void J57_a_billing_address_is_added_edited_and_deleted()
     {
-        BillingAddress(saved: false);
-        TicketAtCheckout();
+        TicketAtCheckout(savedAddress: false);
 
         Assert.Contains("Please enter address", Do("tap plus_regular.png", "tap Add Address"));
         Assert.Contains("Please enter postcode", Do("tap OK", "type Address 12 Elm Road", "type City Bristol", "tap Add Address"));
@@ -224,8 +223,7 @@ public class StoreTests
     [Fact]
     public void J58_the_bank_page_sends_an_unpaid_card_back_to_checkout_and_a_paid_one_to_the_confirmation()
     {
-        BillingAddress(saved: true);
-        TicketAtCheckout();
+        TicketAtCheckout(savedAddress: true);
 
         var bank = Do("tap Next");
         Assert.Contains("page CardSecurityPage", bank);
