@@ -22,9 +22,7 @@ public static class Program
     {
         var configuration = new ConfigurationBuilder().AddCommandLine(args).Build();
         var port = int.TryParse(configuration["port"], out var p) ? p : DefaultPort;
-        var app = Create(port, configuration["data"]);
-        if (DateTime.TryParse(configuration["today"], out var today))
-            app.Services.GetRequiredService<SchoolData>().FixedToday = today;
+        var app = Create(port, configuration["data"], DateTime.TryParse(configuration["today"], out var today) ? today : null);
         await app.StartAsync();
         Console.WriteLine($"School server (stand-in) listening on {GetAddress(app)}, data from {app.Services.GetRequiredService<SchoolData>().FilePath}");
         await app.WaitForShutdownAsync();
@@ -32,11 +30,12 @@ public static class Program
 
     /// <summary>
     /// Builds the server on 127.0.0.1 and the given port (0 picks a free one) with the data file
-    /// (school.json beside the program when null), and starts it. Tests use this to run it in-process.
+    /// (school.json beside the program when null) and the server's day (the clock's when null), and
+    /// starts it. Tests use this to run it in-process.
     /// </summary>
-    public static async Task<WebApplication> StartAsync(int port = 0, string? dataFile = null)
+    public static async Task<WebApplication> StartAsync(int port = 0, string? dataFile = null, DateTime? today = null)
     {
-        var app = Create(port, dataFile);
+        var app = Create(port, dataFile, today);
         await app.StartAsync();
         return app;
     }
@@ -48,7 +47,7 @@ public static class Program
         return addresses.First().TrimEnd('/');
     }
 
-    public static WebApplication Create(int port, string? dataFile = null)
+    public static WebApplication Create(int port, string? dataFile = null, DateTime? today = null)
     {
         var builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
         builder.Logging.ClearProviders();
@@ -56,7 +55,7 @@ public static class Program
         builder.Logging.SetMinimumLevel(LogLevel.Warning);
         builder.WebHost.ConfigureKestrel(k => k.Listen(IPAddress.Loopback, port));
 
-        var data = SchoolData.Load(dataFile ?? Path.Combine(AppContext.BaseDirectory, "school.json"));
+        var data = SchoolData.Load(dataFile ?? Path.Combine(AppContext.BaseDirectory, "school.json"), today);
         builder.Services.AddSingleton(data);
         Files.Folder = Path.Combine(Path.GetDirectoryName(data.FilePath)!, "files");
 

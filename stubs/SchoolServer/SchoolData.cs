@@ -1,5 +1,6 @@
 // Part of the stand-in school server (see Program.cs): the data of school.json, held in memory.
 
+using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
@@ -28,8 +29,8 @@ public sealed class SchoolData
     public string FilePath { get; }
 
     /// <summary>
-    /// Fixes the server's day (school.json's data is of one school year); the time of day stays the
-    /// clock's. Null: today. Set by the --today setting or by a test.
+    /// Fixes the server's day (and so, when given to <see cref="Load"/>, the week its data moves to);
+    /// the time of day stays the clock's. Null: today. Set by the --today setting or by a test.
     /// </summary>
     public DateTime? FixedToday { get; set; }
 
@@ -42,10 +43,36 @@ public sealed class SchoolData
     /// <summary>One request at a time reads or changes the data.</summary>
     public SemaphoreSlim Gate { get; } = new(1, 1);
 
-    public static SchoolData Load(string filePath)
+    /// <summary>The Monday of the week that school.json's dates are written in.</summary>
+    public static readonly DateTime DataWeek = new(2026, 12, 14);
+
+    /// <summary>
+    /// Reads the data file and moves its dates to the week of the server's day (<paramref name="today"/>
+    /// when given, else the clock), by whole weeks, so weekdays and times of day stay.
+    /// </summary>
+    public static SchoolData Load(string filePath, DateTime? today = null)
     {
         var root = JsonNode.Parse(File.ReadAllText(filePath), NodeOptions, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip })!.AsObject();
-        return new SchoolData(Path.GetFullPath(filePath), root);
+        var data = new SchoolData(Path.GetFullPath(filePath), root) { FixedToday = today };
+        MoveDates(root, Move(DataWeek, data.Today) - DataWeek);
+        return data;
+    }
+
+    /// <summary>A date of the data file as it stands when the server's day is <paramref name="today"/>.</summary>
+    public static DateTime Move(DateTime date, DateTime today) =>
+        date + (Routes.SchoolCalendar.WeekStart(today) - DataWeek);
+
+    private static readonly string[] DateFormats = ["yyyy-MM-dd", "yyyy-MM-ddTHH:mm:ss"];
+
+    private static void MoveDates(JsonNode? node, TimeSpan by)
+    {
+        if (by == TimeSpan.Zero) return;
+        if (node is JsonValue value && value.TryGetValue<string>(out var text)
+            && DateTime.TryParseExact(text, DateFormats, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
+            value.ReplaceWith((date + by).ToString(DateFormats[text.Length > 10 ? 1 : 0], CultureInfo.InvariantCulture));
+        else if (node is JsonObject or JsonArray)
+            foreach (var child in node is JsonObject row ? row.Select(p => p.Value).ToList() : node.AsArray().ToList())
+                MoveDates(child, by);
     }
 
     public JsonArray Table(string name)

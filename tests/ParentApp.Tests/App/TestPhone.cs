@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.Configuration;
 using ParentApp.Core;
@@ -61,6 +63,47 @@ public static class TestPhone
             await Shell.Current.GoToAsync("//MyChild");
         }).GetAwaiter().GetResult();
         Phone.Screen.Wait();
+    }
+
+    /// <summary>
+    /// A date of school.json (written in the week of <see cref="SchoolServer.SchoolData.DataWeek"/>) as the
+    /// server, started on this clock, moved it: the dates that tests type, pick or look for.
+    /// </summary>
+    public static DateTime DataDate(int year, int month, int day) => SchoolServer.SchoolData.Move(new DateTime(year, month, day), DateTime.Today);
+
+    /// <summary>
+    /// Taps a day on the page's calendar (Sunday first: a month of six weeks with days of the months
+    /// either side, or one week): its own "‹" or "›" to the day, then its cell, each counted among all
+    /// that show the same text. Returns what the screen then shows.
+    /// </summary>
+    public static string TapCalendarDay(DateTime day)
+    {
+        var screen = Phone.Screen;
+        string[] Run(string command)
+        {
+            Assert.StartsWith("tapped", screen.Run(command));
+            screen.Wait();
+            return screen.Show().Split('\n');
+        }
+
+        for (var lines = screen.Show().Split('\n'); ;)
+        {
+            // The n-th that shows the text of the line, counting down to it.
+            string Nth(int line) => $"tap {lines[line].Split('"')[1]} #{lines.Take(line + 1).Count(shown => shown.EndsWith($" \"{lines[line].Split('"')[1]}\""))}";
+            var label = Array.FindIndex(lines, line => Regex.IsMatch(line, "label \"\\w+, \\d{4}\"$"));
+            var month = DateTime.ParseExact(lines[label].Split('"')[1], "MMMM, yyyy", CultureInfo.InvariantCulture);
+            var sat = Array.FindIndex(lines, line => line.EndsWith("label \"Sat\""));
+            var isMonth = lines[sat + 8].TrimStart().StartsWith("tappable \"");
+            // A week is labelled with the month of its Sunday or of its Saturday.
+            var first = isMonth ? month.AddDays(-(int)month.DayOfWeek)
+                : new[] { 0, -1 }.Select(m => month.AddMonths(m).AddDays(int.Parse(lines[sat + 1].Split('"')[1]) - 1)).First(d => d.DayOfWeek == DayOfWeek.Sunday);
+            if (isMonth ? month != new DateTime(day.Year, day.Month, 1) : day < first || day >= first.AddDays(7))
+            {
+                lines = Run(Nth(day > (isMonth ? month : first) ? label + 1 : label - 1));
+                continue;
+            }
+            return string.Join('\n', Run(Nth(sat + 1 + (day - first).Days)));
+        }
     }
 
     /// <summary>What the phone did outside the app (browser, launcher, errors the app let escape).</summary>

@@ -1,6 +1,8 @@
 using System.Globalization;
+using System.Text.RegularExpressions;
 using ParentApp.Tests.App;
 using SchoolServer;
+using SchoolServer.Routes;
 
 namespace ParentApp.Tests.Jobs;
 
@@ -23,6 +25,36 @@ public class ModulesTests
             screen.Wait();
         }
         return screen.Show();
+    }
+
+    /// <summary>The first session of the club after today that Oliver has not booked.</summary>
+    private static DateTime NextFreeSession(int clubId)
+    {
+        var club = Data.Get("Clubs", "ClubID", clubId);
+        return ClubsTripsRoutes.Sessions(Data, club).Select(s => s.Date).First(day => day > DateTime.Today && ClubsTripsRoutes.Booking(Data, club, 7001, day) == null);
+    }
+
+    /// <summary>The first school day after today on the weekday: its meal can still be chosen.</summary>
+    private static DateTime NextSchoolDay(DayOfWeek weekday)
+    {
+        var calendar = new SchoolCalendar(Data);
+        var day = DateTime.Today.AddDays(1);
+        while (day.DayOfWeek != weekday || !calendar.IsSchoolDay(day)) day = day.AddDays(1);
+        return day;
+    }
+
+    /// <summary>Opens Dinner and goes a week at a time to the day's week; returns the day's label.</summary>
+    private static string DinnerWeekOf(DateTime day)
+    {
+        var label = day.ToString("dddd dd/MM", CultureInfo.InvariantCulture);
+        var screen = Do("tap Dinner");
+        for (var week = 0; week < 4 && !screen.Contains(label); week++)
+        {
+            var shown = DateTime.ParseExact(Regex.Match(screen, "label \"Week Commencing\"\n\\s*label \"([0-9/]+)\"").Groups[1].Value, "dd/MM/yyyy", CultureInfo.InvariantCulture);
+            screen = Do(day < shown ? "tap angle_left_regular.png" : "tap angle_right_regular.png");
+        }
+        Assert.Contains(label, screen);
+        return label;
     }
 
     [Fact]
@@ -92,8 +124,12 @@ public class ModulesTests
         TestPhone.SignIn();
         Assert.Contains("Please select at least one session to proceed", Do("tap Wraparound Care", "tap Enrolled", "tap After-school club", "tap Proceed"));
 
-        Assert.Contains("This will create a balance of £6.00", Do("tap OK", "tap 16", "tap Proceed"));
-        Assert.DoesNotContain("\"16\"", Do("tap OK"));
+        var day = NextFreeSession(422);
+        Do("tap OK");
+        TestPhone.TapCalendarDay(day);
+        Assert.Contains("This will create a balance of £6.00", Do("tap Proceed"));
+        Do("tap OK");
+        Assert.NotNull(ClubsTripsRoutes.Booking(Data, Data.Get("Clubs", "ClubID", 422), 7001, day));
     }
 
     [Fact]
@@ -102,13 +138,16 @@ public class ModulesTests
         TestPhone.SignIn();
         Assert.Contains("Please select at least one session to enrol", Do("tap Wraparound Care", "tap Breakfast club", "tap Enrol To Selected"));
 
-        Assert.Contains("You do not have enough money in your balance", Do("tap OK", "tap 16", "tap Enrol To Selected"));
+        var day = NextFreeSession(421);
+        Do("tap OK");
+        TestPhone.TapCalendarDay(day);
+        Assert.Contains("You do not have enough money in your balance", Do("tap Enrol To Selected"));
         var checkout = Do("tap Top Up");
         Assert.Contains("page CheckoutPage", checkout);
         Assert.Contains("£4.50", checkout);
 
         // The reserved session is held, not booked, until the top-up is paid; then it is booked without asking for more money.
-        bool Booked() => Data.Rows("ClubSessionBookings").Any(s => s.Int("ClubID") == 421 && s.Int("StudentID") == 7001 && s.Str("Date") == "2026-12-16");
+        bool Booked() => Data.Rows("ClubSessionBookings").Any(s => s.Int("ClubID") == 421 && s.Int("StudentID") == 7001 && s.Date("Date") == day);
         Assert.False(Booked());
         Assert.DoesNotContain("You do not have enough money", Do("tap Pay by Card", "tap PayPoint Balance", "tap Next", "tap Done"));
         Assert.True(Booked());
@@ -148,26 +187,30 @@ public class ModulesTests
     public void J35_dinner_shows_the_menu_week_history_and_payments_with_dates_in_order()
     {
         TestPhone.SignIn();
-        Assert.Contains("Chicken curry, Chocolate sponge", Do("tap Dinner"));
+        DinnerWeekOf(TestPhone.DataDate(2026, 12, 15));
+        Assert.Contains("Chicken curry, Chocolate sponge", Do());
         // The weeks start at this one (the server's today); the next one shown holds no choices yet.
         Assert.DoesNotContain("Chicken curry, Chocolate sponge", Do("tap angle_right_regular.png"));
         Assert.Contains("Chicken curry, Chocolate sponge", Do("tap angle_left_regular.png"));
 
-        Assert.Contains("\"11/12/2026\"\n      label \"Hot meal\"\n      label \"Fish and chips, Seasonal vegetables, Fresh fruit\"\n      label \"£2.60\"", Do("tap Ordered"));
+        Assert.Contains($"\"{TestPhone.DataDate(2026, 12, 11):dd/MM/yyyy}\"\n      label \"Hot meal\"\n      label \"Fish and chips, Seasonal vegetables, Fresh fruit\"\n      label \"£2.60\"", Do("tap Ordered"));
         Assert.Contains("Start date cannot be greater than the end date", Do($"tap {DateTime.Today.AddDays(-15).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture)}",
             $"pick {DateTime.Today.AddDays(1):yyyy-MM-dd}", "tap OK"));
-        Assert.Contains("\"30/11/2026\"\n      label \"Card\"\n      label \"£20.00\"", Do("tap OK", "tap Payments"));
+        var paid = TestPhone.DataDate(2026, 11, 30);
+        Assert.Contains($"\"{paid:dd/MM/yyyy}\"\n      label \"Card\"\n      label \"£20.00\"", Do("tap OK", "tap Payments",
+            $"tap {DateTime.Today.AddDays(-15).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture)}", $"pick {paid:yyyy-MM-dd}", "tap OK"));
     }
 
     [Fact]
     public void J36_a_meal_is_chosen_with_its_food_details_and_cancelled()
     {
         TestPhone.SignIn();
-        Assert.Contains("Contains gluten, sulphites", Do("tap Dinner", "tap Thursday 17/12", "tap Hot meal", "tap Info"));
+        var thursday = DinnerWeekOf(NextSchoolDay(DayOfWeek.Thursday));
+        Assert.Contains("Contains gluten, sulphites", Do($"tap {thursday}", "tap Hot meal", "tap Info"));
         TestPhone.Phone.Dispatcher.Invoke(() => Syncfusion.Maui.Popup.SfPopup.OpenPopups.Last().Dismiss());
 
         Assert.Contains("Veggie sausage and mash", Do("tap Veggie sausage and mash", "tap Submit"));
-        Assert.Contains("Cancel Selection", Do("tap Thursday 17/12", "tap Hot meal"));
+        Assert.Contains("Cancel Selection", Do($"tap {thursday}", "tap Hot meal"));
         Assert.DoesNotContain("Veggie sausage and mash", Do("tap Cancel Selection"));
     }
 
@@ -175,10 +218,13 @@ public class ModulesTests
     public void J36_a_meal_without_the_funds_tops_up_at_checkout()
     {
         TestPhone.SignIn("sam.okafor@example.org", "Harbour-17", contact: 1);
-        Assert.Contains("You have run out of available funds", Do("tap Dinner", "tap Wednesday 16/12", "tap Grab and go", "tap Submit"));
+        var menu = Do($"tap {DinnerWeekOf(NextSchoolDay(DayOfWeek.Wednesday))}", "tap Grab and go", "tap Submit");
+        Assert.Contains("You have run out of available funds", menu);
+        // The meal's £2.30 and what the balance (less the meals chosen from today on) lacks, at least the school's £5.00.
+        var balance = decimal.Parse(Regex.Match(menu, "Dinner money: £(-?[0-9.]+)").Groups[1].Value, CultureInfo.InvariantCulture);
         var checkout = Do("tap Top Up");
         Assert.Contains("page CheckoutPage", checkout);
-        Assert.Contains("£6.90", checkout);
+        Assert.Contains($"£{Math.Max(5.00m, 2.30m - balance):F2}", checkout);
     }
 
     [Fact]

@@ -10,7 +10,7 @@ namespace ParentApp.Tests.Jobs;
 
 /// <summary>
 /// The My Child tab's jobs (J13-J29, issue 11), run as a person does: signed in on the tab, a tile
-/// tapped, then the page's own taps. Dates are those of school.json's year on this machine's clock.
+/// tapped, then the page's own taps. Dates are school.json's, as the server moved them to this week.
 /// </summary>
 [Collection(Framework.FrameworkTestApp.Collection)]
 public class MyChildTests
@@ -66,10 +66,10 @@ public class MyChildTests
     [Fact]
     public void J14_a_day_in_the_sheet_shows_its_lessons_and_moves_to_the_next_day()
     {
-        var monday = DateTime.Today.AddDays(1 - (int)DateTime.Today.DayOfWeek);
+        var monday = TestPhone.DataDate(2026, 12, 14);
         TestPhone.SignIn();
 
-        var sheet = Tap(monday.Day.ToString());
+        var sheet = TestPhone.TapCalendarDay(monday);
         var next = Tap("›");
         CloseSheet();
 
@@ -84,10 +84,11 @@ public class MyChildTests
         var page = Open("Attendance");
 
         Assert.Contains("\"Authorised absence\"", page);
-        Assert.Contains(PageModel<AttendancePageModel>().SpecialDays, day => day.EventDate.Date == new DateTime(2026, 12, 3));
-        var sheet = Tap("3");
+        var late = TestPhone.DataDate(2026, 12, 3);
+        Assert.Contains(PageModel<AttendancePageModel>().SpecialDays, day => day.EventDate.Date == late);
+        var sheet = TestPhone.TapCalendarDay(late);
         CloseSheet();
-        Assert.Contains("\"03 December, 2026\"", sheet);
+        Assert.Contains($"\"{late:dd MMMM, yyyy}\"", sheet);
         Assert.Contains("\"Late\"", sheet);
     }
 
@@ -96,7 +97,7 @@ public class MyChildTests
     {
         Open("Timetable");
 
-        Assert.Contains("\"Detention\"", Tap("15"));
+        Assert.Contains("\"Detention\"", TestPhone.TapCalendarDay(TestPhone.DataDate(2026, 12, 15)));
         var details = Tap("After school");
         Assert.Contains("page DetentionDetailsPage", details);
         Assert.Contains("\"Disrupting the lesson\"", details);
@@ -123,8 +124,9 @@ public class MyChildTests
         Assert.Contains("label \"Science\"\n  label \"Year 8 end of year exam\"", exams);
         Assert.Contains("\"Room: Sports hall\"\n  label \"Seat: A03\"", exams);
 
-        var filtered = Tap("9");
-        Assert.Contains("\"09/12/2026\"", filtered);
+        var day = TestPhone.DataDate(2026, 12, 9);
+        var filtered = TestPhone.TapCalendarDay(day);
+        Assert.Contains($"\"{day:dd/MM/yyyy}\"", filtered);
         Assert.DoesNotContain("\"Upcoming\"", filtered);
         Assert.Contains("\"Upcoming\"", Tap("Clear"));
         Assert.Contains("label \"Maths\"\n        label \"End of unit test: number\"", Tap("Exam Results"));
@@ -138,7 +140,7 @@ public class MyChildTests
     {
         Assert.Contains("\"Lunchtime\"", Open("Detentions"));
 
-        Assert.DoesNotContain("\"Lunchtime\"", Tap("15"));
+        Assert.DoesNotContain("\"Lunchtime\"", TestPhone.TapCalendarDay(TestPhone.DataDate(2026, 12, 15)));
         Tap("Clear");
         var details = Tap("Lunchtime");
         Assert.Contains("page DetentionDetailsPage", details);
@@ -189,7 +191,7 @@ public class MyChildTests
         Assert.Contains("\"Homework\"", Tap("On Report"));
 
         Assert.Contains("\"On time, good focus.\"", Tap("Punctuality to lessons"));
-        Assert.Contains("\"Excellent.\"", Tap("8"));
+        Assert.Contains("\"Excellent.\"", TestPhone.TapCalendarDay(TestPhone.DataDate(2026, 12, 8)));
     }
 
     [Fact]
@@ -252,7 +254,7 @@ public class MyChildTests
     {
         Open("School Calendar");
 
-        var day = Tap("17");
+        var day = TestPhone.TapCalendarDay(TestPhone.DataDate(2026, 12, 17));
         CloseSheet();
         var key = Tap("circle_info_regular.png");
         CloseSheet();

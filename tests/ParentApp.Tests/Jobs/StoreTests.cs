@@ -79,6 +79,8 @@ public class StoreTests
     /// <summary>The ticket in the basket at checkout; with <paramref name="savedAddress"/>, the billing addresses are set first.</summary>
     private static string TicketAtCheckout(string email = "jane.hughes@example.org", string password = "Bluebell-42", bool? savedAddress = null)
     {
+        // On sale whatever day the test runs, not only until the concert on Thursday.
+        Ticket["DisplayEndDate"] = null;
         Store(email, password);
         if (savedAddress is { } saved)
         {
@@ -259,7 +261,7 @@ public class StoreTests
     {
         TestPhone.SignIn();
         var orders = Do("tap gear_regular.png", "tap Order History");
-        Assert.Contains("group \"November 2026\"", orders);
+        Assert.Contains($"group \"{TestPhone.DataDate(2026, 11, 30):MMMM yyyy}\"", orders);
         Assert.Contains("\"HB-8007\"", orders);
 
         var cards = Do("tap All", "tap Card");

@@ -30,7 +30,8 @@ public sealed class SchoolServerApp : IAsyncDisposable
 
     public static async Task<SchoolServerApp> StartAsync()
     {
-        var server = await SchoolServer.Program.StartAsync();
+        // On the data's own week, so that the tests' dates stand as written.
+        var server = await SchoolServer.Program.StartAsync(today: SchoolData.DataWeek);
         var services = new ServiceCollection()
             .AddSingleton<AppFramework.Core.Contracts.Persistence.IPersistenceService, MemoryPersistenceService>()
             .UseParentAppCoreServices(options => options.DirectoryServerAddress = SchoolServer.Program.GetAddress(server))
