@@ -115,7 +115,7 @@ public static class DinnerRoutes
     private static IEnumerable<JsonObject> OptionsOn(SchoolData data, DateTime day) =>
         data.Rows("DinnerFoodOptions").Where(o => o.Array("Days").Any(d => d!.GetValue<string>() == day.DayOfWeek.ToString()));
 
-    private static decimal ProjectedBalance(SchoolData data, JsonObject student) =>
+    public static decimal ProjectedBalance(SchoolData data, JsonObject student) =>
         student.Dec("DinnerBalance") - data.Rows("DinnerChoices").Where(c => c.Int("StudentID") == student.Int("ID") && c.Date("Date") >= data.Today)
             .Sum(c => data.Get("DinnerMenus", "DinnerMenuID", data.Get("DinnerFoodOptions", "OptionID", c.Ints("OptionIDs").First()).Int("DinnerMenuID")).Dec("Charge"));
 }

@@ -218,10 +218,9 @@ public class ModulesTests
     public void J36_a_meal_without_the_funds_tops_up_at_checkout()
     {
         TestPhone.SignIn("sam.okafor@example.org", "Harbour-17", contact: 1);
-        var menu = Do($"tap {DinnerWeekOf(NextSchoolDay(DayOfWeek.Wednesday))}", "tap Grab and go", "tap Submit");
-        Assert.Contains("You have run out of available funds", menu);
-        // The meal's £2.30 and what the balance (less the meals chosen from today on) lacks, at least the school's £5.00.
-        var balance = decimal.Parse(Regex.Match(menu, "Dinner money: £(-?[0-9.]+)").Groups[1].Value, CultureInfo.InvariantCulture);
+        Assert.Contains("You have run out of available funds", Do($"tap {DinnerWeekOf(NextSchoolDay(DayOfWeek.Wednesday))}", "tap Grab and go", "tap Submit"));
+        // The meal's £2.30 and what Theo's balance, less the meals chosen from today on, lacks; at least the school's £5.00.
+        var balance = DinnerRoutes.ProjectedBalance(Data, Data.Student(7003));
         var checkout = Do("tap Top Up");
         Assert.Contains("page CheckoutPage", checkout);
         Assert.Contains($"£{Math.Max(5.00m, 2.30m - balance):F2}", checkout);
