@@ -304,13 +304,17 @@ namespace AppFramework.Controls
         /// </summary>
         private static void OnCommandChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            if (newValue is not ICommand newCommand)
-                return;
-
             if (bindable is not WelnelorButton welnelorButton)
                 return;
 
-            newCommand.CanExecuteChanged += (sender, args) =>
+            if (oldValue is ICommand oldCommand && welnelorButton._canExecuteChangedHandler is not null)
+                oldCommand.CanExecuteChanged -= welnelorButton._canExecuteChangedHandler;
+            welnelorButton._canExecuteChangedHandler = null;
+
+            if (newValue is not ICommand newCommand)
+                return;
+
+            welnelorButton._canExecuteChangedHandler = (sender, args) =>
             {
                 // CanExecute is asked with the parameter current at the time of the event, not the
                 // one present when the command was assigned.
@@ -319,7 +323,10 @@ namespace AppFramework.Controls
                 // match this view.
                 welnelorButton.ButtonMain.IsEnabled = welnelorButton.IsEnabled;
             };
+            newCommand.CanExecuteChanged += welnelorButton._canExecuteChangedHandler;
         }
+
+        private EventHandler? _canExecuteChangedHandler;
 
         public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(
             nameof(CommandParameter),
