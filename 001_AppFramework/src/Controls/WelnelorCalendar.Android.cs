@@ -32,12 +32,19 @@ namespace AppFramework.Controls
         }
 
         /// <summary>
-        /// Only an ObservableCollection gets live updates. Any other IEnumerable is read only when
-        /// the grid is rebuilt. The handler is never detached from the old collection, so a
+        /// Only an ObservableCollection gets live updates. Any other IEnumerable is read when it is
+        /// set and when the grid is rebuilt. The handler is never detached from the old collection, so a
         /// replaced collection can still reach this calendar.
         /// </summary>
         public static void OnCalendarSpecialDayChanged(BindableObject bindable, object oldValue, object newValue)
         {
+            if (bindable is WelnelorCalendar boundCalendar && newValue is IEnumerable<CalendarSpecialDay> existingDays)
+            {
+                foreach (var existingDay in existingDays)
+                {
+                    boundCalendar.AddSpecialDay(existingDay);
+                }
+            }
             if (newValue is ObservableCollection<CalendarSpecialDay> calendarSpecialDays)
             {
                 calendarSpecialDays.CollectionChanged += (sender, args) =>
@@ -124,14 +131,28 @@ namespace AppFramework.Controls
         }
 
         /// <summary>
-        /// Switching mode rebuilds the rows inside the existing grid. The grid's row and column
-        /// definitions stay the ones chosen at construction.
+        /// Switching mode rebuilds the rows inside the existing grid. The grid's row definitions
+        /// are reset to match the mode, and its column definitions stay the ones chosen at construction.
         /// </summary>
         public static void OnIsWeeklyCalendarChanged(BindableObject bindable, object oldValue, object newValue)
         {
             if (bindable is WelnelorCalendar calendar)
             {
+                calendar._calendarGrid.RowDefinitions.Clear();
+                for (int i = 0; i < (calendar.IsWeeklyCalendar ? 1 : 7); i++)
+                {
+                    calendar._calendarGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
+                }
                 calendar.UpdateCalendar(calendar._currentYear, calendar._currentMonth);
+                calendar.SetTitleLabelText();
+                if (calendar.SpecialDays != null)
+                {
+                    foreach (var calendarSpecialDay in calendar.SpecialDays)
+                    {
+                        calendar.AddSpecialDay(calendarSpecialDay);
+                    }
+                }
+                calendar.UpdateNavigationButtons();
             }
         }
 
