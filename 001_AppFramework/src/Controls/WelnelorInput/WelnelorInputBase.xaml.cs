@@ -104,14 +104,13 @@ public partial class WelnelorInputBase : ContentView
     }
 
     /// <summary>
-    /// Only a change to true touches the label; changing to false leaves its text as it is. The
-    /// marker is appended to whatever text the label has at that moment.
+    /// The label text is rebuilt from Title on every change, with the marker added only when true.
     /// </summary>
     private static void OnIsRequiredChanged(BindableObject bindable, object oldValue, object newValue)
     {
-        if (bindable is WelnelorInputBase welnelorInputBase && (bool)newValue)
+        if (bindable is WelnelorInputBase welnelorInputBase)
         {
-            welnelorInputBase.LabelTitle.Text += " *";
+            welnelorInputBase.LabelTitle.Text = welnelorInputBase.Title + ((bool)newValue ? " *" : string.Empty);
         }
     }
 
@@ -133,15 +132,16 @@ public partial class WelnelorInputBase : ContentView
     }
 
     /// <summary>
-    /// Only a change to false is handled. The ReadOnly visual state is applied to FrameInput alone,
+    /// A change to false applies ReadOnly and a change to true returns to Normal. The ReadOnly visual state is applied to FrameInput alone,
     /// and only through InputFrameStyle's setters; LabelTitle and any inner Entry keep their own
     /// states.
     /// </summary>
     private static void OnIsEditableChanged(BindableObject bindable, object oldValue, object newValue)
     {
-        if (bindable is WelnelorInputBase welnelorInputBase && !(bool)newValue)
+        if (bindable is WelnelorInputBase welnelorInputBase)
         {
-            VisualStateManager.GoToState(welnelorInputBase.FrameInput, "ReadOnly");
+            VisualStateManager.GoToState(welnelorInputBase.FrameInput,
+                (bool)newValue ? VisualStateManager.CommonStates.Normal : "ReadOnly");
         }
     }
 
