@@ -76,7 +76,7 @@ public partial class WelnelorListInput : WelnelorInputBase
 			if (bindable is WelnelorListInput input)
 			{
 				// If this text is empty, SetPlaceholderTitle falls back to SelectedItem.
-				input.SetPlaceholderTitle(newValue.ToString());
+				input.SetPlaceholderTitle(newValue?.ToString());
 				if (input.SelectedItemChangedCommand != null)
 				{
 					input.SelectedItemChangedCommand.Execute(newValue);
