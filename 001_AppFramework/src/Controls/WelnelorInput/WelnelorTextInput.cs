@@ -31,7 +31,7 @@ public class WelnelorTextInput : WelnelorInputBase
         }
     }
     public static readonly BindableProperty PlaceholderTextProperty = BindableProperty.Create(nameof(PlaceholderText), typeof(string), typeof(WelnelorTextInput),
-        string.Empty, BindingMode.OneWayToSource);
+        string.Empty, BindingMode.OneWay);
 
     public string PlaceholderText
     {
@@ -48,7 +48,7 @@ public class WelnelorTextInput : WelnelorInputBase
     }
 
     public static readonly BindableProperty KeyboardTypeProperty = BindableProperty.Create(nameof(KeyboardType), typeof(Keyboard), typeof(WelnelorTextInput),
-        Keyboard.Default, BindingMode.OneWayToSource);
+        Keyboard.Default, BindingMode.OneWay);
     public Keyboard KeyboardType
     {
         get => (Keyboard)GetValue(KeyboardTypeProperty);
@@ -64,7 +64,7 @@ public class WelnelorTextInput : WelnelorInputBase
     }
 
     public static readonly BindableProperty KeyboardReturnKeyProperty = BindableProperty.Create(nameof(KeyboardReturnKey), typeof(ReturnType), typeof(WelnelorTextInput), 
-        ReturnType.Default, BindingMode.OneWayToSource);
+        ReturnType.Default, BindingMode.OneWay);
     public ReturnType KeyboardReturnKey
     {
         get => (ReturnType)GetValue(KeyboardReturnKeyProperty);
@@ -84,7 +84,7 @@ public class WelnelorTextInput : WelnelorInputBase
     /// bindings bypass the CLR setter.
     /// </summary>
     public static readonly BindableProperty IsPasswordProperty = BindableProperty.Create(nameof(IsPassword), typeof(bool), typeof(WelnelorTextInput),
-        false, BindingMode.OneWayToSource, propertyChanged: OnIsPasswordChanged);
+        false, BindingMode.OneWay, propertyChanged: OnIsPasswordChanged);
     public bool IsPassword
     {
         get => (bool)GetValue(IsPasswordProperty);
@@ -111,7 +111,7 @@ public class WelnelorTextInput : WelnelorInputBase
     }
 
     public static readonly BindableProperty IsClearButtonEnabledProperty = BindableProperty.Create(
-        nameof(IsClearButtonEnabled), typeof(bool), typeof(WelnelorTextInput), default(bool), BindingMode.OneWayToSource,
+        nameof(IsClearButtonEnabled), typeof(bool), typeof(WelnelorTextInput), default(bool), BindingMode.OneWay,
         propertyChanged: OnIsClearButtonEnabledChanged);
 
     public bool IsClearButtonEnabled
@@ -181,7 +181,7 @@ public class WelnelorTextInput : WelnelorInputBase
     }
 
     public static readonly BindableProperty MaxLengthProperty = BindableProperty.Create(
-        nameof(MaxLength), typeof(int), typeof(WelnelorTextInput), int.MaxValue, BindingMode.OneWayToSource);
+        nameof(MaxLength), typeof(int), typeof(WelnelorTextInput), int.MaxValue, BindingMode.OneWay);
     public int MaxLength
     {
         get => (int)GetValue(MaxLengthProperty);
@@ -237,7 +237,7 @@ public class WelnelorTextInput : WelnelorInputBase
     }
 
     public static readonly BindableProperty TextChangedCommandProperty =
-        BindableProperty.Create(nameof(TextChangedCommand), typeof(ICommand), typeof(WelnelorTextInput), default(ICommand), BindingMode.OneWayToSource);
+        BindableProperty.Create(nameof(TextChangedCommand), typeof(ICommand), typeof(WelnelorTextInput), default(ICommand), BindingMode.OneWay);
     public ICommand TextChangedCommand
     {
         get => (ICommand)GetValue(TextChangedCommandProperty);
@@ -360,8 +360,8 @@ public class WelnelorTextInput : WelnelorInputBase
 
 
     /// <summary>
-    /// Like SetClearButton, passing true again adds another tap handler, so one tap would toggle
-    /// twice and cancel itself.
+    /// Unlike SetClearButton, passing true again removes the earlier tap handler first, so one tap
+    /// toggles only once.
     /// </summary>
     private void SetPasswordEyeIcon(bool isVisible)
     {
@@ -375,6 +375,7 @@ public class WelnelorTextInput : WelnelorInputBase
                 Color = ResourceHelper.FindResource<Color>(WelnelorColor.BlueGray500)
             };
             IsRightPrimaryVisible = true;
+            RightPrimaryTapped -= HandlePasswordEyeTapped;
             RightPrimaryTapped += HandlePasswordEyeTapped;
         }
         else
