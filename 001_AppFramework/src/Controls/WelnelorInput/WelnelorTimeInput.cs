@@ -45,12 +45,12 @@ public class WelnelorTimeInput : WelnelorInputBase
             var date = (TimeSpan)newValue;
             welnelorInput._placeholderLabel.Text = date.ToFormattedString("HH:mm");
             welnelorInput._timePicker.Time = date;
-            welnelorInput.IsRightThirdVisible = true;
+            welnelorInput.IsRightThirdVisible = welnelorInput.IsClearButtonEnabled;
         }
     }
 
     public static readonly BindableProperty IsClearButtonEnabledProperty = BindableProperty.Create(
-        nameof(IsClearButtonEnabled), typeof(bool), typeof(WelnelorTimeInput), default(bool), BindingMode.OneWayToSource,
+        nameof(IsClearButtonEnabled), typeof(bool), typeof(WelnelorTimeInput), default(bool), BindingMode.OneWay,
         propertyChanged: OnIsClearButtonEnabledChanged);
 
     public bool IsClearButtonEnabled
@@ -92,8 +92,8 @@ public class WelnelorTimeInput : WelnelorInputBase
         }
         else
         {
-            // Disabling only hides the button; OnSelectedTimeChanged shows it again whenever a
-            // time is set.
+            // Disabling only hides the button; OnSelectedTimeChanged shows it again when a
+            // time is set only while the button is enabled.
             IsRightThirdVisible = false;
         }
     }
