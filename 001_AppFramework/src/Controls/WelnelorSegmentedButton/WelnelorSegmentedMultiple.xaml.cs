@@ -171,7 +171,7 @@ public partial class WelnelorSegmentedMultiple: ContentView
             returnType: typeof(int), 
             declaringType: typeof(WelnelorSegmentedMultiple), 
             defaultValue: 0, 
-            defaultBindingMode: BindingMode.OneWay,
+            defaultBindingMode: BindingMode.TwoWay,
             propertyChanged: OnEventSelectedIndexChanged);
 
     public event EventHandler SelectedIndexChanged;
