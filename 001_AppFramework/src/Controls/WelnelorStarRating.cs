@@ -27,7 +27,7 @@ namespace AppFramework.Controls
                 {
                     return;
                 }
-                SetValue(RatingProperty, value);
+                SetValue(RatingProperty, Convert.ToInt32(value));
                 OnPropertyChanged();
             }
         }
