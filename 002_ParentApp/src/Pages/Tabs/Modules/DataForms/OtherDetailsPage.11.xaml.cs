@@ -51,9 +51,9 @@ namespace ParentApp.Pages.Tabs.Modules.DataForms
             try
             {
                 DateTime date = (DateTime)value; 
-                // Formats with the current culture, so the output can differ from the invariant
+                // Formats with the invariant culture, so the output matches the invariant
                 // "yyyy-MM-dd" shape the forward conversion reads back.
-                return date.ToString("yyyy-MM-dd");
+                return date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
             }
             catch (Exception)
             {
