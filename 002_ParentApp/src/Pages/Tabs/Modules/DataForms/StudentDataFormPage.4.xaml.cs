@@ -73,6 +73,8 @@ public partial class StudentDataFormPage : ContentPageBase
 
     public StudentDataFormPage(StudentDataFormPageModel pageModel) : base(pageModel)
     {
+        InitializeComponent();
+
         // Diagnosis computation is offered only when the configuration carries a diagnosis
         // computation policy and the school is on an England or Scotland configuration; a missing
         // configuration or policy gives false rather than throwing.
