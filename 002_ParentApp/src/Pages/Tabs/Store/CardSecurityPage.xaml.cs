@@ -44,6 +44,12 @@ namespace ParentApp.Pages.Tabs.Store
         {
             base.OnAppearing();
 
+            if (WebViewMain != null)
+            {
+                WebViewMain.Navigating -= WebViewMain_OnNavigating;
+                WebViewMain.Navigating += WebViewMain_OnNavigating;
+            }
+
             try
             {
                 _encryptedWorldPayReturns = await _paymentsDataServices.GetEncryptedWorldPayReturnsAsync();
