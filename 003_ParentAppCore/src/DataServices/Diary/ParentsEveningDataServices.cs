@@ -104,19 +104,20 @@ namespace ParentApp.Core.DataServices.Diary
             return result;
         }
         /// <summary>
-        /// Every request in the collection is stamped with the same contact and student ids before
-        /// the single post. An empty collection is still posted.
+        /// Every request in the collection is stamped with the same contact id, and with the default
+        /// student id when it carries none, before the single post. An empty collection is still posted.
         /// </summary>
         public async Task AutoBookSaveTimeSlotsAsync(ICollection<PEQuickBookRequestDTO> quickBookRequests, QUALEDORAccount account = null)
         {
-            // No studentId is passed, so the ids stamped on each request come from the provider's
-            // default context.
+            // No studentId is passed, so the contact id and any missing student id stamped on each
+            // request come from the provider's default context.
             var context = await _contextProvider.GetContextAsync(account);
 
             foreach (var request in quickBookRequests)
             {
                 request.contactID = context.ContactId;
-                request.studentID = context.StudentId;
+                if (request.studentID == default)
+                    request.studentID = context.StudentId;
             }
 
             await _serviceExecutor.PostAsync("api/v1/parentsevening/qualedor/autoBookSaveTimeSlots", quickBookRequests, context.ServiceToken);
