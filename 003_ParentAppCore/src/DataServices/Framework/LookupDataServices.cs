@@ -35,9 +35,8 @@ public class LookupDataServices(IServiceExecutor serviceExecutor, IDataServiceCo
         var lookupResult = await serviceExecutor
                                .GetAsync<TableContainer<PreviousSchoolDTO>>("api/v1/lookup/schools", context.ServiceToken);
 
-        // A null response or a missing table is not handled and would throw or return null to the
-        // caller.
-        return lookupResult.Table;
+        // A null response or a missing table yields an empty list for the caller.
+        return lookupResult?.Table ?? (ICollection<PreviousSchoolDTO>)new List<PreviousSchoolDTO>();
     }
 
     /// <inheritdoc />
