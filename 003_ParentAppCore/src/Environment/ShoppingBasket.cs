@@ -71,6 +71,7 @@ public sealed class ShoppingBasket : IShoppingBasket, INotifyPropertyChanged
 
         ProductBasketItem productBasketItem = new(product, paymentOptionSelection, student, productVariation);
         BasketItems.Add(productBasketItem);
+        OnPropertyChanged(nameof(TotalAmount));
     }
 
     public bool IsProductInBasket(QUALEDORProduct product, ProductVariationDTO? productVariation, Student student)
