@@ -18,8 +18,13 @@ namespace ParentApp.Core.Environment
         }
         public async Task<WebServiceContextBase> GetWebServiceContextAsync(Account account = null, LinkedUser linkedUser = null)
         {
-            // Only QUALEDORAccount is accepted; any other account type, or null, throws, so this
-            // overload never falls back to the selected account.
+            // Only QUALEDORAccount or null is accepted; null falls back to the selected account,
+            // and any other account type throws.
+            if (account is null)
+            {
+                return await CreateWebServiceContextAsync(null, linkedUser);
+            }
+
             if (account is QUALEDORAccount branelorAccount)
             {
                 return await CreateWebServiceContextAsync(branelorAccount, linkedUser);
