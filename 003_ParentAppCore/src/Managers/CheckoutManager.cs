@@ -297,7 +297,7 @@ namespace ParentApp.Core.Managers
                 // Only product lines with no instalment are checked; clubs (ProductID is an item
                 // ID), care balances (0) and instalment payments are skipped. Throws on a direct
                 // checkout, where OrderItems is null, and that is caught below.
-                var notCalculatedItemIds = paymentProcessObj.order.OrderItems.Where(i => i.ProductID > 0 && i.PaymentInstalmentID <= 0).Select(i => i.ProductID).ToList();
+                var notCalculatedItemIds = paymentProcessObj.order.OrderItems.Where(i => i.OrderItemTypeID == 3 && i.ProductID > 0 && i.PaymentInstalmentID <= 0).Select(i => i.ProductID).ToList();
                 if (notCalculatedItemIds.Count == 0)
                 {
                     return outOfStockProducts;
@@ -308,7 +308,7 @@ namespace ParentApp.Core.Managers
                     // Only the first order line with this product ID is compared, so two variants
                     // of the same product in one order are checked against one line.
                     var currOrderItem =
-                        paymentProcessObj.order.OrderItems.FirstOrDefault(i => i.ProductID == stockItem.ProductID);
+                        paymentProcessObj.order.OrderItems.FirstOrDefault(i => i.OrderItemTypeID == 3 && i.ProductID == stockItem.ProductID);
                     if (currOrderItem != null)
                     {
                         if (currOrderItem.OrderItemQuantity > stockItem.AvailableQuantity)
@@ -321,7 +321,7 @@ namespace ParentApp.Core.Managers
                 foreach (var stockItem in itemsStock.ProductVariationStockItems)
                 {
                     var currOrderItem =
-                        paymentProcessObj.order.OrderItems.FirstOrDefault(i => i.ProductID == stockItem.ProductID);
+                        paymentProcessObj.order.OrderItems.FirstOrDefault(i => i.OrderItemTypeID == 3 && i.ProductID == stockItem.ProductID);
                     if (currOrderItem != null)
                     {
                         // The stock entry counts only if the first matching line is the same
