@@ -49,13 +49,13 @@ namespace ParentApp.Core.Managers
 
         /// <summary>
         /// Places the hold before reading the reservation list, so the new reservation ID can be
-        /// found. If no reservation for this club comes back, the item is added with ID -1.
+        /// found. If no reservation for this club and child comes back, the item is added with ID -1.
         /// </summary>
         public async Task AddClubTripToBasket(QUALEDORAvailableClub availableClub, PaymentOptionSelection selection, Student student)
         {
             await _clubsTripsDataServices.CheckAndPlaceClubBasketReservationAsync(availableClub.AvailableClubTripDTO.ClubID, -1, null);
             var reservations = await _clubsTripsDataServices.GetClubBasketReservationAsync(null);
-            var reservation = reservations.BasketReservations.FirstOrDefault(i => i.ClubID == availableClub.AvailableClubTripDTO.ClubID);
+            var reservation = reservations.BasketReservations.FirstOrDefault(i => i.ClubID == availableClub.AvailableClubTripDTO.ClubID && i.StudentID == student.Id);
             int reservationId = -1;
             if (reservation != null)
             {

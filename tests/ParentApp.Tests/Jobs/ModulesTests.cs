@@ -81,6 +81,9 @@ public class ModulesTests
         Assert.Contains("page ShoppingBasketPage", basket);
         Assert.Contains("Drama club", basket);
         Assert.Contains("Reserved", basket);
+        // The same club added for the other child holds its own place: removing it leaves Maya's.
+        Do("back", "back", "tap Maya Okafor", "tap Theo Okafor", "tap Clubs", "tap Drama club", "type Amount 10", "tap Add to Basket", "tap Remove #2", "tap Yes");
+        Assert.Contains(Data.Rows("ClubReservations"), r => r.Int("StudentID") == 7002 && r.Int("ClubID") == 404);
         Assert.Contains("page OrderConfirmationPage", Do("tap Checkout", "tap Pay by Card", "tap Offline Payment", "tap Next"));
         TestPhone.SignIn("sam.okafor@example.org", "Harbour-17");
         Assert.Contains("Drama club", Do("tap Clubs", "tap Enrolled"));
