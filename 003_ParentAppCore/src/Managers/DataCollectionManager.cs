@@ -358,9 +358,9 @@ namespace ParentApp.Core.Managers
 
                     // Date of arrival is shown only when configuration allows it and the birth
                     // country is not "united kingdom", compared in lower case. A null
-                    // BirthCountryText throws and is caught below.
+                    // BirthCountryText counts as a country other than "united kingdom".
                     dataCollectionForm.IsDateOfArrivalVisible = _appEnvironment.SchoolConfiguration.QUALEDORStudentPersonalDateOfArrivalVisible(dataCollectionForm.IsAdmission)
-                        && personDetails.StudentAdditionalDetails.BirthCountryText.ToLower() != "united kingdom";
+                        && personDetails.StudentAdditionalDetails.BirthCountryText?.ToLower() != "united kingdom";
 
                     dataCollectionForm.StudentLookups.PreviousSchools = await _lookupDataServices.GetSchoolsAsync();
                     dataCollectionForm.StudentProfileConfiguration = new StudentProfileConfiguration();
