@@ -93,10 +93,10 @@ namespace ParentApp.Core.Models.DataCollection
         /// </summary>
         public void AddLanguage(LanguageDTO language, LanguageTypeDTO languageTypeDTO)
         {
-            // Compares the stored Language text against LanguageName, while new entries store
-            // LanguageDescription, so a match only happens when those two strings agree.
+            // Compares the stored Language text against LanguageDescription, the same text new
+            // entries store.
             // SingleOrDefault throws if two existing entries match.
-            var existingLanguage = Person.Languages.SingleOrDefault(e => e.Language.Equals(language.LanguageName));
+            var existingLanguage = Person.Languages.SingleOrDefault(e => e.Language.Equals(language.LanguageDescription));
             if (existingLanguage == null)
             {
                 // ID 0 marks a language that has not been saved yet.
