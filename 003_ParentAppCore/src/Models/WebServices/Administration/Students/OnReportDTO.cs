@@ -32,5 +32,5 @@ public class OnReportDTO
     /// IsLive test as Status, so they stay in step.
     /// </summary>
     public Color StatusChipColor => IsLive == 1 ? Color.FromArgb("#FEF3C7") : Color.FromArgb("#334155");
-    public Color StatusTextColor => IsLive == 1 ? Color.FromArgb("#B45309") : Color.FromArgb("#334155");
+    public Color StatusTextColor => IsLive == 1 ? Color.FromArgb("#B45309") : Colors.White;
 }
