@@ -133,10 +133,10 @@ namespace ParentApp.Core.PageModels.Settings
                 // TransactionID; otherwise it is matched against OrderNumber.
                 if (!string.IsNullOrEmpty(_checkoutResult.WorldPayUrl))
                 {
-                    // FirstOrDefault can yield null when no order matches, and the next line then
-                    // reads UserOrder.OrderID, so a missing match throws.
+                    // FirstOrDefault can yield null when no order matches; the item list is then
+                    // left empty.
                     UserOrder = userResponse.Orders.FirstOrDefault(o => o.TransactionID == _checkoutResult.InternalOrderNumber);
-                    OrderItems = userResponse.OrderItems.Where(i => i.OrderID == UserOrder.OrderID).ToObservableCollection();
+                    OrderItems = userResponse.OrderItems.Where(i => i.OrderID == UserOrder?.OrderID).ToObservableCollection();
                 }
                 else if (!string.IsNullOrEmpty(_checkoutResult.InternalOrderNumber))
                 {
