@@ -324,8 +324,9 @@ public partial class MessagingPageModel : PageModelBase
             return;
         }
 
-        // Send failures are logged inside IsBusyFor and not rethrown. The message is still
-        // appended locally and the box cleared, even if the send failed.
+        // Send failures are logged inside IsBusyFor and not rethrown. The message is only
+        // appended locally and the box cleared when the send succeeded.
+        var sent = false;
         try
         {
             if (_recipientId > 0)
@@ -335,6 +336,7 @@ public partial class MessagingPageModel : PageModelBase
                     try
                     {
                         await _personDataServices.SendMessageAsync(_recipientId, MessageText);
+                        sent = true;
                     }
                     catch (Exception exception)
                     {
@@ -357,6 +359,7 @@ public partial class MessagingPageModel : PageModelBase
                             subject = $"Report Comment for {RecipientName}";
                         }
                         await _userDataServices.SendMessageToSchoolAsync(subject, MessageText, _reportId);
+                        sent = true;
                     }
                     catch (Exception exception)
                     {
@@ -364,6 +367,11 @@ public partial class MessagingPageModel : PageModelBase
                     }
                    
                 });
+            }
+
+            if (!sent)
+            {
+                return;
             }
 
             try
