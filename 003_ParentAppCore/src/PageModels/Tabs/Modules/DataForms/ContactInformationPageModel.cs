@@ -270,6 +270,7 @@ public partial class ContactInformationPageModel : PageModelBase
         catch (Exception ex)
         {
             LogException(ex);
+            await _pageService.DisplayAlert(string.Empty, "The form could not be sent. Please try again.", AppResources.Ok_Option, AlertType.Info);
         }
     }
 
