@@ -237,7 +237,7 @@ public partial class DataFormsPageModel : PageModelBase
     }
 
     /// <summary>
-    /// Returns true only when every listed document ID is in _consents; an empty document list
+    /// Returns true only when every active listed document ID is in _consents; an empty document list
     /// passes. On the first missing consent it opens the consent sheet with this page model and
     /// returns false.
     /// </summary>
@@ -245,7 +245,7 @@ public partial class DataFormsPageModel : PageModelBase
     {
         foreach (var n in ConsentDocuments)
         {
-            if (!_consents.Contains(n.DocumentID))
+            if (n.IsActive && !_consents.Contains(n.DocumentID))
             {
                 await _bottomSheetService.ShowBottomSheetAsync<DataFormsPageModel>("ConsentView", this);
                 return false;
