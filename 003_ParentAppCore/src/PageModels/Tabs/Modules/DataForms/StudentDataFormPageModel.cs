@@ -237,7 +237,7 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms
                     return;
                 }
                 // Any exception from the send skips the success alert and the navigation, and
-                // falls through to the catch, where it is only logged.
+                // falls through to the catch, where it is logged and the user is told.
                 await this.IsBusyFor(async () =>
                 {
                     await this._dataCollectionManager.SendFormToSchoolAsync(this.Form!, DataCollectionSection.StudentProfile);
@@ -250,6 +250,7 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms
             catch (Exception ex)
             {
                 this.LogException(ex);
+                await this._pageService.DisplayAlert("", "The form could not be sent. Please try again.", AppResources.Ok_Option, AlertType.Information);
             }
         }
 
