@@ -331,6 +331,7 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.Dinner
 
             if (selectedMenu != null)
             {
+                if (selectedMenu.OptionalMenuItemGroups != null)
                 foreach (var optionalMenuItemGroup in selectedMenu.OptionalMenuItemGroups)
                 {
                     // An id of 0 means the group has no item chosen. One unchosen group blocks the
@@ -442,9 +443,14 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.Dinner
                 // pop.
                 _pageService.DisplayProgressHUD("");
 
-                await _dinnerDataServices.DeleteStudentMealSelectionAsync(SelectionDay.RegisterId);
-
-                _pageService.DismissProgressHUD();
+                try
+                {
+                    await _dinnerDataServices.DeleteStudentMealSelectionAsync(SelectionDay.RegisterId);
+                }
+                finally
+                {
+                    _pageService.DismissProgressHUD();
+                }
 
                 await _pageService.PopAsync();
 
