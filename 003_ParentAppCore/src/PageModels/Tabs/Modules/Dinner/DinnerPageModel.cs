@@ -151,11 +151,13 @@ public partial class DinnerPageModel : PageModelBase
         AddDinnerMoneyVM = addDinnerMoneyViewModel;
 
         // Reloads the current week after a meal choice is saved elsewhere, and refreshes the
-        // balance. This assumes DinnerMenuSelectionWeek is already set, meaning PreInitAsync has
-        // succeeded. The -1 argument is passed the same way as in the week navigation.
+        // balance. Nothing is reloaded unless DinnerMenuSelectionWeek is set, meaning PreInitAsync
+        // has succeeded. The -1 argument is passed the same way as in the week navigation.
         WeakReferenceMessenger.Default.Register<MealSelectionChangedMessage>(this, async (object sender, MealSelectionChangedMessage args) =>
         {
             DinnerMenuSelectionDTO studentDinnerMenuDetails = null;
+            if (DinnerMenuSelectionWeek == null)
+                return;
 
             await IsBusyFor(async () =>
             {
@@ -251,7 +253,7 @@ public partial class DinnerPageModel : PageModelBase
             {
                 var studentDinnerDetails = await _dinnerDataServices.FindStudentDinnerDetailsAsync();
                 StudentDinnerDetails = studentDinnerDetails.Dinners.Where(d => d.DinnerDate.Date >= FromDate.Date && d.DinnerDate.Date <= ToDate.Date).ToList();
-                StudentDinnerPayments = studentDinnerDetails.Payments.Where(p => p.PaymentDate.Date >= FromDate.Date && p.PaymentDate.Date <= ToDate.Date).ToList();
+                StudentDinnerPayments = studentDinnerDetails.Payments.Where(p => p.PaymentDate.Date >= PaymentsFromDate.Date && p.PaymentDate.Date <= PaymentsToDate.Date).ToList();
             }
         }
     }
@@ -399,7 +401,7 @@ public partial class DinnerPageModel : PageModelBase
 
         // The two-way control uses 0 for dinners and 1 for payments, but CheckDinnerData expects 1
         // and 2 for those.
-        CheckDinnerData(index);
+        CheckDinnerData(index + 1);
 
         IsDinnerMenuVisible = false;
         IsStudentDinnersVisible = index == 0;
@@ -502,8 +504,8 @@ public partial class DinnerPageModel : PageModelBase
     [RelayCommand]
     private async Task DisplayNextWeekAsync()
     {
-        // Assumes PreInitAsync has filled _selectionWeeks.
-        if (_dinnerMenuSelectionWeekIndex == _selectionWeeks.Count - 1)
+        // Does nothing until PreInitAsync has filled _selectionWeeks.
+        if (_selectionWeeks == null || _dinnerMenuSelectionWeekIndex == _selectionWeeks.Count - 1)
             return;
 
         _dinnerMenuSelectionWeekIndex++;
@@ -543,7 +545,7 @@ public partial class DinnerPageModel : PageModelBase
             // today
             var today = DateTime.Today;
             // start date monday
-            var startDate = today.AddDays(-(int)DateTime.Today.DayOfWeek + 1);
+            var startDate = today.AddDays(-(((int)today.DayOfWeek + 6) % 7));
             // end date sunday
             var endDate = startDate.AddDays(6);
 
@@ -567,14 +569,14 @@ public partial class DinnerPageModel : PageModelBase
                 {
                     // select first one
                     startDate = firstWeek;
-                    DinnerMenuSelectionWeek = studentDinnerMenuDetails.SelectionWeeks.First();
+                    DinnerMenuSelectionWeek = studentDinnerMenuDetails.SelectionWeeks.First(w => w.StartDate == firstWeek);
                 }
                 // is from After
                 else if (startDate >= lastWeek.Date)
                 {
                     // select last one
                     startDate = lastWeek;
-                    DinnerMenuSelectionWeek = studentDinnerMenuDetails.SelectionWeeks.Last();
+                    DinnerMenuSelectionWeek = studentDinnerMenuDetails.SelectionWeeks.Last(w => w.StartDate == lastWeek);
                 }
                 // is From in the middle
                 else
