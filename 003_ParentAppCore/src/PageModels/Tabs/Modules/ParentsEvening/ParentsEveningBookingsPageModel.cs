@@ -170,8 +170,15 @@ public partial class ParentsEveningBookingsPageModel
                         {
                             // The list is rebuilt after cancelling so the teacher returns to the
                             // unbooked rows.
-                            await r.IsBusyFor(async () => await r._parentsEveningDataServices.DeleteTimeSlotAsync(_parentsEveningBooking.AppointmentId));
-                            await r.InitializeAsyncCommand.ExecuteAsync(null);    
+                            try
+                            {
+                                await r.IsBusyFor(async () => await r._parentsEveningDataServices.DeleteTimeSlotAsync(_parentsEveningBooking.AppointmentId));
+                                await r.InitializeAsyncCommand.ExecuteAsync(null);
+                            }
+                            catch (Exception ex)
+                            {
+                                LogException(ex);
+                            }
                         }
                     }
                     else if (m.Equals("BookingOptionsView_OnCancelTapped"))
