@@ -903,7 +903,7 @@ public partial class WraparoundCareDetailsPageModel : PageModelBase
         // example, three sessions at 5.00 with one 5.00 removal gives 10.00. A negative value
         // means money back.
         decimal AmountRequired = total - totalToRemove;
-        if(_appEnvironment.SchoolConfiguration.QUALEDOROnlinePaymentConfiguration_PreventNegativeBalance && AmountRequired > OutstandingBalance.TotalOutstanding)
+        if(_appEnvironment.SchoolConfiguration.QUALEDOROnlinePaymentConfiguration_PreventNegativeBalance && AmountRequired > (OutstandingBalance?.TotalOutstanding ?? 0))
         {
             shouldRequireTopUp = true;
             string message = SessionEnrollmentMessage() + "\n\n" + "You do not have enough money in your balance to complete this transaction. Please top up your balance to complete transaction.";
@@ -914,7 +914,7 @@ public partial class WraparoundCareDetailsPageModel : PageModelBase
                 _pageService.QuickCheckOutGroupType = _displayedGroupType;
                 // Only the shortfall is charged, with a minimum of 1. For example, owing 12.40
                 // against a balance of 12.00 asks for 1.00, not 0.40.
-                var amount = AmountRequired - OutstandingBalance.TotalOutstanding;
+                var amount = AmountRequired - (OutstandingBalance?.TotalOutstanding ?? 0);
                 if (amount < 1)
                 {
                     amount = 1;
@@ -926,7 +926,6 @@ public partial class WraparoundCareDetailsPageModel : PageModelBase
                 HandleReservation(student.Id, bookedSessions);
                 var basket = new ShoppingBasket();
                 basket.AddWraparoundCarePayment(OutstandingBalance, amount, student);
-                HandleReservation(student.Id, bookedSessions);
                 var query = new Dictionary<string, object>
                 {
                     {"QuickCheckOutBasket", basket}
@@ -950,9 +949,9 @@ public partial class WraparoundCareDetailsPageModel : PageModelBase
 
             if (result || _isQuickTopup)
             {
-                // The save is not awaited, and the reload below can run before the server has
-                // stored the new schedule.
-                _ = _clubsTripsDataServices.SaveStudentClubSchedulesAsync(ClubInformation.CollectionID.ToString(), bookedSessions, removedSessions);
+                // The save is awaited, so the reload below runs after the server has stored the
+                // new schedule.
+                await _clubsTripsDataServices.SaveStudentClubSchedulesAsync(ClubInformation.CollectionID.ToString(), bookedSessions, removedSessions);
                 SpecialDays.Clear();
                 SelectedSessions.Clear();
                 RemovedSessions.Clear();
