@@ -92,6 +92,11 @@ public partial class AttendancePageModel : PageModelBase
             {
                 YTDAttendanceModel = new YearToDateAttendanceModel(ytd, _appEnvironment.SchoolConfiguration);
             }
+
+            if (YTDAttendanceModel == null)
+            {
+                return;
+            }
             
             // Each date gets at most one highlight. When a day has several marks, the priority is
             // U, then A, then L, then P, then "?". Dates with none of these marks are not
