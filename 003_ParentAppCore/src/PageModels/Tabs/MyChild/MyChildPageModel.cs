@@ -253,8 +253,7 @@ public partial class MyChildPageModel : PageModelBase
             {
                 photo = profileAudit.StudentPhoto;
 
-                var memory = new MemoryStream(photo);
-                StudentPhoto = ImageSource.FromStream(() => memory);
+                StudentPhoto = ImageSource.FromStream(() => new MemoryStream(photo));
             }
         }
         catch (Exception exception)
