@@ -133,7 +133,7 @@ public partial class OnReportDetailsPageModel : PageModelBase
 				ChipColors = new List<Color> { Color.FromHex("#DC2626") }
 			});
 		}
-		foreach (var date in _reports.Where(r => r.Date.Date == firstAvailableDate))
+		foreach (var date in _reports.Where(r => r.Date.Date == firstAvailableDate.Date))
 		{
 			ReportsFiltered.Add(date);
 		}
