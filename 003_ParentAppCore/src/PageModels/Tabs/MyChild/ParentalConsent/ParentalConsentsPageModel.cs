@@ -181,10 +181,20 @@ public partial class ParentalConsentsPageModel(IPageService pageService, IAppEnv
 				.Select(c => c.ParentalConsentTypeID)
 				.ToList();
 
-			await IsBusyFor(async () =>
+			try
 			{
-				await _parentalConsentsDataServices.SaveStudentParentalConsentsAsync(grantedConsents, revokedConsents);
-			});
+				await IsBusyFor(async () =>
+				{
+					await _parentalConsentsDataServices.SaveStudentParentalConsentsAsync(grantedConsents, revokedConsents);
+				});
+			}
+			catch
+			{
+				// The save did not go through, so the local flags go back to what they were.
+				parentalConsentItem.IsGranted = !parentalConsentItem.IsGranted;
+				parentalConsentItem.IsRevoked = !parentalConsentItem.IsRevoked;
+				throw;
+			}
 
 			// Reloads from the server so the flags and ShouldAllowChange reflect what was actually
 			// saved.
