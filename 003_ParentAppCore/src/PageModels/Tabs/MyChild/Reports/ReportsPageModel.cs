@@ -181,12 +181,11 @@ public partial class ReportsPageModel : PageModelBase
 			
 			var reports = await _studentDetailsDataServices.GetReportsAsync();
 			Reports = reports.ToObservableCollection();
-			// With no reports, the function returns early: IsNoData is set and conversations are
+			// With no reports, IsNoData is set and conversations are
 			// not loaded, but the title and activity steps below still run.
 			if (!Reports.Any())
 			{
 				IsNoData = true;
-				return;
 			}
 
 			var schoolConfiguration = _appEnvironment.SchoolConfiguration;
@@ -195,7 +194,7 @@ public partial class ReportsPageModel : PageModelBase
 			IsParentCommentsEnabled = schoolConfiguration != null && 
                                       schoolConfiguration.QUALEDORReportsModuleEnableParentComments && 
                                       schoolConfiguration.QUALEDORNotificationSettingsEnableContactSchool;
-			if (IsParentCommentsEnabled)
+			if (IsParentCommentsEnabled && Reports.Any())
 			{
 				// Conversations are fetched only when comments are enabled, so ReportConversation
 				// stays null otherwise.
