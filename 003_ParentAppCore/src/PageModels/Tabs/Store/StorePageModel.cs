@@ -206,7 +206,8 @@ namespace ParentApp.Core.PageModels.Tabs.Store
             }
             else
             {
-                SelectedProductCategory = productCatalogue.ProductCategories.FirstOrDefault(c => c.ProductCategoryID == SelectedProductCategory.ProductCategoryID);
+                SelectedProductCategory = productCatalogue.ProductCategories.FirstOrDefault(c => c.ProductCategoryID == SelectedProductCategory.ProductCategoryID)
+                    ?? productCatalogue.ProductCategories.First();
             }
             
             // A new collection replaces the previous one before it is filled.
