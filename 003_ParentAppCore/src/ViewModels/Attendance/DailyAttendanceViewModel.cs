@@ -229,8 +229,9 @@ public partial class DailyAttendanceViewModel : ObservableObject
         }
         catch (Exception)
         {
-            // On failure only the progress indicator is dismissed. The previous day's rows stay
-            // bound while the empty-state flag is still raised.
+            // On failure the progress indicator is dismissed and the rows are cleared, so the
+            // empty state does not sit beside another day's rows.
+            AttendanceEvents = new ObservableCollection<AttendanceEventDTO>();
             _pageService.DismissProgressHUD();
         }
     }
