@@ -238,6 +238,7 @@ public class ModulesTests
         Assert.Contains("The minimum deposit amount is £5.00", Do("tap OK", "type 3", "tap Add to basket"));
 
         Assert.Contains("entry \"12.34\"", Do("tap OK", "type 12.345"));
+        Assert.Contains("entry \"12,34\"", Do("type 12,345"));
         var basket = Do("tap Add to basket");
         Assert.Contains("page ShoppingBasketPage", basket);
         Assert.Contains("12.34", basket);

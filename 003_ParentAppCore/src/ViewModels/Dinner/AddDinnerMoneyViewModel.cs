@@ -99,13 +99,14 @@ public partial class AddDinnerMoneyViewModel : ObservableObject
         if (args.NewTextValue.Last().Equals('.') && args.OldTextValue != null && args.OldTextValue.Contains("."))
             EnteredAmount = EnteredAmount!.Remove(EnteredAmount.Length - 1, 1);
 
-        // Digits after the point are cut to two places, not rounded: "12.345" becomes "12.34".
-        var strArray = EnteredAmount!.Split(".");
+        // Digits after the point or comma are cut to two places, not rounded: "12.345" becomes "12.34".
+        var separator = EnteredAmount!.Contains('.') ? "." : ",";
+        var strArray = EnteredAmount!.Split(separator);
         if (strArray.Length > 1)
             if (strArray[1].Length > 2)
             {
                 var str = new string(strArray[1]);
-                EnteredAmount = strArray[0] + "." + str.Substring(0, 2);
+                EnteredAmount = strArray[0] + separator + str.Substring(0, 2);
             }
     }
 
