@@ -326,16 +326,26 @@ namespace ParentApp.Core.ViewModels.Store
 				DisplayProperty = "PriceDescription";
 				IsProductVariationsVisible = true;
 
-				// Passes -1 and null as the remaining filters. If the call throws, the progress
-				// HUD stays up and the exception goes back to the caller.
-				var response = await _productsDataServices.GetProductVariations(product.Id, -1, null);
-				// Drops variations with no stock, so a sold-out variation cannot be picked. An
-				// empty result leaves the picker empty.
-				var variations = response.ProductVariations.Where(v => v.Quantity > 0);
-				ProductVariations = variations.ToObservableCollection();
+				// Passes -1 and null as the remaining filters. If the call throws, the error is
+				// logged and the progress HUD is dismissed.
+				try
+				{
+					var response = await _productsDataServices.GetProductVariations(product.Id, -1, null);
+					// Drops variations with no stock, so a sold-out variation cannot be picked. An
+					// empty result leaves the picker empty.
+					var variations = response.ProductVariations.Where(v => v.Quantity > 0);
+					ProductVariations = variations.ToObservableCollection();
 
-				ShouldDisplayProductVariations = true;
-				_pageService.DismissProgressHUD();
+					ShouldDisplayProductVariations = true;
+				}
+				catch (Exception e)
+				{
+					Console.WriteLine(e);
+				}
+				finally
+				{
+					_pageService.DismissProgressHUD();
+				}
 			}
 
 			if (AddBasketData.PaymentOption is VariablePriceOption variablePriceOption)
