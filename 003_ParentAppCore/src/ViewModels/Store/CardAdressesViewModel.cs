@@ -68,6 +68,9 @@ public partial class CardAdressesViewModel : PageModelBase
     }
 
     private bool _isUpdateAddress;
+    private string? _originalAddress;
+    private string? _originalCity;
+    private string? _originalPostCode;
 
     public string AddUpdateButtonTitle
     {
@@ -116,6 +119,9 @@ public partial class CardAdressesViewModel : PageModelBase
     private void PresentUpdateAddress(SavedCardAddress cardAddress)
     {
         PresentedAddress = cardAddress;
+        _originalAddress = cardAddress.Address;
+        _originalCity = cardAddress.City;
+        _originalPostCode = cardAddress.PostCode;
         _isUpdateAddress = true;
         OnPropertyChanged(nameof(IsDeleteButtonVisible));
         OnPropertyChanged(nameof(AddUpdateButtonTitle));
@@ -199,20 +205,21 @@ public partial class CardAdressesViewModel : PageModelBase
                 return;
             }
             // A newly added address becomes the selected one, so every other flag is cleared
-            // first.
+            // once it is stored.
+            this.PresentedAddress.IsSelected = true;
+            // The store call comes before the list is changed, so if the call throws the entry is
+            // not shown.
+            await _cardAddressStore.AddSavedCardAddressAsync(this.PresentedAddress);
             foreach (var existingAddress in this.SavedAddresses)
             {
                 existingAddress.IsSelected = false;
             }
-            this.PresentedAddress.IsSelected = true;
             this.SavedAddresses.Add(this.PresentedAddress);
-            // The list is changed before the store call, so if the call throws the entry stays on
-            // screen but is not stored.
-            await _cardAddressStore.AddSavedCardAddressAsync(this.PresentedAddress);
         }
         catch (Exception ex)
         {
             Console.WriteLine(ex);
+            await _pageService.DisplayAlert("", "Unable to save the address.", "OK");
         }
         finally
         {
@@ -236,6 +243,10 @@ public partial class CardAdressesViewModel : PageModelBase
         catch (Exception ex)
         {
             Console.WriteLine(ex);
+            this.PresentedAddress.Address = _originalAddress;
+            this.PresentedAddress.City = _originalCity;
+            this.PresentedAddress.PostCode = _originalPostCode;
+            await _pageService.DisplayAlert("", "Unable to update the address.", "OK");
         }
         finally
         {
