@@ -146,7 +146,7 @@ public partial class StudentMedicalDetailsPageModel : PageModelBase
             }
 
             // Only the send is wrapped in the busy state. The success alert and the navigation run
-            // after it, and a failure skips both and is only logged.
+            // after it, and a failure skips both, is logged and is told to the user.
             await IsBusyFor(async () =>
             {
                 await _dataCollectionManager.SendFormToSchoolAsync(Form, DataCollectionSection.MedicalDetails);
@@ -160,6 +160,7 @@ public partial class StudentMedicalDetailsPageModel : PageModelBase
         catch (Exception ex)
         {
             LogException(ex);
+            await _pageService.DisplayAlert(AppResources.AlertTitle_Default, "The form could not be sent. Please try again.", AppResources.Ok_Option);
         }
     }
 
