@@ -307,7 +307,7 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms
                 try
                 {
                     // The success alert and the navigation run only if sending succeeds. A failure
-                    // is logged, no message is shown, and the page stays open.
+                    // is logged and told to the user, and the page stays open.
                     await this.IsBusyFor((Func<Task>)(async () => await this._dataCollectionManager.SendFormToSchoolAsync(this.Form, DataCollectionSection.ContactProfile)));
                     await this._pageService.DisplayAlert("", AppResources.Dataforms_Alert_SaveSuccess_Parent, AppResources.Ok_Option, AlertType.Info);
                     // The "//" route is absolute, so the app returns to the data collection page
@@ -317,6 +317,7 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms
                 catch (Exception ex)
                 {
                     this.LogException(ex);
+                    await this._pageService.DisplayAlert("", "The form could not be sent. Please try again.", AppResources.Ok_Option, AlertType.Info);
                 }
             }
         }
