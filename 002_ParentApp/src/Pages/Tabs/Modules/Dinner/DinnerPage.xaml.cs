@@ -6,7 +6,7 @@ namespace ParentApp.Pages.Tabs.Modules.Dinner;
 public partial class DinnerPage : ContentPageBase
 {
     /// <summary>
-    /// The page is built in code by the parameterless constructor (DinnerPage.2).
+    /// The page is built in code by the parameterless constructor (DinnerPage.CodeLayout.xaml.cs).
     /// </summary>
     public DinnerPage(DinnerPageModel pageModel) : this()
     {
