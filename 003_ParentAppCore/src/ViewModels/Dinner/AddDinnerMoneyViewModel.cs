@@ -105,8 +105,7 @@ public partial class AddDinnerMoneyViewModel : ObservableObject
         if (strArray.Length > 1)
             if (strArray[1].Length > 2)
             {
-                var str = new string(strArray[1]);
-                EnteredAmount = strArray[0] + separator + str.Substring(0, 2);
+                EnteredAmount = strArray[0] + separator + strArray[1].Substring(0, 2);
             }
     }
 

@@ -134,10 +134,10 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms
                     if (!this.Form.IsAdmission)
                     {
                         // Save the data to web service
-                        await this.IsBusyFor((Func<Task>)(async () =>
+                        await this.IsBusyFor(async () =>
                         {
                             await this._dataCollectionManager.SaveAddressesAsync(this.Form);
-                        }));
+                        });
                     }
                 }
                 else

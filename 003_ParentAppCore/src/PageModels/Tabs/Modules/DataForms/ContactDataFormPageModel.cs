@@ -308,11 +308,11 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms
                 {
                     // The success alert and the navigation run only if sending succeeds. A failure
                     // is logged and told to the user, and the page stays open.
-                    await this.IsBusyFor((Func<Task>)(async () => await this._dataCollectionManager.SendFormToSchoolAsync(this.Form, DataCollectionSection.ContactProfile)));
+                    await this.IsBusyFor(async () => await this._dataCollectionManager.SendFormToSchoolAsync(this.Form, DataCollectionSection.ContactProfile));
                     await this._pageService.DisplayAlert("", AppResources.Dataforms_Alert_SaveSuccess_Parent, AppResources.Ok_Option, AlertType.Info);
                     // The "//" route is absolute, so the app returns to the data collection page
                     // under My Child rather than going back one page.
-                    await this._pageService.NavigateToAsync("//" + BRANELORNavigationRoute.MyChild + "/" + BRANELORNavigationRoute.DataCollection, (IDictionary<string, object>)null);
+                    await this._pageService.NavigateToAsync("//" + BRANELORNavigationRoute.MyChild + "/" + BRANELORNavigationRoute.DataCollection);
                 }
                 catch (Exception ex)
                 {
