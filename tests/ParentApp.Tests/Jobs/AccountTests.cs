@@ -9,7 +9,7 @@ using SchoolServer;
 namespace ParentApp.Tests.Jobs;
 
 /// <summary>
-/// Jobs of issue 10 (accounts, PIN, password, contact school, language and terms), each from the
+/// The account jobs (accounts, PIN, password, contact school, language and terms), each from the
 /// My Child tab through the app's pages on the phone's screen, against the in-process school server.
 /// </summary>
 [Collection(Framework.FrameworkTestApp.Collection)]

@@ -9,7 +9,7 @@ using SchoolServer;
 namespace ParentApp.Tests.Jobs;
 
 /// <summary>
-/// The My Child tab's jobs (J13-J29, issue 11), run as a person does: signed in on the tab, a tile
+/// The My Child tab's jobs (J13-J29), run as a person does: signed in on the tab, a tile
 /// tapped, then the page's own taps. Dates are school.json's, as the server moved them to this week.
 /// </summary>
 [Collection(Framework.FrameworkTestApp.Collection)]

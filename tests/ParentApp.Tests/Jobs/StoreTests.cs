@@ -10,7 +10,7 @@ using SchoolServer;
 namespace ParentApp.Tests.Jobs;
 
 /// <summary>
-/// The store, basket, checkout and payment jobs (J53-J59, J61-J65, issue 15), run on the phone as
+/// The store, basket, checkout and payment jobs (J53-J59, J61-J65), run on the phone as
 /// a person does. Card payments are not taken by the stand-in server; only these tests' own call
 /// marks one paid. Orders made here are paid by Sam where another job's data would move.
 /// </summary>

@@ -7,7 +7,7 @@ using ParentApp.Tests.App;
 namespace ParentApp.Tests.PageModels;
 
 /// <summary>
-/// The six page models issue 6 wrote, each on its main path, in the app as MauiProgram joins it
+/// Six page models, each on its main path, in the app as MauiProgram joins it
 /// (TestPhone: the phone's part and the stand-in school server in-process), through its page on
 /// the phone's screen.
 /// </summary>
