@@ -141,7 +141,7 @@ public partial class OtherDetailsPage : ContentPageBase
     // Row builders for each user defined field type, used by the templates above. Currency and
     // multi-line fields use the number and text rows.
     private object LoadBoolTemplate() => LoadDataTemplate();
-    private object LoadDateTemplate() => new fr(this).LoadDataTemplate();
+    private object LoadDateTemplate() => new DateRowTemplate(this).LoadDataTemplate();
     private object LoadTextTemplate() => CreateUserDefinedFieldTemplate().CreateContent();
     private object LoadNumberTemplate() => CreateNumericFieldTemplate().CreateContent();
     private object LoadCurrencyTemplate() => CreateNumericFieldTemplate().CreateContent();

@@ -1,9 +1,9 @@
 namespace ParentApp.Pages.Tabs.Modules.DataForms;
 public partial class OtherDetailsPage : global::AppFramework.Pages.Base.ContentPageBase {
-private sealed partial class fr {
+private sealed partial class DateRowTemplate {
 // The elements whose resources are searched, nearest first.
 private readonly object[] parentValues;
-internal fr(params object[] parentValues) => this.parentValues = parentValues;
+internal DateRowTemplate(params object[] parentValues) => this.parentValues = parentValues;
 internal object LoadDataTemplate() {
     var dataTemplate = new global::Microsoft.Maui.Controls.ViewCell();
     // Each template instance gets its own name scope, so names inside one cell do not clash with
