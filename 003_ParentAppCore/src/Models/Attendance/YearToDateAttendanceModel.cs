@@ -65,7 +65,7 @@ namespace ParentApp.Core.Models.Attendance
             var lateAttendanceColor = Microsoft.Maui.Graphics.Color.FromArgb("#" + lateAttendanceConfig[1]);
 
 
-            PresentAttendance = new AttendanceRate(presentAttendanceConfig[0], presentAttendanceRate, "#" + presentAttendanceConfig[1], "#" + presentAttendanceConfig[2]); ;
+            PresentAttendance = new AttendanceRate(presentAttendanceConfig[0], presentAttendanceRate, "#" + presentAttendanceConfig[1], "#" + presentAttendanceConfig[2]);
             AuthorisedAbsentAttendance = new AttendanceRate(authorisedAbsentConfig[0], authorisedAbsentAttendanceRate, "#" + authorisedAbsentConfig[1], "#" + authorisedAbsentConfig[2]);
             UnauthorisedAbsentAttendance = new AttendanceRate(unauthorisedAbsentConfig[0], unauthorisedAbsentAttendanceRate, "#" + unauthorisedAbsentConfig[1], "#" + unauthorisedAbsentConfig[2]);
             NotTakenAttendance = new AttendanceRate(notTakenAttendanceConfig[0], notTakenAttendanceRate, "#" + notTakenAttendanceConfig[1], "#" + notTakenAttendanceConfig[2]);

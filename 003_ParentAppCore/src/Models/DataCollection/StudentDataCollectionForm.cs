@@ -107,7 +107,7 @@ namespace ParentApp.Core.Models.DataCollection
                     LanguageType = languageTypeDTO.LanguageTypeDescription,
                     LanguageID = language.LanguageID,
                     Language = language.LanguageDescription
-                }); ;
+                });
             }
             else
             {
@@ -133,7 +133,7 @@ namespace ParentApp.Core.Models.DataCollection
                 LanguageID = language.LanguageID,
                 LanguageType = languageTypeDTO.LanguageTypeDescription,
                 LanguageTypeID = languageTypeDTO.LanguageTypeID
-            }); ;
+            });
             Person.LanguagesVisible = true;
         }
 
