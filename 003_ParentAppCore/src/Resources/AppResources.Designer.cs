@@ -138,6 +138,15 @@ namespace ParentApp.Core {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to The form could not be sent. Please try again..
+        /// </summary>
+        public static string Dataforms_Alert_SendFailed {
+            get {
+                return ResourceManager.GetString("Dataforms_Alert_SendFailed", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Sign in.
         /// </summary>
         public static string Login_Page_Title {

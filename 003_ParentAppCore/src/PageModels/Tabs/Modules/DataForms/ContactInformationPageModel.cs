@@ -270,7 +270,7 @@ public partial class ContactInformationPageModel : PageModelBase
         catch (Exception ex)
         {
             LogException(ex);
-            await _pageService.DisplayAlert(string.Empty, "The form could not be sent. Please try again.", AppResources.Ok_Option, AlertType.Info);
+            await _pageService.DisplayAlert(string.Empty, AppResources.Dataforms_Alert_SendFailed, AppResources.Ok_Option, AlertType.Info);
         }
     }
 

@@ -164,7 +164,7 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms
             catch (Exception exp)
             {
                 LogException(exp);
-                await _pageService.DisplayAlert("", "The form could not be sent. Please try again.", AppResources.Ok_Option);
+                await _pageService.DisplayAlert("", AppResources.Dataforms_Alert_SendFailed, AppResources.Ok_Option);
             }
         }
 

@@ -250,7 +250,7 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms
             catch (Exception ex)
             {
                 this.LogException(ex);
-                await this._pageService.DisplayAlert("", "The form could not be sent. Please try again.", AppResources.Ok_Option, AlertType.Information);
+                await this._pageService.DisplayAlert("", AppResources.Dataforms_Alert_SendFailed, AppResources.Ok_Option, AlertType.Information);
             }
         }
 

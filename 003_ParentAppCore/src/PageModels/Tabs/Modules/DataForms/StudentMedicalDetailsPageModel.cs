@@ -160,7 +160,7 @@ public partial class StudentMedicalDetailsPageModel : PageModelBase
         catch (Exception ex)
         {
             LogException(ex);
-            await _pageService.DisplayAlert(AppResources.AlertTitle_Default, "The form could not be sent. Please try again.", AppResources.Ok_Option);
+            await _pageService.DisplayAlert(AppResources.AlertTitle_Default, AppResources.Dataforms_Alert_SendFailed, AppResources.Ok_Option);
         }
     }
 
