@@ -451,11 +451,10 @@ namespace ParentApp.Core.Managers
                 sections.Add(DataCollectionSection.MedicalDetails);
                 if (dataCollectionForm.UDFs.Count > 0)
                     sections.Add(DataCollectionSection.OtherDetails);
-                // Visibility of these sections is always checked with true, whatever the form's
-                // admission flag is.
-                if (_appEnvironment.SchoolConfiguration.QUALEDORStudentPersonalPreviousSchoolVisible(true))
+                // Visibility of these sections follows the form's admission flag.
+                if (_appEnvironment.SchoolConfiguration.QUALEDORStudentPersonalPreviousSchoolVisible(dataCollectionForm.IsAdmission))
                     sections.Add(DataCollectionSection.PreviousSchools);
-                if (_appEnvironment.SchoolConfiguration.QUALEDORStudentPersonalLanguageVisible(true))
+                if (_appEnvironment.SchoolConfiguration.QUALEDORStudentPersonalLanguageVisible(dataCollectionForm.IsAdmission))
                     sections.Add(DataCollectionSection.Languages);
                 sections.Add(DataCollectionSection.ContactDetails);
 
