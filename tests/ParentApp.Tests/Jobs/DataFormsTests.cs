@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using ParentApp.Tests.App;
 using SchoolServer;
 
@@ -18,6 +19,21 @@ public class DataFormsTests
             TestPhone.Phone.Screen.Run(line);
         }
         return TestPhone.Phone.Screen.Show();
+    }
+
+    /// <summary>Runs the commands while the school fails to save the details of <paramref name="personId"/>, as when it can't be reached.</summary>
+    static string RunWhileSavesFail(int personId, params string[] lines)
+    {
+        var row = TestPhone.Server.Services.GetRequiredService<SchoolData>().Find("PersonDetails", "PersonID", personId)!;
+        row["PersonID"] = -personId;
+        try
+        {
+            return Run(lines);
+        }
+        finally
+        {
+            row["PersonID"] = personId;
+        }
     }
 
     /// <summary>Opens the forms (Jane's by default) and confirms the consents if the school asks.</summary>
@@ -59,6 +75,13 @@ public class DataFormsTests
 
         ReadAgain();
         Assert.Contains("page LanguagesPage", Run("tap Languages", "wait"));
+
+        // A phone the school fails to delete stays on the form.
+        Run("back", "wait", "tap Contact Information", "wait", "tap Phone", "wait");
+        var failed = RunWhileSavesFail(7002, "tap trash_can_red.png", "wait");
+        Assert.Contains("The form could not be sent. Please try again.", failed);
+        Assert.Contains("07700 900412", failed);
+        Run("tap OK", "wait");
     }
 
     [Fact]
@@ -103,7 +126,9 @@ public class DataFormsTests
 
         Run("tap Previous Schools", "wait", "tap plus_regular.png", "wait", "tap Select", "wait", "tap Westbury Park Primary", "tap Done", "wait");
         Run("tap Please Select", "wait", "pick 2016-09-01", "tap OK", "wait", "tap Please Select", "wait", "pick 2017-07-20", "tap OK", "wait");
-        Assert.Contains("Westbury Park Primary", Run("tap Save Changes", "wait"));
+        // A save the school fails says so, and saving again adds the school once.
+        Assert.Contains("The form could not be sent. Please try again.", RunWhileSavesFail(7001, "tap Save Changes", "wait"));
+        Assert.Single(Regex.Matches(Run("tap OK", "wait", "tap Save Changes", "wait"), "Westbury Park Primary"));
         Run("back", "wait", "tap Languages", "wait", "tap plus_regular.png", "wait", "tap Select", "wait", "tap Home language", "tap Done", "wait");
         Assert.Contains("Welsh", Run("tap Select", "wait", "tap Welsh", "tap Done", "wait", "tap Save Changes", "wait"));
 
@@ -126,11 +151,13 @@ public class DataFormsTests
         Run("back", "wait", "tap Phone", "wait", "tap plus_regular.png", "wait", "tap Select", "wait", "tap Mobile", "tap Done", "wait");
         // A number that is not 8 to 12 digits keeps the page open.
         Assert.Contains("page AddPhoneNumberPage", Run("type Number 12ab", "tap Save Changes", "wait"));
-        Assert.Contains("07700900123", Run("type Number 07700900123", "tap Save Changes", "wait"));
+        Assert.Contains("The form could not be sent. Please try again.", RunWhileSavesFail(7001, "type Number 07700900123", "tap Save Changes", "wait"));
+        Assert.Single(Regex.Matches(Run("tap OK", "wait", "tap Save Changes", "wait"), "07700900123"));
 
         Run("back", "wait", "tap Mail", "wait", "tap plus_regular.png", "wait", "tap Select", "wait", "tap Personal", "tap Done", "wait");
         Assert.Contains("page AddEmailPage", Run("tap Save Changes", "wait"));
-        Assert.Contains("olly@example.org", Run("type Email olly@example.org", "tap Save Changes", "wait"));
+        Assert.Contains("The form could not be sent. Please try again.", RunWhileSavesFail(7001, "type Email olly@example.org", "tap Save Changes", "wait"));
+        Assert.Single(Regex.Matches(Run("tap OK", "wait", "tap Save Changes", "wait"), "olly@example.org"));
 
         ReadAgain();
         Run("tap Contact Information", "wait");

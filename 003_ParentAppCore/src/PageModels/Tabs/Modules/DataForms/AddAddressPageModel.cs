@@ -239,8 +239,12 @@ public partial class AddAddressPageModel : PageModelBase
         }
 		catch (Exception e)
 		{
-			// On failure the page stays open, so the user can retry.
+			// On failure the page stays open, so the user can retry. The new address comes off
+			// the form again, so that saving again adds it once.
 			LogException(e);
+			if (!Form.IsAdmission)
+				Form.DeleteAddress(Form.Person.Addresses.Last());
+			await _pageService.DisplayAlert(string.Empty, AppResources.Dataforms_Alert_SendFailed, AppResources.Ok_Option, AlertType.Error);
 		}
     }
 	#endregion

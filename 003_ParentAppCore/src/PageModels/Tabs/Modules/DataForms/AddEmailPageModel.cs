@@ -98,6 +98,11 @@ public partial class AddEmailPageModel : PageModelBase
 		catch (Exception e)
 		{
 			LogException(e);
+			// A new email that the school did not take comes off the form again, so that saving
+			// again adds it once.
+			if (_selectedEmail is null && !Form.IsAdmission)
+				Form.DeleteEmail(Form.Person.Emails.Last());
+			await _pageService.DisplayAlert(string.Empty, AppResources.Dataforms_Alert_SendFailed, AppResources.Ok_Option, AlertType.Error);
 		}
     }
 

@@ -152,8 +152,12 @@ public partial class AddPhoneNumberPageModel : PageModelBase
         }
         catch (Exception ex)
         {
-            // Errors are only logged. The page stays open because PopAsync is skipped.
+            // The page stays open because PopAsync is skipped. A new number that the school did
+            // not take comes off the form again, so that saving again adds it once.
             LogException(ex);
+            if (_phoneNumberToUpdate == null && !Form.IsAdmission)
+                Form.DeleteTelephoneNumber(Form.Person.Telephones.Last());
+            await _pageService.DisplayAlert(string.Empty, AppResources.Dataforms_Alert_SendFailed, AppResources.Ok_Option, AlertType.Error);
         }
     }
     public async Task<bool> ValidateForm()

@@ -114,8 +114,12 @@ public partial class AddPreviousSchoolPageModel : PageModelBase
         }
         catch (Exception ex)
         {
-            // Errors are only logged. The page stays open because PopAsync is skipped.
+            // The page stays open because PopAsync is skipped. A previous school that the school
+            // did not take comes off the form again, so that saving again adds it once.
             LogException(ex);
+            if (!Form.IsAdmission)
+                Form.DeletePreviousSchool(Form.Person.StudentAdditionalDetails.PreviousSchools.Last());
+            await _pageService.DisplayAlert(string.Empty, AppResources.Dataforms_Alert_SendFailed, AppResources.Ok_Option, AlertType.Error);
         }
     }
 }

@@ -127,7 +127,7 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms
                 if (!studentAddressDTO.IsPendingApproval || this.Form.IsAdmission)
                 {
                     // The address is removed from the form before saving. If the save then fails,
-                    // the removal stays on the form and the exception is only logged.
+                    // the address goes back on the form.
                     this.Form.DeleteAddress(studentAddressDTO);
                     // Admission forms are not saved here. Only other forms send the address list
                     // straight to the web service.
@@ -149,6 +149,8 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms
             catch (Exception ex)
             {
                 this.LogException(ex);
+                this.Form.Person.Addresses.Add(studentAddressDTO);
+                await this._pageService.DisplayAlert(string.Empty, AppResources.Dataforms_Alert_SendFailed, AppResources.Ok_Option, AppFramework.Core.Models.Controls.AlertType.Error);
             }
         }
     }

@@ -143,7 +143,7 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms
                 if (!languageDetails.IsPendingApproval || Form.IsAdmission)
                 {
                     // The language is removed from the local form first; if the save below fails,
-                    // the entry stays removed locally and the failure is only logged.
+                    // the entry goes back on the form.
                     Form.DeleteLanguage(languageDetails);
                     // Admission forms are saved when sent to the school, so a deletion is kept
                     // locally; other forms persist each deletion at once.
@@ -162,8 +162,9 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms
             }
             catch (Exception exp)
             {
-                // Failures are logged and not shown, so the user gets no alert when a save fails.
                 LogException(exp);
+                Form.Person.Languages.Add(languageDetails);
+                await _pageService.DisplayAlert(string.Empty, AppResources.Dataforms_Alert_SendFailed, AppResources.Ok_Option, AppFramework.Core.Models.Controls.AlertType.Error);
             }
         }
 

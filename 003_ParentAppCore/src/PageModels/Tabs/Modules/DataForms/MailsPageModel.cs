@@ -127,8 +127,7 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms
                 // Addresses awaiting approval can be deleted only in admission forms.
                 if (!email.IsPendingApproval || Form.IsAdmission)
                 {
-                    // The local form changes before the save; a failed save leaves the address
-                    // removed locally, and the error is only logged.
+                    // The local form changes before the save; a failed save puts the address back.
                     Form.DeleteEmail(email);
                     // Admission forms are saved as a whole later, so only other forms save the
                     // e-mail list right away.
@@ -148,6 +147,8 @@ namespace ParentApp.Core.PageModels.Tabs.Modules.DataForms
             catch (Exception exp)
             {
                 LogException(exp);
+                Form.Person.Emails.Add(email);
+                await _pageService.DisplayAlert(string.Empty, AppResources.Dataforms_Alert_SendFailed, AppResources.Ok_Option, AppFramework.Core.Models.Controls.AlertType.Error);
             }
         }
 

@@ -147,9 +147,10 @@ public partial class PhonesPageModel : PageModelBase
         }
         catch (Exception exception)
         {
-            // A failed save is only logged, and the entry has already been removed from the local
-            // form.
+            // The entry that the school still holds goes back on the form.
             LogException(exception);
+            Form!.Person.Telephones.Add(telephoneDetails);
+            await _pageService.DisplayAlert(string.Empty, AppResources.Dataforms_Alert_SendFailed, AppResources.Ok_Option, AlertType.Error);
         }
     }
 }

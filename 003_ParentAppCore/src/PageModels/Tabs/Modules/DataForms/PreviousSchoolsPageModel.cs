@@ -110,9 +110,10 @@ public partial class PreviousSchoolsPageModel : PageModelBase
         }
         catch (Exception exception)
         {
-            // Errors are only logged; the school is already gone from the local list even if the
-            // save failed.
+            // The previous school that the school still holds goes back on the form.
             LogException(exception);
+            Form!.Person.StudentAdditionalDetails.PreviousSchools.Add(previousSchoolDTO);
+            await _pageService.DisplayAlert(string.Empty, AppResources.Dataforms_Alert_SendFailed, AppResources.Ok_Option, AlertType.Error);
         }
     }
 
