@@ -700,9 +700,9 @@ public partial class CheckoutPageModel : PageModelBase
         catch (OutOfStockException ex)
         {
             Logger.Error(ex, "CheckoutAsync failed");
-            // This empties the environment's basket, which is not the same object as
-            // ShoppingBasket when a quick-checkout basket was passed in.
-            AppEnvironment.ShoppingBasket.EmptyBasket();
+            // This empties the basket being checked out, which is a quick-checkout basket when
+            // one was passed in.
+            ShoppingBasket.EmptyBasket();
             _pageService.DismissProgressHUD();
             await _pageService.DisplayAlert("",
                 "Items are not available at the moment, and removed from your basket", "OK");
