@@ -265,7 +265,7 @@ public class AppEnvironment : ObservableObject, IAppEnvironment
     /// <summary>
     /// Changes the child within the selected account. The basket is kept only when school and user
     /// stay the same. For example, school 5 user 9 student 1 switching to school 5 user 9 student 2
-    /// keeps it. Failures here are logged but not rethrown.
+    /// keeps it. Failures here are logged and rethrown.
     /// </summary>
     public async Task SwitchStudentAsync(int schoolId, int userId, int studentId)
     {
@@ -290,6 +290,7 @@ public class AppEnvironment : ObservableObject, IAppEnvironment
         catch (Exception ex)
         {
             Logger.Error(ex, "SwitchStudentAsync failed");
+            throw;
         }
         finally
         {
