@@ -107,8 +107,9 @@ namespace ParentApp.Core.PageModels.Settings
             List<string> paymentMethods = new List<string>{ "All", "Transfer", "Cash", "Card", "PayPoint" };
             var filterResult = await _pageService.DisplaySheetSingleSelection(paymentMethods) as string;
             
-            // A null result means the sheet was dismissed, and the current filter is kept.
-            if (filterResult == null)
+            // A null result means the sheet was dismissed, and the current filter is kept. Without
+            // the orders (their load failed) there is nothing to filter.
+            if (filterResult == null || _userOrders == null)
             {
                 return;
             }
