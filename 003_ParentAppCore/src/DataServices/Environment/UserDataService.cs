@@ -212,8 +212,8 @@ public class UserDataService : IUserDataService
                 {
                     // Any student who is not under the active user, or whose school differs from
                     // that user's first student's school, needs a profile switch. If the selected
-                    // user was filtered out, selectedUserDetails is null and this line throws.
-                    bool isStudentForActiveAccount = (selectedUserDetails.Students.FirstOrDefault(s => s.StudentId == student.StudentId) != null);
+                    // user was filtered out, every student needs one.
+                    bool isStudentForActiveAccount = (selectedUserDetails?.Students.FirstOrDefault(s => s.StudentId == student.StudentId) != null);
                     if (!(isStudentForActiveAccount &&
                         schoolId.Equals(selectedUserDetails.Students.First().SchoolID)))
                     {
@@ -331,9 +331,11 @@ public class UserDataService : IUserDataService
                     contacts.Add(new SelectAccountContactModel(account, userDetails, firstStudent.StudentId, firstStudent.SchoolID, firstStudent.SchoolName, null, isSelected));
                 }
 
-                // First throws if the profile user or school is missing. For the selected account,
-                // line 239 has already checked this.
-                var accountUsersDetails = userDetailsCollection.First(u => u.UserID == account.AccountProfile.UserId && account.AccountProfile.SchoolId.ToString() == u.Students.First().SchoolID);
+                // An account whose profile user or school is missing is left out of the list. The
+                // selected account has already been checked above.
+                var accountUsersDetails = userDetailsCollection.FirstOrDefault(u => u.UserID == account.AccountProfile.UserId && account.AccountProfile.SchoolId.ToString() == u.Students.First().SchoolID);
+                if (accountUsersDetails == null)
+                    continue;
                 items.Add(new SelectAccountModel(account, accountUsersDetails.FullName, contacts));
 
             }
