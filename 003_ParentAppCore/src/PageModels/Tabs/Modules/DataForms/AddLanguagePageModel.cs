@@ -166,8 +166,10 @@ public partial class AddLanguagePageModel : PageModelBase
         }
         catch (Exception ex)
         {
-            // Errors are only logged. The page stays open because PopAsync is skipped.
+            // The page stays open because PopAsync is skipped. Saving again keeps one entry for
+            // the language, as AddLanguage replaces an entry of the same language.
             LogException(ex);
+            await _pageService.DisplayAlert(string.Empty, AppResources.Dataforms_Alert_SendFailed, AppResources.Ok_Option, AlertType.Error);
         }
     }
 
